@@ -1,0 +1,741 @@
+using System;
+using System.Collections.Generic;
+
+class MapObjects {
+
+	public const int LAYER_TOP = 0;
+	public const int LAYER_BOTTOM = 1;
+	public const int LAYER_BOTH = 2;
+
+	public static int nObjects = 0;
+	public static Dictionary<int, ObjType> MAPOBJID_TO_OBJTYPE = new Dictionary<int, ObjType> ();
+	public static Dictionary<int, int> MAPOBJID_TO_FRAMENUM = new Dictionary<int, int> ();
+	public static Dictionary<int, int> MAPOBJID_TO_PREVIEWFRAME = new Dictionary<int, int> ();
+	public static Dictionary<int, int> MAPOBJID_TO_HELPFRAME = new Dictionary<int, int> ();
+	public static Dictionary<int, bool> MAPOBJID_TO_HFLIP = new Dictionary<int, bool> ();
+	public static Dictionary<string, char> MAPOBJNAME_TO_ID = new Dictionary<string, char> ();
+	public static Dictionary<int, string> ID_TO_MAPOBJNAME = new Dictionary<int, string> ();
+	public static Dictionary<string, char> TWOCC_TO_ID = new Dictionary<string, char> ();
+
+	public static void DEFINE_MAP_OBJECT (string twocc, string enumname, int previewframe, ObjType objecttype, int frameset, int helpframe, bool hflip, int layer, int idb_image, string overlay_fname, string comment) {
+		MAPOBJID_TO_OBJTYPE [nObjects] = objecttype;
+		MAPOBJID_TO_FRAMENUM[nObjects] = frameset;
+		MAPOBJID_TO_PREVIEWFRAME[nObjects] = previewframe;
+		MAPOBJID_TO_HELPFRAME[nObjects] = helpframe;
+		MAPOBJID_TO_HFLIP[nObjects] = hflip;
+		MAPOBJNAME_TO_ID[enumname] = (char)nObjects;
+		ID_TO_MAPOBJNAME[nObjects] = enumname;
+		TWOCC_TO_ID [twocc] = (char)nObjects;
+		nObjects++;
+	}
+
+	public static int GetId (string enumname) {
+		return (int)MAPOBJNAME_TO_ID [enumname];
+	}
+	public static string GetName (int id) {
+		return ID_TO_MAPOBJNAME [id];
+	}
+
+	public static void Init () {
+		DEFINE_MAP_OBJECT ("00", "MAPOBJ_00", 0, ObjType._NO_OBJECT,	0,	0, false,	2,	413, "", "" );
+		DEFINE_MAP_OBJECT ("PY", "MAPOBJ_PY", 0, ObjType.PLAYER_OBJECT,	0,	29, false,	0,	5, "", "" );
+		DEFINE_MAP_OBJECT ("M1", "MAPOBJ_M1", 0, ObjType.MONSTER_1_OBJECT,	0,	7, false,	0,	6, "", "" );
+		DEFINE_MAP_OBJECT ("M2", "MAPOBJ_M2", 0, ObjType.MONSTER_2_OBJECT,	0,	7, false,	0,	7, "", "" );
+
+		DEFINE_MAP_OBJECT ("NH", "MAPOBJ_NH", 226, ObjType.SINGLE_SPRING_OBJECT,	2,	10,	false,	0,	8, "overlay_stagnant.bmp", "stagnant horizontal orientation" );
+		DEFINE_MAP_OBJECT ("NV", "MAPOBJ_NV", 1, ObjType.SINGLE_SPRING_OBJECT,	0,	0,	false,	0,	8, "overlay_stagnant.bmp", "stagnant vertical orientation" );
+		DEFINE_MAP_OBJECT ("NU", "MAPOBJ_NU", 1, ObjType.SINGLE_SPRING_OBJECT,	2,	10,	false,	0,	8, "overlay_arrow_up_reverse.bmp", "initially moves up, reverses after colliding" );
+		DEFINE_MAP_OBJECT ("ND", "MAPOBJ_ND", 		1, ObjType.SINGLE_SPRING_OBJECT,	2,	10,	false,	0,	8, "overlay_arrow_down_reverse.bmp", "initially moves down, reverses after colliding" );
+		DEFINE_MAP_OBJECT ("NL", "MAPOBJ_NL", 		1, ObjType.SINGLE_SPRING_OBJECT,	0,	0,	false,	0,	8, "overlay_arrow_left_reverse.bmp", "initially moves left, reverses after colliding" );
+		DEFINE_MAP_OBJECT ("NR", "MAPOBJ_NR", 		1, ObjType.SINGLE_SPRING_OBJECT,	0,	0,	false,	0,	8, "overlay_arrow_right_reverse.bmp", "initially moves right, reverses after colliding" );
+		DEFINE_MAP_OBJECT ("nU", "MAPOBJ_nU", 		1, ObjType.SINGLE_SPRING_OBJECT,	2,	10,	false,	0,	8, "overlay_arrow_up_turnleft.bmp", "initially moves up, turns left after colliding" );
+		DEFINE_MAP_OBJECT ("nD", "MAPOBJ_nD", 		1, ObjType.SINGLE_SPRING_OBJECT,	2,	10,	false,	0,	8, "overlay_arrow_down_turnleft.bmp", "initially moves down, turns left after colliding" );
+		DEFINE_MAP_OBJECT ("nL", "MAPOBJ_nL", 		1, ObjType.SINGLE_SPRING_OBJECT,	0,	0,	false,	0,	8, "overlay_arrow_left_turnleft.bmp", "initially moves left, turns left after colliding" );
+		DEFINE_MAP_OBJECT ("nR", "MAPOBJ_nR", 		1, ObjType.SINGLE_SPRING_OBJECT,	0,	0,	false,	0,	8, "overlay_arrow_right_turnleft.bmp", "initially moves right, turns left after colliding" );
+		DEFINE_MAP_OBJECT ("Nu", "MAPOBJ_Nu", 		1, ObjType.SINGLE_SPRING_OBJECT,	2,	10,	false,	0,	8, "overlay_arrow_up_turnright.bmp", "initially moves up, turns right after colliding" );
+		DEFINE_MAP_OBJECT ("Nd", "MAPOBJ_Nd", 		1, ObjType.SINGLE_SPRING_OBJECT,	2,	10,	false,	0,	8, "overlay_arrow_down_turnright.bmp", "initially moves down, turns right after colliding" );
+		DEFINE_MAP_OBJECT ("Nl", "MAPOBJ_Nl", 		1, ObjType.SINGLE_SPRING_OBJECT,	0,	0,	false,	0,	8, "overlay_arrow_left_turnright.bmp", "initially moves left, turns right after colliding" );
+		DEFINE_MAP_OBJECT ("Nr", "MAPOBJ_Nr", 		1, ObjType.SINGLE_SPRING_OBJECT,	0,	0,	false,	0,	8, "overlay_arrow_right_turnright.bmp", "initially moves right, turns right after colliding" );
+
+		DEFINE_MAP_OBJECT ("ST", "MAPOBJ_ST", 		2, ObjType.STOPPER_OBJECT,	0,	0,	false,	0,	9, "overlay_stagnant.bmp", "stagnant" );
+		DEFINE_MAP_OBJECT ("ZU", "MAPOBJ_ZU", 		2, ObjType.STOPPER_OBJECT,	0,	0,	false,	0,	9, "overlay_arrow_up_reverse.bmp", "initially moves up, reverses after colliding" );
+		DEFINE_MAP_OBJECT ("ZD", "MAPOBJ_ZD", 		2, ObjType.STOPPER_OBJECT,	0,	0,	false,	0,	9, "overlay_arrow_down_reverse.bmp", "initially moves down, reverses after colliding" );
+		DEFINE_MAP_OBJECT ("ZL", "MAPOBJ_ZL", 		2, ObjType.STOPPER_OBJECT,	0,	0,	false,	0,	9, "overlay_arrow_left_reverse.bmp", "initially moves left, reverses after colliding" );
+		DEFINE_MAP_OBJECT ("ZR", "MAPOBJ_ZR", 		2, ObjType.STOPPER_OBJECT,	0,	0,	false,	0,	9, "overlay_arrow_right_reverse.bmp", "initially moves right, reverses after colliding" );
+		DEFINE_MAP_OBJECT ("zU", "MAPOBJ_zU", 		2, ObjType.STOPPER_OBJECT,	0,	0,	false,	0,	9, "overlay_arrow_up_turnleft.bmp", "initially moves up, turns left after colliding" );
+		DEFINE_MAP_OBJECT ("zD", "MAPOBJ_zD", 		2, ObjType.STOPPER_OBJECT,	0,	0,	false,	0,	9, "overlay_arrow_down_turnleft.bmp", "initially moves down, turns left after colliding" );
+		DEFINE_MAP_OBJECT ("zL", "MAPOBJ_zL", 		2, ObjType.STOPPER_OBJECT,	0,	0,	false,	0,	9, "overlay_arrow_left_turnleft.bmp", "initially moves left, turns left after colliding" );
+		DEFINE_MAP_OBJECT ("zR", "MAPOBJ_zR", 		2, ObjType.STOPPER_OBJECT,	0,	0,	false,	0,	9, "overlay_arrow_right_turnleft.bmp", "initially moves right, turns left after colliding" );
+		DEFINE_MAP_OBJECT ("Zu", "MAPOBJ_Zu", 		2, ObjType.STOPPER_OBJECT,	0,	0,	false,	0,	9, "overlay_arrow_up_turnright.bmp", "initially moves up, turns right after colliding" );
+		DEFINE_MAP_OBJECT ("Zd", "MAPOBJ_Zd", 		2, ObjType.STOPPER_OBJECT,	0,	0,	false,	0,	9, "overlay_arrow_down_turnright.bmp", "initially moves down, turns right after colliding" );
+		DEFINE_MAP_OBJECT ("Zl", "MAPOBJ_Zl", 		2, ObjType.STOPPER_OBJECT,	0,	0,	false,	0,	9, "overlay_arrow_left_turnright.bmp", "initially moves left, turns right after colliding" );
+		DEFINE_MAP_OBJECT ("Zr", "MAPOBJ_Zr", 		2, ObjType.STOPPER_OBJECT,	0,	0,	false,	0,	9, "overlay_arrow_right_turnright.bmp", "initially moves right, turns right after colliding" );
+
+		DEFINE_MAP_OBJECT ("SK", "MAPOBJ_SK", 		3, ObjType.SPIKE_OBJECT,	0,	0,	false,	0,	10, "overlay_stagnant.bmp", "stagnant" );
+		DEFINE_MAP_OBJECT ("KU", "MAPOBJ_KU", 		3, ObjType.SPIKE_OBJECT,	0,	0,	false,	0,	10, "overlay_arrow_up_reverse.bmp", "initially moves up, reverses after colliding" );
+		DEFINE_MAP_OBJECT ("KD", "MAPOBJ_KD", 		3, ObjType.SPIKE_OBJECT,	0,	0,	false,	0,	10, "overlay_arrow_down_reverse.bmp", "initially moves down, reverses after colliding" );
+		DEFINE_MAP_OBJECT ("KL", "MAPOBJ_KL", 		3, ObjType.SPIKE_OBJECT,	0,	0,	false,	0,	10, "overlay_arrow_left_reverse.bmp", "initially moves left, reverses after colliding" );
+		DEFINE_MAP_OBJECT ("KR", "MAPOBJ_KR", 		3, ObjType.SPIKE_OBJECT,	0,	0,	false,	0,	10, "overlay_arrow_right_reverse.bmp", "initially moves right, reverses after colliding" );
+		DEFINE_MAP_OBJECT ("kU", "MAPOBJ_kU", 		3, ObjType.SPIKE_OBJECT,	0,	0,	false,	0,	10, "overlay_arrow_up_turnleft.bmp", "initially moves up, turns left after colliding" );
+		DEFINE_MAP_OBJECT ("kD", "MAPOBJ_kD", 		3, ObjType.SPIKE_OBJECT,	0,	0,	false,	0,	10, "overlay_arrow_down_turnleft.bmp", "initially moves down, turns left after colliding" );
+		DEFINE_MAP_OBJECT ("kL", "MAPOBJ_kL", 		3, ObjType.SPIKE_OBJECT,	0,	0,	false,	0,	10, "overlay_arrow_left_turnleft.bmp", "initially moves left, turns left after colliding" );
+		DEFINE_MAP_OBJECT ("kR", "MAPOBJ_kR", 		3, ObjType.SPIKE_OBJECT,	0,	0,	false,	0,	10, "overlay_arrow_right_turnleft.bmp", "initially moves right, turns left after colliding" );
+		DEFINE_MAP_OBJECT ("Ku", "MAPOBJ_Ku", 		3, ObjType.SPIKE_OBJECT,	0,	0,	false,	0,	10, "overlay_arrow_up_turnright.bmp", "initially moves up, turns right after colliding" );
+		DEFINE_MAP_OBJECT ("Kd", "MAPOBJ_Kd", 		3, ObjType.SPIKE_OBJECT,	0,	0,	false,	0,	10, "overlay_arrow_down_turnright.bmp", "initially moves down, turns right after colliding" );
+		DEFINE_MAP_OBJECT ("Kl", "MAPOBJ_Kl", 		3, ObjType.SPIKE_OBJECT,	0,	0,	false,	0,	10, "overlay_arrow_left_turnright.bmp", "initially moves left, turns right after colliding" );
+		DEFINE_MAP_OBJECT ("Kr", "MAPOBJ_Kr", 		3, ObjType.SPIKE_OBJECT,	0,	0,	false,	0,	10, "overlay_arrow_right_turnright.bmp", "initially moves right, turns right after colliding" );
+
+		DEFINE_MAP_OBJECT ("MB", "MAPOBJ_MB", 		4, ObjType.MOVABLE_BLOCK_OBJECT,	0,	0,	false,	0,	11, "", "" );
+		DEFINE_MAP_OBJECT ("BA", "MAPOBJ_BA", 		5, ObjType.BALL_OBJECT,	0,	0,	false,	0,	12, "", "" );
+		DEFINE_MAP_OBJECT ("BO", "MAPOBJ_BO", 		6, ObjType.BOMB_OBJECT,	0,	0,	false,	0,	13, "", "" );
+		DEFINE_MAP_OBJECT ("SP", "MAPOBJ_SP", 		7, ObjType.STICKY_PLATFORM_OBJECT,	0,	0,	false,	1,	53, "", "" );
+		DEFINE_MAP_OBJECT ("V1", "MAPOBJ_V1", 		8, ObjType.WEDGE_OBJECT,		0,	0,	false,	0,	36, "", "quadrant 1" );
+		DEFINE_MAP_OBJECT ("V2", "MAPOBJ_V2", 		9, ObjType.WEDGE_OBJECT,		1,	0,	true,	0,	36, "", "quadrant 2" );
+		DEFINE_MAP_OBJECT ("V3", "MAPOBJ_V3", 		10, ObjType.WEDGE_OBJECT,		2,	1,	false,	0,	36, "", "quadrant 3" );
+		DEFINE_MAP_OBJECT ("V4", "MAPOBJ_V4", 		11, ObjType.WEDGE_OBJECT,		3,	1,	true,	0,	36, "", "quadrant 4" );
+		DEFINE_MAP_OBJECT ("VU", "MAPOBJ_VU", 		12, ObjType.SHOOTER_OBJECT,	0, 0, false, 0, 37, "overlay_shooter_delaynone_shots2.bmp", "shoots up, no start delay, shoots 2 bullets, then waits" );
+		DEFINE_MAP_OBJECT ("VD", "MAPOBJ_VD", 		13, ObjType.SHOOTER_OBJECT,	1, 2, false, 0, 37, "overlay_shooter_delaynone_shots2.bmp", "shoots down, no start delay, shoots 2 bullets, then waits" );
+		DEFINE_MAP_OBJECT ("VL", "MAPOBJ_VL", 		14, ObjType.SHOOTER_OBJECT,	2, 4, false, 0, 37, "overlay_shooter_delaynone_shots2.bmp", "shoots left, no start delay, shoots 2 bullets, then waits" );
+		DEFINE_MAP_OBJECT ("VR", "MAPOBJ_VR", 		15, ObjType.SHOOTER_OBJECT,	3, 4, true,	0, 37, "overlay_shooter_delaynone_shots2.bmp", "shoots right, no start delay, shoots 2 bullets, then waits" );
+		DEFINE_MAP_OBJECT ("vU", "MAPOBJ_vU", 		12, ObjType.SHOOTER_OBJECT,	0, 0, false, 0, 37, "overlay_shooter_delayshort_shots2.bmp", "shoots up, short start delay, shoots 2 bullets, then waits" );
+		DEFINE_MAP_OBJECT ("vD", "MAPOBJ_vD", 		13, ObjType.SHOOTER_OBJECT,	1, 2, false, 0, 37, "overlay_shooter_delayshort_shots2.bmp", "shoots down, short start delay, shoots 2 bullets, then waits" );
+		DEFINE_MAP_OBJECT ("vL", "MAPOBJ_vL", 		14, ObjType.SHOOTER_OBJECT,	2, 4, false, 0, 37, "overlay_shooter_delayshort_shots2.bmp", "shoots left, short start delay, shoots 2 bullets, then waits" );
+		DEFINE_MAP_OBJECT ("vR", "MAPOBJ_vR", 		15, ObjType.SHOOTER_OBJECT,	3, 4, true,	0, 37, "overlay_shooter_delayshort_shots2.bmp", "shoots right, short start delay, shoots 2 bullets, then waits" );
+		DEFINE_MAP_OBJECT ("Vu", "MAPOBJ_Vu", 		12, ObjType.SHOOTER_OBJECT,	0, 0, false, 0, 37, "overlay_shooter_delaynone_shotscont.bmp", "shoots up, no start delay, continuously fires bullets" );
+		DEFINE_MAP_OBJECT ("Vd", "MAPOBJ_Vd", 		13, ObjType.SHOOTER_OBJECT,	1, 2, false, 0, 37, "overlay_shooter_delaynone_shotscont.bmp", "shoots down, no start delay, continuously fires bullets" );
+		DEFINE_MAP_OBJECT ("Vl", "MAPOBJ_Vl", 		14, ObjType.SHOOTER_OBJECT,	2, 4, false, 0, 37, "overlay_shooter_delaynone_shotscont.bmp", "shoots left, no start delay, continuously fires bullets" );
+		DEFINE_MAP_OBJECT ("Vr", "MAPOBJ_Vr", 		15, ObjType.SHOOTER_OBJECT,	3, 4, true,	0, 37, "overlay_shooter_delaynone_shotscont.bmp", "shoots right, no start delay, continuously fires bullets" );
+		DEFINE_MAP_OBJECT ("vu", "MAPOBJ_vu", 		12, ObjType.SHOOTER_OBJECT,	0, 0, false, 0, 37, "overlay_shooter_delayshort_shotscont.bmp", "shoots up, short start delay, continuously fires bullets" );
+		DEFINE_MAP_OBJECT ("vd", "MAPOBJ_vd", 		13, ObjType.SHOOTER_OBJECT,	1, 2, false, 0, 37, "overlay_shooter_delayshort_shotscont.bmp", "shoots down, short start delay, continuously fires bullets" );
+		DEFINE_MAP_OBJECT ("vl", "MAPOBJ_vl", 		14, ObjType.SHOOTER_OBJECT,	2, 4, false, 0, 37, "overlay_shooter_delayshort_shotscont.bmp", "shoots left, short start delay, continuously fires bullets" );
+		DEFINE_MAP_OBJECT ("vr", "MAPOBJ_vr", 		15, ObjType.SHOOTER_OBJECT,	3, 4, true,	0, 37, "overlay_shooter_delayshort_shotscont.bmp", "shoots right, short start delay, continuously fires bullets" );
+		DEFINE_MAP_OBJECT ("JU", "MAPOBJ_JU", 		281, ObjType.SHOOTER_OBJECT,	4, 6, false,	0, 37, "overlay_rocket_delaynone_shotscont.bmp", "shoots up, no start delay, continuously fires rockets" );
+		DEFINE_MAP_OBJECT ("JD", "MAPOBJ_JD", 		282, ObjType.SHOOTER_OBJECT,	5, 8, false,	0, 37, "overlay_rocket_delaynone_shotscont.bmp", "shoots down, no start delay, continuously fires rockets" );
+		DEFINE_MAP_OBJECT ("JL", "MAPOBJ_JL", 		283, ObjType.SHOOTER_OBJECT,	6, 10, false,	0, 37, "overlay_rocket_delaynone_shotscont.bmp", "shoots left, no start delay, continuously fires rockets" );
+		DEFINE_MAP_OBJECT ("JR", "MAPOBJ_JR", 		284, ObjType.SHOOTER_OBJECT,	7, 10, true,	0, 37, "overlay_rocket_delaynone_shotscont.bmp", "shoots right, no start delay, continuously fires rockets" );
+		DEFINE_MAP_OBJECT ("jU", "MAPOBJ_jU", 		281, ObjType.SHOOTER_OBJECT,	4, 6, false,	0, 37, "overlay_rocket_delayshort_shotscont.bmp", "shoots up, short start delay, continuously fires rockets" );
+		DEFINE_MAP_OBJECT ("jD", "MAPOBJ_jD", 		282, ObjType.SHOOTER_OBJECT,	5, 8, false,	0, 37, "overlay_rocket_delayshort_shotscont.bmp", "shoots down, short start delay, continuously fires rockets" );
+		DEFINE_MAP_OBJECT ("jL", "MAPOBJ_jL", 		283, ObjType.SHOOTER_OBJECT,	6, 10, false,	0, 37, "overlay_rocket_delayshort_shotscont.bmp", "shoots left, short start delay, continuously fires rockets");
+		DEFINE_MAP_OBJECT ("jR", "MAPOBJ_jR", 		284, ObjType.SHOOTER_OBJECT,	7, 10, true,	0, 37, "overlay_rocket_delayshort_shotscont.bmp", "shoots right, short start delay, continuously fires rockets" );
+
+		DEFINE_MAP_OBJECT ("PG", "MAPOBJ_PG", 		16, ObjType.SWITCH_GRAY_OBJECT,	0,	0,	false,	1,	5403, "overlay_switch_onetime_gate_gray.bmp", "permanent on, controls type 1 (gray) gates" );
+		DEFINE_MAP_OBJECT ("GG", "MAPOBJ_GG", 		16, ObjType.SWITCH_GRAY_OBJECT,	2,	2,	false,	1,	5403, "overlay_switch_toggle_gate_gray.bmp", "toggle on/off, controls type 1 (gray) gates" );
+		DEFINE_MAP_OBJECT ("TG", "MAPOBJ_TG", 		16, ObjType.SWITCH_GRAY_OBJECT,	4,	4,	false,	1,	5403, "overlay_switch_timed_gate_gray.bmp", "timed on, controls type 1 (gray) gates" );
+		DEFINE_MAP_OBJECT ("SG", "MAPOBJ_SG", 		16, ObjType.SWITCH_GRAY_OBJECT,	6,	6,	false,	1,	5403, "overlay_switch_presson_gate_gray.bmp", "press on, controls type 1 (gray) gates" );
+		DEFINE_MAP_OBJECT ("Pg", "MAPOBJ_Pg", 		17, ObjType.SWITCH_BLACK_OBJECT,	0,	0,	false,	1,	5401, "overlay_switch_onetime_gate_black.bmp", "permanent on, controls type 2 (black) gates" );
+		DEFINE_MAP_OBJECT ("Gg", "MAPOBJ_Gg", 		17, ObjType.SWITCH_BLACK_OBJECT,	2,	2,	false,	1,	5401, "overlay_switch_toggle_gate_black.bmp", "toggle on/off, controls type 2 (black) gates" );
+		DEFINE_MAP_OBJECT ("Tg", "MAPOBJ_Tg", 		17, ObjType.SWITCH_BLACK_OBJECT,	4,	4,	false,	1,	5401, "overlay_switch_timed_gate_black.bmp", "timed on, controls type 2 (black) gates" );
+		DEFINE_MAP_OBJECT ("Sg", "MAPOBJ_Sg", 		17, ObjType.SWITCH_BLACK_OBJECT,	6,	6,	false,	1,	5401, "overlay_switch_presson_gate_black.bmp", "press on, controls type 2 (black) gates" );
+
+		DEFINE_MAP_OBJECT ("PS", "MAPOBJ_PS", 		16, ObjType.SWITCH_GRAY_OBJECT,	0,	0,	false,	1,	5403, "overlay_switch_onetime_retractingspikes.bmp", "permanent on, controls retracting spikes" );
+		DEFINE_MAP_OBJECT ("GS", "MAPOBJ_GS", 		16, ObjType.SWITCH_GRAY_OBJECT,	2,	2,	false,	1,	5403, "overlay_switch_toggle_retractingspikes.bmp", "toggle on/off, controls retracting spikes" );
+		DEFINE_MAP_OBJECT ("TS", "MAPOBJ_TS", 		16, ObjType.SWITCH_GRAY_OBJECT,	4,	4,	false,	1,	5403, "overlay_switch_timed_retractingspikes.bmp", "timed on, controls retracting spikes" );
+		DEFINE_MAP_OBJECT ("SS", "MAPOBJ_SS", 		16, ObjType.SWITCH_GRAY_OBJECT,	6,	6,	false,	1,	5403, "overlay_switch_presson_retractingspikes.bmp", "press on, controls retracting spikes" );
+
+		DEFINE_MAP_OBJECT ("PJ", "MAPOBJ_PJ", 		18, ObjType.SWITCH_YELLOW_OBJECT,	0,	0,	false,	1,	5407, "overlay_switch_onetime_door_yellow.bmp", "permanent on, opens/closes type 1 (yellow) one-way doors" );
+		DEFINE_MAP_OBJECT ("GJ", "MAPOBJ_GJ", 		18, ObjType.SWITCH_YELLOW_OBJECT,	2,	2,	false,	1,	5407, "overlay_switch_toggle_door_yellow.bmp", "toggle on/off, opens/closes type 1 (yellow) one-way doors" );
+		DEFINE_MAP_OBJECT ("TJ", "MAPOBJ_TJ", 		18, ObjType.SWITCH_YELLOW_OBJECT,	4,	4,	false,	1,	5407, "overlay_switch_timed_door_yellow.bmp", "timed on, opens/closes type 1 (yellow) one-way doors" );
+		DEFINE_MAP_OBJECT ("SJ", "MAPOBJ_SJ", 		18, ObjType.SWITCH_YELLOW_OBJECT,	6,	6,	false,	1,	5407, "overlay_switch_presson_door_yellow.bmp", "press on, opens/closes type 1 (yellow) one-way doors" );
+		DEFINE_MAP_OBJECT ("Pj", "MAPOBJ_Pj", 		19, ObjType.SWITCH_BLUE_OBJECT,	0,	0,	false,	1,	5402, "overlay_switch_onetime_door_blue.bmp", "permanent on, opens/closes type 2 (blue) one-way doors" );
+		DEFINE_MAP_OBJECT ("Gj", "MAPOBJ_Gj", 		19, ObjType.SWITCH_BLUE_OBJECT,	2,	2,	false,	1,	5402, "overlay_switch_toggle_door_blue.bmp", "toggle on/off, opens/closes type 2 (blue) one-way doors" );
+		DEFINE_MAP_OBJECT ("Tj", "MAPOBJ_Tj", 		19, ObjType.SWITCH_BLUE_OBJECT,	4,	4,	false,	1,	5402, "overlay_switch_timed_door_blue.bmp", "timed on, opens/closes type 2 (blue) one-way doors" );
+		DEFINE_MAP_OBJECT ("Sj", "MAPOBJ_Sj", 		19, ObjType.SWITCH_BLUE_OBJECT,	6,	6,	false,	1,	5402, "overlay_switch_presson_door_blue.bmp", "press on, opens/closes type 2 (blue) one-way doors" );
+		DEFINE_MAP_OBJECT ("pJ", "MAPOBJ_pJ", 		20, ObjType.SWITCH_RED_OBJECT,	0,	0,	false,	1,	5406, "overlay_switch_onetime_door_red.bmp", "permanent on, opens/closes type 3 (red) one-way doors" );
+		DEFINE_MAP_OBJECT ("gJ", "MAPOBJ_gJ", 		20, ObjType.SWITCH_RED_OBJECT,	2,	2,	false,	1,	5406, "overlay_switch_toggle_door_red.bmp", "toggle on/off, opens/closes type 3 (red) one-way doors" );
+		DEFINE_MAP_OBJECT ("tJ", "MAPOBJ_tJ", 		20, ObjType.SWITCH_RED_OBJECT,	4,	4,	false,	1,	5406, "overlay_switch_timed_door_red.bmp", "timed on, opens/closes type 3 (red) one-way doors" );
+		DEFINE_MAP_OBJECT ("sJ", "MAPOBJ_sJ", 		20, ObjType.SWITCH_RED_OBJECT,	6,	6,	false,	1,	5406, "overlay_switch_presson_door_red.bmp", "press on, opens/closes type 3 (red) one-way doors" );
+		DEFINE_MAP_OBJECT ("pj", "MAPOBJ_pj", 		21, ObjType.SWITCH_GREEN_OBJECT,	0,	0,	false,	1,	5404, "overlay_switch_onetime_door_green.bmp", "permanent on, opens/closes type 4 (green) one-way doors" );
+		DEFINE_MAP_OBJECT ("gj", "MAPOBJ_gj", 		21, ObjType.SWITCH_GREEN_OBJECT,	2,	2,	false,	1,	5404, "overlay_switch_toggle_door_green.bmp", "toggle on/off, opens/closes type 4 (green) one-way doors" );
+		DEFINE_MAP_OBJECT ("tj", "MAPOBJ_tj", 		21, ObjType.SWITCH_GREEN_OBJECT,	4,	4,	false,	1,	5404, "overlay_switch_timed_door_green.bmp", "timed on, opens/closes type 4 (green) one-way doors" );
+		DEFINE_MAP_OBJECT ("sj", "MAPOBJ_sj", 		21, ObjType.SWITCH_GREEN_OBJECT,	6,	6,	false,	1,	5404, "overlay_switch_presson_door_green.bmp", "press on, opens/closes type 4 (green) one-way doors" );
+
+		DEFINE_MAP_OBJECT ("PW", "MAPOBJ_PW", 		18, ObjType.SWITCH_YELLOW_OBJECT,	0,	0,	false,	1,	5407, "overlay_switch_onetime_door_yellow.bmp", "permanent on, flips type 1 (yellow) one-way doors" );
+		DEFINE_MAP_OBJECT ("GW", "MAPOBJ_GW", 		18, ObjType.SWITCH_YELLOW_OBJECT,	2,	2,	false,	1,	5407, "overlay_switch_toggle_door_yellow.bmp", "toggle on/off, flips type 1 (yellow) one-way doors" );
+		DEFINE_MAP_OBJECT ("TW", "MAPOBJ_TW", 		18, ObjType.SWITCH_YELLOW_OBJECT,	4,	4,	false,	1,	5407, "overlay_switch_timed_door_yellow.bmp", "timed on, flips type 1 (yellow) one-way doors" );
+		DEFINE_MAP_OBJECT ("SW", "MAPOBJ_SW", 		18, ObjType.SWITCH_YELLOW_OBJECT,	6,	6,	false,	1,	5407, "overlay_switch_presson_door_yellow.bmp", "press on, flips type 1 (yellow) one-way doors" );
+		DEFINE_MAP_OBJECT ("Pw", "MAPOBJ_Pw", 		19, ObjType.SWITCH_BLUE_OBJECT,	0,	0,	false,	1,	5402, "overlay_switch_onetime_door_blue.bmp", "permanent on, flips type 2 (blue) one-way doors" );
+		DEFINE_MAP_OBJECT ("Gw", "MAPOBJ_Gw", 		19, ObjType.SWITCH_BLUE_OBJECT,	2,	2,	false,	1,	5402, "overlay_switch_toggle_door_blue.bmp", "toggle on/off, flips type 2 (blue) one-way doors" );
+		DEFINE_MAP_OBJECT ("Tw", "MAPOBJ_Tw", 		19, ObjType.SWITCH_BLUE_OBJECT,	4,	4,	false,	1,	5402, "overlay_switch_timed_door_blue.bmp", "timed on, flips type 2 (blue) one-way doors" );
+		DEFINE_MAP_OBJECT ("Sw", "MAPOBJ_Sw", 		19, ObjType.SWITCH_BLUE_OBJECT,	6,	6,	false,	1,	5402, "overlay_switch_presson_door_blue.bmp", "press on, flips type 2 (blue) one-way doors" );
+		DEFINE_MAP_OBJECT ("pW", "MAPOBJ_pW", 		20, ObjType.SWITCH_RED_OBJECT,	0,	0,	false,	1,	5406, "overlay_switch_onetime_door_red.bmp", "permanent on, flips type 3 (red) one-way doors" );
+		DEFINE_MAP_OBJECT ("gW", "MAPOBJ_gW", 		20, ObjType.SWITCH_RED_OBJECT,	2,	2,	false,	1,	5406, "overlay_switch_toggle_door_red.bmp", "toggle on/off, flips type 3 (red) one-way doors" );
+		DEFINE_MAP_OBJECT ("tW", "MAPOBJ_tW", 		20, ObjType.SWITCH_RED_OBJECT,	4,	4,	false,	1,	5406, "overlay_switch_timed_door_red.bmp", "timed on, flips type 3 (red) one-way doors" );
+		DEFINE_MAP_OBJECT ("sW", "MAPOBJ_sW", 		20, ObjType.SWITCH_RED_OBJECT,	6,	6,	false,	1,	5406, "overlay_switch_presson_door_red.bmp", "press on, flips type 3 (red) one-way doors" );
+		DEFINE_MAP_OBJECT ("pw", "MAPOBJ_pw", 		21, ObjType.SWITCH_GREEN_OBJECT,	0,	0,	false,	1,	5404, "overlay_switch_onetime_door_green.bmp", "permanent on, flips type 4 (green) one-way doors" );
+		DEFINE_MAP_OBJECT ("gw", "MAPOBJ_gw", 		21, ObjType.SWITCH_GREEN_OBJECT,	2,	2,	false,	1,	5404, "overlay_switch_toggle_door_green.bmp", "toggle on/off, flips type 4 (green) one-way doors" );
+		DEFINE_MAP_OBJECT ("tw", "MAPOBJ_tw", 		21, ObjType.SWITCH_GREEN_OBJECT,	4,	4,	false,	1,	5404, "overlay_switch_timed_door_green.bmp", "timed on, flips type 4 (green) one-way doors" );
+		DEFINE_MAP_OBJECT ("sw", "MAPOBJ_sw", 		21, ObjType.SWITCH_GREEN_OBJECT,	6,	6,	false,	1,	5404, "overlay_switch_presson_door_green.bmp", "press on, flips type 4 (green) one-way doors" );
+
+		DEFINE_MAP_OBJECT ("PA", "MAPOBJ_PA", 		18, ObjType.SWITCH_YELLOW_OBJECT,	0,	0,	false,	1,	5407, "overlay_switch_onetime_door_yellow.bmp", "permanent on, opens/closes type 1 (yellow) two-way doors" );
+		DEFINE_MAP_OBJECT ("GA", "MAPOBJ_GA", 		18, ObjType.SWITCH_YELLOW_OBJECT,	2,	2,	false,	1,	5407, "overlay_switch_toggle_door_yellow.bmp", "toggle on/off, opens/closes type 1 (yellow) two-way doors" );
+		DEFINE_MAP_OBJECT ("TA", "MAPOBJ_TA", 		18, ObjType.SWITCH_YELLOW_OBJECT,	4,	4,	false,	1,	5407, "overlay_switch_timed_door_yellow.bmp", "timed on, opens/closes type 1 (yellow) two-way doors" );
+		DEFINE_MAP_OBJECT ("SA", "MAPOBJ_SA", 		18, ObjType.SWITCH_YELLOW_OBJECT,	6,	6,	false,	1,	5407, "overlay_switch_presson_door_yellow.bmp", "press on, opens/closes type 1 (yellow) two-way doors" );
+		DEFINE_MAP_OBJECT ("Pa", "MAPOBJ_Pa", 		19, ObjType.SWITCH_BLUE_OBJECT,	0,	0,	false,	1,	5402, "overlay_switch_onetime_door_blue.bmp", "permanent on, opens/closes type 2 (blue) two-way doors" );
+		DEFINE_MAP_OBJECT ("Ga", "MAPOBJ_Ga", 		19, ObjType.SWITCH_BLUE_OBJECT,	2,	2,	false,	1,	5402, "overlay_switch_toggle_door_blue.bmp", "toggle on/off, opens/closes type 2 (blue) two-way doors" );
+		DEFINE_MAP_OBJECT ("Ta", "MAPOBJ_Ta", 		19, ObjType.SWITCH_BLUE_OBJECT,	4,	4,	false,	1,	5402, "overlay_switch_timed_door_blue.bmp", "timed on, opens/closes type 2 (blue) two-way doors" );
+		DEFINE_MAP_OBJECT ("Sa", "MAPOBJ_Sa", 		19, ObjType.SWITCH_BLUE_OBJECT,	6,	6,	false,	1,	5402, "overlay_switch_presson_door_blue.bmp", "press on, opens/closes type 2 (blue) two-way doors" );
+		DEFINE_MAP_OBJECT ("pA", "MAPOBJ_pA", 		20, ObjType.SWITCH_RED_OBJECT,	0,	0,	false,	1,	5406, "overlay_switch_onetime_door_red.bmp", "permanent on, opens/closes type 3 (red) two-way doors" );
+		DEFINE_MAP_OBJECT ("gA", "MAPOBJ_gA", 		20, ObjType.SWITCH_RED_OBJECT,	2,	2,	false,	1,	5406, "overlay_switch_toggle_door_red.bmp", "toggle on/off, opens/closes type 3 (red) two-way doors" );
+		DEFINE_MAP_OBJECT ("tA", "MAPOBJ_tA", 		20, ObjType.SWITCH_RED_OBJECT,	4,	4,	false,	1,	5406, "overlay_switch_timed_door_red.bmp", "timed on, opens/closes type 3 (red) two-way doors" );
+		DEFINE_MAP_OBJECT ("sA", "MAPOBJ_sA", 		20, ObjType.SWITCH_RED_OBJECT,	6,	6,	false,	1,	5406, "overlay_switch_presson_door_red.bmp", "press on, opens/closes type 3 (red) two-way doors" );
+		DEFINE_MAP_OBJECT ("pa", "MAPOBJ_pa", 		21, ObjType.SWITCH_GREEN_OBJECT,	0,	0,	false,	1,	5404, "overlay_switch_onetime_door_green.bmp", "permanent on, opens/closes type 4 (green) two-way doors" );
+		DEFINE_MAP_OBJECT ("ga", "MAPOBJ_ga", 		21, ObjType.SWITCH_GREEN_OBJECT,	2,	2,	false,	1,	5404, "overlay_switch_toggle_door_green.bmp", "toggle on/off, opens/closes type 4 (green) two-way doors" );
+		DEFINE_MAP_OBJECT ("ta", "MAPOBJ_ta", 		21, ObjType.SWITCH_GREEN_OBJECT,	4,	4,	false,	1,	5404, "overlay_switch_timed_door_green.bmp", "timed on, opens/closes type 4 (green) two-way doors" );
+		DEFINE_MAP_OBJECT ("sa", "MAPOBJ_sa", 		21, ObjType.SWITCH_GREEN_OBJECT,	6,	6,	false,	1,	5404, "overlay_switch_presson_door_green.bmp", "press on, opens/closes type 4 (green) two-way doors" );
+
+		DEFINE_MAP_OBJECT ("PI", "MAPOBJ_PI", 		18, ObjType.SWITCH_YELLOW_OBJECT,	0,	0,	false,	1,	5407, "overlay_switch_onetime_door_yellow.bmp", "permanent on, rotates type 1 (yellow) two-way doors" );
+		DEFINE_MAP_OBJECT ("GI", "MAPOBJ_GI", 		18, ObjType.SWITCH_YELLOW_OBJECT,	2,	2,	false,	1,	5407, "overlay_switch_toggle_door_yellow.bmp", "toggle on/off, rotates type 1 (yellow) two-way doors" );
+		DEFINE_MAP_OBJECT ("TI", "MAPOBJ_TI", 		18, ObjType.SWITCH_YELLOW_OBJECT,	4,	4,	false,	1,	5407, "overlay_switch_timed_door_yellow.bmp", "timed on, rotates type 1 (yellow) two-way doors" );
+		DEFINE_MAP_OBJECT ("SI", "MAPOBJ_SI", 		18, ObjType.SWITCH_YELLOW_OBJECT,	6,	6,	false,	1,	5407, "overlay_switch_presson_door_yellow.bmp", "press on, rotates type 1 (yellow) two-way doors" );
+		DEFINE_MAP_OBJECT ("Pi", "MAPOBJ_Pi", 		19, ObjType.SWITCH_BLUE_OBJECT,	0,	0,	false,	1,	5402, "overlay_switch_onetime_door_blue.bmp", "permanent on, rotates type 2 (blue) two-way doors" );
+		DEFINE_MAP_OBJECT ("Gi", "MAPOBJ_Gi", 		19, ObjType.SWITCH_BLUE_OBJECT,	2,	2,	false,	1,	5402, "overlay_switch_toggle_door_blue.bmp", "toggle on/off, rotates type 2 (blue) two-way doors" );
+		DEFINE_MAP_OBJECT ("Ti", "MAPOBJ_Ti", 		19, ObjType.SWITCH_BLUE_OBJECT,	4,	4,	false,	1,	5402, "overlay_switch_timed_door_blue.bmp", "timed on, rotates type 2 (blue) two-way doors" );
+		DEFINE_MAP_OBJECT ("Si", "MAPOBJ_Si", 		19, ObjType.SWITCH_BLUE_OBJECT,	6,	6,	false,	1,	5402, "overlay_switch_presson_door_blue.bmp", "press on, rotates type 2 (blue) two-way doors" );
+		DEFINE_MAP_OBJECT ("pI", "MAPOBJ_pI", 		20, ObjType.SWITCH_RED_OBJECT,	0,	0,	false,	1,	5406, "overlay_switch_onetime_door_red.bmp", "permanent on, rotates type 3 (red) two-way doors" );
+		DEFINE_MAP_OBJECT ("gI", "MAPOBJ_gI", 		20, ObjType.SWITCH_RED_OBJECT,	2,	2,	false,	1,	5406, "overlay_switch_toggle_door_red.bmp", "toggle on/off, rotates type 3 (red) two-way doors" );
+		DEFINE_MAP_OBJECT ("tI", "MAPOBJ_tI", 		20, ObjType.SWITCH_RED_OBJECT,	4,	4,	false,	1,	5406, "overlay_switch_timed_door_red.bmp", "timed on, rotates type 3 (red) two-way doors" );
+		DEFINE_MAP_OBJECT ("sI", "MAPOBJ_sI", 		20, ObjType.SWITCH_RED_OBJECT,	6,	6,	false,	1,	5406, "overlay_switch_presson_door_red.bmp", "press on, rotates type 3 (red) two-way doors" );
+		DEFINE_MAP_OBJECT ("pi", "MAPOBJ_pi", 		21, ObjType.SWITCH_GREEN_OBJECT,	0,	0,	false,	1,	5404, "overlay_switch_onetime_door_green.bmp", "permanent on, rotates type 4 (green) two-way doors" );
+		DEFINE_MAP_OBJECT ("gi", "MAPOBJ_gi", 		21, ObjType.SWITCH_GREEN_OBJECT,	2,	2,	false,	1,	5404, "overlay_switch_toggle_door_green.bmp", "toggle on/off, rotates type 4 (green) two-way doors" );
+		DEFINE_MAP_OBJECT ("ti", "MAPOBJ_ti", 		21, ObjType.SWITCH_GREEN_OBJECT,	4,	4,	false,	1,	5404, "overlay_switch_timed_door_green.bmp", "timed on, rotates type 4 (green) two-way doors" );
+		DEFINE_MAP_OBJECT ("si", "MAPOBJ_si", 		21, ObjType.SWITCH_GREEN_OBJECT,	6,	6,	false,	1,	5404, "overlay_switch_presson_door_green.bmp", "press on, rotates type 4 (green) two-way doors" );
+
+		DEFINE_MAP_OBJECT ("PV", "MAPOBJ_PV", 		16, ObjType.SWITCH_GRAY_OBJECT,	0,	0,	false,	1,	5403, "overlay_switch_onetime_shooter_onoff.bmp", "permanent on, turns shooters off/on" );
+		DEFINE_MAP_OBJECT ("GV", "MAPOBJ_GV", 		16, ObjType.SWITCH_GRAY_OBJECT,	2,	2,	false,	1,	5403, "overlay_switch_toggle_shooter_onoff.bmp", "toggle on/off, turns shooters off/on" );
+		DEFINE_MAP_OBJECT ("TV", "MAPOBJ_TV", 		16, ObjType.SWITCH_GRAY_OBJECT,	4,	4,	false,	1,	5403, "overlay_switch_timed_shooter_onoff.bmp", "timed on, turns shooters off/on" );
+		DEFINE_MAP_OBJECT ("SV", "MAPOBJ_SV", 		16, ObjType.SWITCH_GRAY_OBJECT,	6,	6,	false,	1,	5403, "overlay_switch_presson_shooter_onoff.bmp", "press on, turns shooters off/on" );
+		DEFINE_MAP_OBJECT ("PH", "MAPOBJ_PH", 		16, ObjType.SWITCH_GRAY_OBJECT,	0,	0,	false,	1,	5403, "overlay_switch_onetime_shooter_flip.bmp", "permanent on, flips shooters" );
+		DEFINE_MAP_OBJECT ("GH", "MAPOBJ_GH", 		16, ObjType.SWITCH_GRAY_OBJECT,	2,	2,	false,	1,	5403, "overlay_switch_toggle_shooter_flip.bmp", "toggle on/off, flips shooters" );
+		DEFINE_MAP_OBJECT ("TH", "MAPOBJ_TH", 		16, ObjType.SWITCH_GRAY_OBJECT,	4,	4,	false,	1,	5403, "overlay_switch_timed_shooter_flip.bmp", "timed on, flips shooters" );
+		DEFINE_MAP_OBJECT ("SH", "MAPOBJ_SH", 		16, ObjType.SWITCH_GRAY_OBJECT,	6,	6,	false,	1,	5403, "overlay_switch_presson_shooter_flip.bmp", "press on, flips shooters" );
+		DEFINE_MAP_OBJECT ("PM", "MAPOBJ_PM", 		16, ObjType.SWITCH_GRAY_OBJECT,	0,	0,	false,	1,	5403, "overlay_switch_onetime_object_onoff.bmp", "permanent on, stops moving objects" );
+		DEFINE_MAP_OBJECT ("GM", "MAPOBJ_GM", 		16, ObjType.SWITCH_GRAY_OBJECT,	2,	2,	false,	1,	5403, "overlay_switch_toggle_object_onoff.bmp", "toggle on/off, stops moving objects" );
+		DEFINE_MAP_OBJECT ("TM", "MAPOBJ_TM", 		16, ObjType.SWITCH_GRAY_OBJECT,	4,	4,	false,	1,	5403, "overlay_switch_timed_object_onoff.bmp", "timed on, stops moving objects" );
+		DEFINE_MAP_OBJECT ("SM", "MAPOBJ_SM", 		16, ObjType.SWITCH_GRAY_OBJECT,	6,	6,	false,	1,	5403, "overlay_switch_presson_object_onoff.bmp", "press on, stops moving objects" );
+		DEFINE_MAP_OBJECT ("PB", "MAPOBJ_PB", 		22, ObjType.SWITCH_PURPLE_OBJECT,	0,	0,	false,	1,	5405, "overlay_switch_onetime_fan_onoff.bmp", "permanent on, turns fans off/on" );
+		DEFINE_MAP_OBJECT ("GB", "MAPOBJ_GB", 		22, ObjType.SWITCH_PURPLE_OBJECT,	2,	2,	false,	1,	5405, "overlay_switch_toggle_fan_onoff.bmp", "toggle on/off, turns fans off/on" );
+		DEFINE_MAP_OBJECT ("TB", "MAPOBJ_TB", 		22, ObjType.SWITCH_PURPLE_OBJECT,	4,	4,	false,	1,	5405, "overlay_switch_timed_fan_onoff.bmp", "timed on, turns fans off/on" );
+		DEFINE_MAP_OBJECT ("SB", "MAPOBJ_SB", 		22, ObjType.SWITCH_PURPLE_OBJECT,	6,	6,	false,	1,	5405, "overlay_switch_presson_fan_onoff.bmp", "press on, turns fans off/on" );
+		DEFINE_MAP_OBJECT ("PC", "MAPOBJ_PC", 		22, ObjType.SWITCH_PURPLE_OBJECT,	0,	0,	false,	1,	5405, "overlay_switch_onetime_fan_blowsuck.bmp", "permanent on, turns fans suck/blow" );
+		DEFINE_MAP_OBJECT ("GC", "MAPOBJ_GC", 		22, ObjType.SWITCH_PURPLE_OBJECT,	2,	2,	false,	1,	5405, "overlay_switch_toggle_fan_blowsuck.bmp", "toggle on/off, turns fans suck/blow" );
+		DEFINE_MAP_OBJECT ("TC", "MAPOBJ_TC", 		22, ObjType.SWITCH_PURPLE_OBJECT,	4,	4,	false,	1,	5405, "overlay_switch_timed_fan_blowsuck.bmp", "timed on, turns fans suck/blow" );
+		DEFINE_MAP_OBJECT ("SC", "MAPOBJ_SC", 		22, ObjType.SWITCH_PURPLE_OBJECT,	6,	6,	false,	1,	5405, "overlay_switch_presson_fan_blowsuck.bmp", "press on, turns fans suck/blow" );
+		DEFINE_MAP_OBJECT ("PE", "MAPOBJ_PE", 		19, ObjType.SWITCH_BLUE_OBJECT,	0,	0,	false,	1,	5402, "overlay_switch_onetime_wedge_cw.bmp", "permanent on, rotates wedges clockwise" );
+		DEFINE_MAP_OBJECT ("GE", "MAPOBJ_GE", 		19, ObjType.SWITCH_BLUE_OBJECT,	2,	2,	false,	1,	5402, "overlay_switch_toggle_wedge_cw.bmp", "toggle on/off, rotates wedges clockwise" );
+		DEFINE_MAP_OBJECT ("TE", "MAPOBJ_TE", 		19, ObjType.SWITCH_BLUE_OBJECT,	4,	4,	false,	1,	5402, "overlay_switch_timed_wedge_cw.bmp", "timed on, rotates wedges clockwise" );
+		DEFINE_MAP_OBJECT ("SE", "MAPOBJ_SE", 		19, ObjType.SWITCH_BLUE_OBJECT,	6,	6,	false,	1,	5402, "overlay_switch_presson_wedge_cw.bmp", "press on, rotates wedges clockwise" );
+		DEFINE_MAP_OBJECT ("PF", "MAPOBJ_PF", 		19, ObjType.SWITCH_BLUE_OBJECT,	0,	0,	false,	1,	5402, "overlay_switch_onetime_wedge_ccw.bmp", "permanent on, rotates wedges counterclockwise" );
+		DEFINE_MAP_OBJECT ("GF", "MAPOBJ_GF", 		19, ObjType.SWITCH_BLUE_OBJECT,	2,	2,	false,	1,	5402, "overlay_switch_toggle_wedge_ccw.bmp", "toggle on/off, rotates wedges counterclockwise" );
+		DEFINE_MAP_OBJECT ("TF", "MAPOBJ_TF", 		19, ObjType.SWITCH_BLUE_OBJECT,	4,	4,	false,	1,	5402, "overlay_switch_timed_wedge_ccw.bmp", "timed on, rotates wedges counterclockwise" );
+		DEFINE_MAP_OBJECT ("SF", "MAPOBJ_SF", 		19, ObjType.SWITCH_BLUE_OBJECT,	6,	6,	false,	1,	5402, "overlay_switch_presson_wedge_ccw.bmp", "press on, rotates wedges counterclockwise" );
+
+		DEFINE_MAP_OBJECT ("DU", "MAPOBJ_DU", 		23, ObjType.ONE_WAY_DOOR_YELLOW_OBJECT,	0,	0,	false,	0,	3401, "", "type 1 (yellow) door points up" );
+		DEFINE_MAP_OBJECT ("DD", "MAPOBJ_DD", 		24, ObjType.ONE_WAY_DOOR_YELLOW_OBJECT,	1,	2,	false,	0,	3401, "", "type 1 (yellow) door points down" );
+		DEFINE_MAP_OBJECT ("DL", "MAPOBJ_DL", 		25, ObjType.ONE_WAY_DOOR_YELLOW_OBJECT,	2,	4,	false,	0,	3401, "", "type 1 (yellow) door points left" );
+		DEFINE_MAP_OBJECT ("DR", "MAPOBJ_DR", 		26, ObjType.ONE_WAY_DOOR_YELLOW_OBJECT,	3,	4,	true,	0,	3401, "", "type 1 (yellow) door points right" );
+		DEFINE_MAP_OBJECT ("dU", "MAPOBJ_dU", 		27, ObjType.ONE_WAY_DOOR_BLUE_OBJECT,	0,	0,	false,	0,	3402, "", "type 2 (blue) door points up" );
+		DEFINE_MAP_OBJECT ("dD", "MAPOBJ_dD", 		28, ObjType.ONE_WAY_DOOR_BLUE_OBJECT,	1,	2,	false,	0,	3402, "", "type 2 (blue) door points down" );
+		DEFINE_MAP_OBJECT ("dL", "MAPOBJ_dL", 		29, ObjType.ONE_WAY_DOOR_BLUE_OBJECT,	2,	4,	false,	0,	3402, "", "type 2 (blue) door points left" );
+		DEFINE_MAP_OBJECT ("dR", "MAPOBJ_dR", 		30, ObjType.ONE_WAY_DOOR_BLUE_OBJECT,	3,	4,	true,	0,	3402, "", "type 2 (blue) door points right" );
+		DEFINE_MAP_OBJECT ("Du", "MAPOBJ_Du", 		31, ObjType.ONE_WAY_DOOR_RED_OBJECT,	0,	0,	false,	0,	3403, "", "type 3 (red) door points up" );
+		DEFINE_MAP_OBJECT ("Dd", "MAPOBJ_Dd", 		32, ObjType.ONE_WAY_DOOR_RED_OBJECT,	1,	2,	false,	0,	3403, "", "type 3 (red) door points down" );
+		DEFINE_MAP_OBJECT ("Dl", "MAPOBJ_Dl", 		33, ObjType.ONE_WAY_DOOR_RED_OBJECT,	2,	4,	false,	0,	3403, "", "type 3 (red) door points left" );
+		DEFINE_MAP_OBJECT ("Dr", "MAPOBJ_Dr", 		34, ObjType.ONE_WAY_DOOR_RED_OBJECT,	3,	4,	true,	0,	3403, "", "type 3 (red) door points right" );
+		DEFINE_MAP_OBJECT ("du", "MAPOBJ_du", 		35, ObjType.ONE_WAY_DOOR_GREEN_OBJECT,	0,	0,	false,	0,	3404, "", "type 4 (green) door points up" );
+		DEFINE_MAP_OBJECT ("dd", "MAPOBJ_dd", 		36, ObjType.ONE_WAY_DOOR_GREEN_OBJECT,	1,	2,	false,	0,	3404, "", "type 4 (green) door points down" );
+		DEFINE_MAP_OBJECT ("dl", "MAPOBJ_dl", 		37, ObjType.ONE_WAY_DOOR_GREEN_OBJECT,	2,	4,	false,	0,	3404, "", "type 4 (green) door points left" );
+		DEFINE_MAP_OBJECT ("dr", "MAPOBJ_dr", 		38, ObjType.ONE_WAY_DOOR_GREEN_OBJECT,	3,	4,	true,	0,	3404, "", "type 4 (green) door points right" );
+
+		DEFINE_MAP_OBJECT ("DH", "MAPOBJ_DH", 		39, ObjType.TWO_WAY_DOOR_YELLOW_OBJECT,	0,	0,	false,	0,	3501, "", "type 1 (yellow) door horizontal" );
+		DEFINE_MAP_OBJECT ("DV", "MAPOBJ_DV", 		40, ObjType.TWO_WAY_DOOR_YELLOW_OBJECT,	1,	2,	false,	0,	3501, "", "type 1 (yellow) door vertical" );
+		DEFINE_MAP_OBJECT ("dH", "MAPOBJ_dH", 		41, ObjType.TWO_WAY_DOOR_BLUE_OBJECT,	0,	0,	false,	0,	3502, "", "type 2 (blue) door horizontal" );
+		DEFINE_MAP_OBJECT ("dV", "MAPOBJ_dV", 		42, ObjType.TWO_WAY_DOOR_BLUE_OBJECT,	1,	2,	false,	0,	3502, "", "type 2 (blue) door vertical" );
+		DEFINE_MAP_OBJECT ("Dh", "MAPOBJ_Dh", 		43, ObjType.TWO_WAY_DOOR_RED_OBJECT,	0,	0,	false,	0,	3503, "", "type 3 (red) door horizontal" );
+		DEFINE_MAP_OBJECT ("Dv", "MAPOBJ_Dv", 		44, ObjType.TWO_WAY_DOOR_RED_OBJECT,	1,	2,	false,	0,	3503, "", "type 3 (red) door vertical" );
+		DEFINE_MAP_OBJECT ("dh", "MAPOBJ_dh", 		45, ObjType.TWO_WAY_DOOR_GREEN_OBJECT,	0,	0,	false,	0,	3504, "", "type 4 (green) door horizontal" );
+		DEFINE_MAP_OBJECT ("dv", "MAPOBJ_dv", 		46, ObjType.TWO_WAY_DOOR_GREEN_OBJECT,	1,	2,	false,	0,	3504, "", "type 4 (green) door vertical" );
+		
+		DEFINE_MAP_OBJECT ("HL", "MAPOBJ_HL", 		47, ObjType.GATE_GRAY_OBJECT,	0,	0,	false,	0,	3201, "overlay_g_gray.bmp", "type 1 (gray) gate opens left" );
+		DEFINE_MAP_OBJECT ("HR", "MAPOBJ_HR", 		285, ObjType.GATE_GRAY_OBJECT,	1,	0,	true,	0,	3201, "overlay_g_gray.bmp", "type 1 (gray) gate opens right" );
+		DEFINE_MAP_OBJECT ("hL", "MAPOBJ_hL", 		48, ObjType.GATE_BLACK_OBJECT,	0,	0,	false,	0,	3202, "overlay_g_black.bmp", "type 2 (black) gate opens left" );
+		DEFINE_MAP_OBJECT ("hR", "MAPOBJ_hR", 		286, ObjType.GATE_BLACK_OBJECT,	1,	0,	true,	0,	3202, "overlay_g_black.bmp", "type 2 (black) gate opens right" );
+
+		DEFINE_MAP_OBJECT ("RS", "MAPOBJ_RS", 		49, ObjType.RETRACTING_SPIKES_OBJECT, 0, 0, false,	0,	33, "overlay_onoff.bmp", "retracting spikes, always on" );
+		DEFINE_MAP_OBJECT ("rS", "MAPOBJ_rS", 		49, ObjType.RETRACTING_SPIKES_OBJECT, 0, 0, false, 	0,	33, "overlay_clock_slow.bmp", "retracting spikes, no delay" );
+		DEFINE_MAP_OBJECT ("Rs", "MAPOBJ_Rs", 		49, ObjType.RETRACTING_SPIKES_OBJECT, 0, 0, false,	0,	33, "overlay_clock_med.bmp", "retracting spikes, short delay" );
+		DEFINE_MAP_OBJECT ("rs", "MAPOBJ_rs", 		49, ObjType.RETRACTING_SPIKES_OBJECT, 0, 0, false,	0,	33, "overlay_clock_fast.bmp", "retracting spikes, long delay" );
+
+		DEFINE_MAP_OBJECT ("3U", "MAPOBJ_3U", 		50, 	ObjType.ABOVE_GROUND_TUNNEL_OBJECT, 0, 0, false, 	0, 39, "overlay_0.bmp", "points up, id = 0" );
+		DEFINE_MAP_OBJECT ("3D", "MAPOBJ_3D", 		51, 	ObjType.ABOVE_GROUND_TUNNEL_OBJECT, 1, 3, false, 	0, 39, "overlay_0.bmp", "points down, id = 0" );
+		DEFINE_MAP_OBJECT ("3L", "MAPOBJ_3L", 		52, 	ObjType.ABOVE_GROUND_TUNNEL_OBJECT, 2, 4, false, 	0, 39, "overlay_0.bmp", "points left, id = 0" );
+		DEFINE_MAP_OBJECT ("3R", "MAPOBJ_3R", 		53, 	ObjType.ABOVE_GROUND_TUNNEL_OBJECT, 3, 4, true, 	0, 39, "overlay_0.bmp", "points right, id = 0" );
+		DEFINE_MAP_OBJECT ("3B", "MAPOBJ_3B", 		54, 	ObjType.BELOW_GROUND_TUNNEL_OBJECT, 0, 0, false,	0, 55, "overlay_0.bmp", "hole, id = 0" );
+		DEFINE_MAP_OBJECT ("3u", "MAPOBJ_3u", 		50, 	ObjType.ABOVE_GROUND_TUNNEL_OBJECT, 0, 0, false,	0, 39, "overlay_1.bmp", "points up, id = 1" );
+		DEFINE_MAP_OBJECT ("3d", "MAPOBJ_3d", 		51, 	ObjType.ABOVE_GROUND_TUNNEL_OBJECT, 1, 3, false,	0, 39, "overlay_1.bmp", "points down, id = 1" );
+		DEFINE_MAP_OBJECT ("3l", "MAPOBJ_3l", 		52, 	ObjType.ABOVE_GROUND_TUNNEL_OBJECT, 2, 4, false,	0, 39, "overlay_1.bmp", "points left, id = 1" );
+		DEFINE_MAP_OBJECT ("3r", "MAPOBJ_3r", 		53, 	ObjType.ABOVE_GROUND_TUNNEL_OBJECT, 3, 4, true,	 	0, 39, "overlay_1.bmp", "points right, id = 1" );
+		DEFINE_MAP_OBJECT ("3b", "MAPOBJ_3b", 		54, 	ObjType.BELOW_GROUND_TUNNEL_OBJECT, 0, 0, false,  	0, 55, "overlay_1.bmp", "hole, id = 1" );
+		DEFINE_MAP_OBJECT ("4U", "MAPOBJ_4U", 		50, 	ObjType.ABOVE_GROUND_TUNNEL_OBJECT, 0, 0, false,   	0, 39, "overlay_2.bmp", "points up, id = 2" );
+		DEFINE_MAP_OBJECT ("4D", "MAPOBJ_4D", 		51, 	ObjType.ABOVE_GROUND_TUNNEL_OBJECT, 1, 3, false,  	0, 39, "overlay_2.bmp", "points down, id = 2" );
+		DEFINE_MAP_OBJECT ("4L", "MAPOBJ_4L", 		52, 	ObjType.ABOVE_GROUND_TUNNEL_OBJECT, 2, 4, false,  	0, 39, "overlay_2.bmp", "points left, id = 2" );
+		DEFINE_MAP_OBJECT ("4R", "MAPOBJ_4R", 		53, 	ObjType.ABOVE_GROUND_TUNNEL_OBJECT, 3, 4, true,  	0, 39, "overlay_2.bmp", "points right, id = 2" );
+		DEFINE_MAP_OBJECT ("4B", "MAPOBJ_4B", 		54, 	ObjType.BELOW_GROUND_TUNNEL_OBJECT, 0, 0, false,  	0, 55, "overlay_2.bmp", "hole, id = 2" );
+		DEFINE_MAP_OBJECT ("4u", "MAPOBJ_4u", 		50, 	ObjType.ABOVE_GROUND_TUNNEL_OBJECT, 0, 0, false,   	0, 39, "overlay_3.bmp", "points up, id = 3" );
+		DEFINE_MAP_OBJECT ("4d", "MAPOBJ_4d", 		51, 	ObjType.ABOVE_GROUND_TUNNEL_OBJECT, 1, 3, false,  	0, 39, "overlay_3.bmp", "points down, id = 3" );
+		DEFINE_MAP_OBJECT ("4l", "MAPOBJ_4l", 		52, 	ObjType.ABOVE_GROUND_TUNNEL_OBJECT, 2, 4, false,  	0, 39, "overlay_3.bmp", "points left, id = 3" );
+		DEFINE_MAP_OBJECT ("4r", "MAPOBJ_4r", 		53, 	ObjType.ABOVE_GROUND_TUNNEL_OBJECT, 3, 4, true,  	0, 39, "overlay_3.bmp", "points right, id = 3" );
+		DEFINE_MAP_OBJECT ("4b", "MAPOBJ_4b", 		54, 	ObjType.BELOW_GROUND_TUNNEL_OBJECT, 0, 0, false,   	0, 55, "overlay_3.bmp", "hole, id = 3" );
+		DEFINE_MAP_OBJECT ("-U", "MAPOBJ_DASHU", 		50, 	ObjType.ABOVE_GROUND_TUNNEL_OBJECT, 0, 0, false,   	0, 39, "overlay_4.bmp", "points up, id = 4" );
+		DEFINE_MAP_OBJECT ("-D", "MAPOBJ_DASHD", 		51, 	ObjType.ABOVE_GROUND_TUNNEL_OBJECT, 1, 3, false,  	0, 39, "overlay_4.bmp", "points down, id = 4" );
+		DEFINE_MAP_OBJECT ("-L", "MAPOBJ_DASHL", 		52, 	ObjType.ABOVE_GROUND_TUNNEL_OBJECT, 2, 4, false,  	0, 39, "overlay_4.bmp", "points left, id = 4" );
+		DEFINE_MAP_OBJECT ("-R", "MAPOBJ_DASHR", 		53, 	ObjType.ABOVE_GROUND_TUNNEL_OBJECT, 3, 4, true,  	0, 39, "overlay_4.bmp", "points right, id = 4" );
+		DEFINE_MAP_OBJECT ("-B", "MAPOBJ_DASHB", 		54, 	ObjType.BELOW_GROUND_TUNNEL_OBJECT, 0, 0, false,   	0, 55, "overlay_4.bmp", "hole, id = 4" );
+		DEFINE_MAP_OBJECT ("-u", "MAPOBJ_DASHu", 		50, 	ObjType.ABOVE_GROUND_TUNNEL_OBJECT, 0, 0, false,   	0, 39, "overlay_5.bmp", "points up, id = 5" );
+		DEFINE_MAP_OBJECT ("-d", "MAPOBJ_DASHd", 		51, 	ObjType.ABOVE_GROUND_TUNNEL_OBJECT, 1, 3, false,  	0, 39, "overlay_5.bmp", "points down, id = 5" );
+		DEFINE_MAP_OBJECT ("-l", "MAPOBJ_DASHl", 		52, 	ObjType.ABOVE_GROUND_TUNNEL_OBJECT, 2, 4, false,  	0, 39, "overlay_5.bmp", "points left, id = 5" );
+		DEFINE_MAP_OBJECT ("-r", "MAPOBJ_DASHr", 		53, 	ObjType.ABOVE_GROUND_TUNNEL_OBJECT, 3, 4, true,  	0, 39, "overlay_5.bmp", "points right, id = 5" );
+		DEFINE_MAP_OBJECT ("-b", "MAPOBJ_DASHb", 		54, 	ObjType.BELOW_GROUND_TUNNEL_OBJECT, 0, 0, false,   	0, 55, "overlay_5.bmp", "hole, id = 5" );
+		DEFINE_MAP_OBJECT ("=U", "MAPOBJ_EQUALU", 		50, 	ObjType.ABOVE_GROUND_TUNNEL_OBJECT, 0, 0, false,   	0, 39, "overlay_6.bmp", "points up, id = 6" );
+		DEFINE_MAP_OBJECT ("=D", "MAPOBJ_EQUALD", 		51, 	ObjType.ABOVE_GROUND_TUNNEL_OBJECT, 1, 3, false,   	0, 39, "overlay_6.bmp", "points down, id = 6" );
+		DEFINE_MAP_OBJECT ("=L", "MAPOBJ_EQUALL", 		52, 	ObjType.ABOVE_GROUND_TUNNEL_OBJECT, 2, 4, false,   	0, 39, "overlay_6.bmp", "points left, id = 6" );
+		DEFINE_MAP_OBJECT ("=R", "MAPOBJ_EQUALR", 		53, 	ObjType.ABOVE_GROUND_TUNNEL_OBJECT, 3, 4, true,  	0, 39, "overlay_6.bmp", "points right, id = 6" );
+		DEFINE_MAP_OBJECT ("=B", "MAPOBJ_EQUALB", 		54, 	ObjType.BELOW_GROUND_TUNNEL_OBJECT, 0, 0, false,   	0, 55, "overlay_6.bmp", "hole, id = 6" );
+		DEFINE_MAP_OBJECT ("=u", "MAPOBJ_EQUALu", 		50, 	ObjType.ABOVE_GROUND_TUNNEL_OBJECT, 0, 0, false,  	0, 39, "overlay_7.bmp", "points up, id = 7" );
+		DEFINE_MAP_OBJECT ("=d", "MAPOBJ_EQUALd", 		51, 	ObjType.ABOVE_GROUND_TUNNEL_OBJECT, 1, 3, false,    0, 39, "overlay_7.bmp", "points down, id = 7" );
+		DEFINE_MAP_OBJECT ("=l", "MAPOBJ_EQUALl", 		52, 	ObjType.ABOVE_GROUND_TUNNEL_OBJECT, 2, 4, false,   	0, 39, "overlay_7.bmp", "points left, id = 7" );
+		DEFINE_MAP_OBJECT ("=r", "MAPOBJ_EQUALr", 		53, 	ObjType.ABOVE_GROUND_TUNNEL_OBJECT, 3, 4, true,    	0, 39, "overlay_7.bmp", "points right, id = 7" );
+		DEFINE_MAP_OBJECT ("=b", "MAPOBJ_EQUALb", 		54, 	ObjType.BELOW_GROUND_TUNNEL_OBJECT, 0, 0, false,   	0, 55, "overlay_7.bmp", "hole, id = 7" );
+		DEFINE_MAP_OBJECT ("(U", "MAPOBJ_OPENU", 		50, 	ObjType.ABOVE_GROUND_TUNNEL_OBJECT, 0, 0, false,    0, 39, "overlay_8.bmp", "points up, id = 8" );
+		DEFINE_MAP_OBJECT ("(D", "MAPOBJ_OPEND", 		51, 	ObjType.ABOVE_GROUND_TUNNEL_OBJECT, 1, 3, false,    0, 39, "overlay_8.bmp", "points down, id = 8" );
+		DEFINE_MAP_OBJECT ("(L", "MAPOBJ_OPENL", 		52, 	ObjType.ABOVE_GROUND_TUNNEL_OBJECT, 2, 4, false,    0, 39, "overlay_8.bmp", "points left, id = 8" );
+		DEFINE_MAP_OBJECT ("(R", "MAPOBJ_OPENR", 		53, 	ObjType.ABOVE_GROUND_TUNNEL_OBJECT, 3, 4, true,     0, 39, "overlay_8.bmp", "points right, id = 8" );
+		DEFINE_MAP_OBJECT ("(B", "MAPOBJ_OPENB", 		54, 	ObjType.BELOW_GROUND_TUNNEL_OBJECT, 0, 0, false,    0, 55, "overlay_8.bmp", "hole, id = 8" );
+		DEFINE_MAP_OBJECT ("(u", "MAPOBJ_OPENu", 		50, 	ObjType.ABOVE_GROUND_TUNNEL_OBJECT, 0, 0, false,    0, 39, "overlay_9.bmp", "points up, id = 9" );
+		DEFINE_MAP_OBJECT ("(d", "MAPOBJ_OPENd", 		51, 	ObjType.ABOVE_GROUND_TUNNEL_OBJECT, 1, 3, false,    0, 39, "overlay_9.bmp", "points down, id = 9" );
+		DEFINE_MAP_OBJECT ("(l", "MAPOBJ_OPENl", 		52, 	ObjType.ABOVE_GROUND_TUNNEL_OBJECT, 2, 4, false,    0, 39, "overlay_9.bmp", "points left, id = 9" );
+		DEFINE_MAP_OBJECT ("(r", "MAPOBJ_OPENr", 		53, 	ObjType.ABOVE_GROUND_TUNNEL_OBJECT, 3, 4, true,     0, 39, "overlay_9.bmp", "points right, id = 9" );
+		DEFINE_MAP_OBJECT ("(b", "MAPOBJ_OPENb", 		54, 	ObjType.BELOW_GROUND_TUNNEL_OBJECT, 0, 0, false,    0, 55, "overlay_9.bmp", "hole, id = 9" );
+		DEFINE_MAP_OBJECT (")U", "MAPOBJ_CLOSEU", 		50, 	ObjType.ABOVE_GROUND_TUNNEL_OBJECT, 0, 0, false,    0, 39, "overlay_A.bmp", "points up, id = 10" );
+		DEFINE_MAP_OBJECT (")D", "MAPOBJ_CLOSED", 		51, 	ObjType.ABOVE_GROUND_TUNNEL_OBJECT, 1, 3, false,    0, 39, "overlay_A.bmp", "points down, id = 10" );
+		DEFINE_MAP_OBJECT (")L", "MAPOBJ_CLOSEL", 		52, 	ObjType.ABOVE_GROUND_TUNNEL_OBJECT, 2, 4, false,    0, 39, "overlay_A.bmp", "points left, id = 10" );
+		DEFINE_MAP_OBJECT (")R", "MAPOBJ_CLOSER", 		53, 	ObjType.ABOVE_GROUND_TUNNEL_OBJECT, 3, 4, true,     0, 39, "overlay_A.bmp", "points right, id = 10" );
+		DEFINE_MAP_OBJECT (")B", "MAPOBJ_CLOSEB", 		54, 	ObjType.BELOW_GROUND_TUNNEL_OBJECT, 0, 0, false,    0, 55, "overlay_A.bmp", "hole, id = 10" );
+		DEFINE_MAP_OBJECT (")u", "MAPOBJ_CLOSEu", 		50, 	ObjType.ABOVE_GROUND_TUNNEL_OBJECT, 0, 0, false,    0, 39, "overlay_B.bmp", "points up, id = 11" );
+		DEFINE_MAP_OBJECT (")d", "MAPOBJ_CLOSEd", 		51, 	ObjType.ABOVE_GROUND_TUNNEL_OBJECT, 1, 3, false,    0, 39, "overlay_B.bmp", "points down, id = 11" );
+		DEFINE_MAP_OBJECT (")l", "MAPOBJ_CLOSEl", 		52, 	ObjType.ABOVE_GROUND_TUNNEL_OBJECT, 2, 4, false,    0, 39, "overlay_B.bmp", "points left, id = 11" );
+		DEFINE_MAP_OBJECT (")r", "MAPOBJ_CLOSEr", 		53, 	ObjType.ABOVE_GROUND_TUNNEL_OBJECT, 3, 4, true,     0, 39, "overlay_B.bmp", "points right, id = 11" );
+		DEFINE_MAP_OBJECT (")b", "MAPOBJ_CLOSEb", 		54, 	ObjType.BELOW_GROUND_TUNNEL_OBJECT, 0, 0, false,    0, 55, "overlay_B.bmp", "hole, id = 11" );
+		DEFINE_MAP_OBJECT ("+U", "MAPOBJ_PLUSU", 		50, 	ObjType.ABOVE_GROUND_TUNNEL_OBJECT, 0, 0, false,    0, 39, "overlay_C.bmp", "points up, id = 12" );
+		DEFINE_MAP_OBJECT ("+D", "MAPOBJ_PLUSD", 		51, 	ObjType.ABOVE_GROUND_TUNNEL_OBJECT, 1, 3, false,    0, 39, "overlay_C.bmp", "points down, id = 12" );
+		DEFINE_MAP_OBJECT ("+L", "MAPOBJ_PLUSL", 		52, 	ObjType.ABOVE_GROUND_TUNNEL_OBJECT, 2, 4, false,    0, 39, "overlay_C.bmp", "points left, id = 12" );
+		DEFINE_MAP_OBJECT ("+R", "MAPOBJ_PLUSR", 		53, 	ObjType.ABOVE_GROUND_TUNNEL_OBJECT, 3, 4, true,     0, 39, "overlay_C.bmp", "points right, id = 12" );
+		DEFINE_MAP_OBJECT ("+B", "MAPOBJ_PLUSB", 		54, 	ObjType.BELOW_GROUND_TUNNEL_OBJECT, 0, 0, false,    0, 55, "overlay_C.bmp", "hole, id = 12" );
+		DEFINE_MAP_OBJECT ("+u", "MAPOBJ_PLUSu", 		50, 	ObjType.ABOVE_GROUND_TUNNEL_OBJECT, 0, 0, false,    0, 39, "overlay_D.bmp", "points up, id = 13" );
+		DEFINE_MAP_OBJECT ("+d", "MAPOBJ_PLUSd", 		51, 	ObjType.ABOVE_GROUND_TUNNEL_OBJECT, 1, 3, false,    0, 39, "overlay_D.bmp", "points down, id = 13" );
+		DEFINE_MAP_OBJECT ("+l", "MAPOBJ_PLUSl", 		52, 	ObjType.ABOVE_GROUND_TUNNEL_OBJECT, 2, 4, false,    0, 39, "overlay_D.bmp", "points left, id = 13" );
+		DEFINE_MAP_OBJECT ("+r", "MAPOBJ_PLUSr", 		53, 	ObjType.ABOVE_GROUND_TUNNEL_OBJECT, 3, 4, true,     0, 39, "overlay_D.bmp", "points right, id = 13" );
+		DEFINE_MAP_OBJECT ("+b", "MAPOBJ_PLUSb", 		54, 	ObjType.BELOW_GROUND_TUNNEL_OBJECT, 0, 0, false,    0, 55, "overlay_D.bmp", "hole, id = 13" );
+		DEFINE_MAP_OBJECT ("|U", "MAPOBJ_PIPEU", 		50, 	ObjType.ABOVE_GROUND_TUNNEL_OBJECT, 0, 0, false,    0, 39, "overlay_E.bmp", "points up, id = 14" );
+		DEFINE_MAP_OBJECT ("|D", "MAPOBJ_PIPED", 		51, 	ObjType.ABOVE_GROUND_TUNNEL_OBJECT, 1, 3, false,    0, 39, "overlay_E.bmp", "points down, id = 14" );
+		DEFINE_MAP_OBJECT ("|L", "MAPOBJ_PIPEL", 		52, 	ObjType.ABOVE_GROUND_TUNNEL_OBJECT, 2, 4, false,    0, 39, "overlay_E.bmp", "points left, id = 14" );
+		DEFINE_MAP_OBJECT ("|R", "MAPOBJ_PIPER", 		53, 	ObjType.ABOVE_GROUND_TUNNEL_OBJECT, 3, 4, true,     0, 39, "overlay_E.bmp", "points right, id = 14" );
+		DEFINE_MAP_OBJECT ("|B", "MAPOBJ_PIPEB", 		54, 	ObjType.BELOW_GROUND_TUNNEL_OBJECT, 0, 0, false,    0, 55, "overlay_E.bmp", "hole, id = 14" );
+		DEFINE_MAP_OBJECT ("|u", "MAPOBJ_PIPEu", 		50, 	ObjType.ABOVE_GROUND_TUNNEL_OBJECT, 0, 0, false,    0, 39, "overlay_F.bmp", "points up, id = 15" );
+		DEFINE_MAP_OBJECT ("|d", "MAPOBJ_PIPEd", 		51, 	ObjType.ABOVE_GROUND_TUNNEL_OBJECT, 1, 3, false,    0, 39, "overlay_F.bmp", "points down, id = 15" );
+		DEFINE_MAP_OBJECT ("|l", "MAPOBJ_PIPEl", 		52, 	ObjType.ABOVE_GROUND_TUNNEL_OBJECT, 2, 4, false,    0, 39, "overlay_F.bmp", "points left, id = 15" );
+		DEFINE_MAP_OBJECT ("|r", "MAPOBJ_PIPEr", 		53, 	ObjType.ABOVE_GROUND_TUNNEL_OBJECT, 3, 4, true,     0, 39, "overlay_F.bmp", "points right, id = 15" );
+		DEFINE_MAP_OBJECT ("|b", "MAPOBJ_PIPEb", 		54, 	ObjType.BELOW_GROUND_TUNNEL_OBJECT, 0, 0, false,   	0, 55, "overlay_F.bmp", "hole, id = 15" );
+		
+		DEFINE_MAP_OBJECT ("1U", "MAPOBJ_1U", 		0, ObjType.TUNNEL_FLOOR_OBJECT, 0, 0, false, 1, 56, "", "for tunnels that point up" );
+		DEFINE_MAP_OBJECT ("1D", "MAPOBJ_1D", 		0, ObjType.TUNNEL_FLOOR_OBJECT, 1, 1, false, 1, 56, "", "for tunnels that point down" );
+		DEFINE_MAP_OBJECT ("1L", "MAPOBJ_1L", 		0, ObjType.TUNNEL_FLOOR_OBJECT, 2, 2, false, 1, 56, "", "for tunnels that point left" );
+		DEFINE_MAP_OBJECT ("1R", "MAPOBJ_1R", 		0, ObjType.TUNNEL_FLOOR_OBJECT, 3, 3, false, 1, 56, "", "for tunnels that point right" );
+
+		DEFINE_MAP_OBJECT ("6U", "MAPOBJ_6U", 		0, ObjType.SHOOTER_FLOOR_OBJECT, 0, 0, false, 1, 57, "", "for shooters that point up" );
+		DEFINE_MAP_OBJECT ("6D", "MAPOBJ_6D", 		0, ObjType.SHOOTER_FLOOR_OBJECT, 1, 1, false, 1, 57, "", "for shooters that point down" );
+		DEFINE_MAP_OBJECT ("6L", "MAPOBJ_6L", 		0, ObjType.SHOOTER_FLOOR_OBJECT, 2, 2, false, 1, 57, "", "for shooters that point left" );
+		DEFINE_MAP_OBJECT ("6R", "MAPOBJ_6R", 		0, ObjType.SHOOTER_FLOOR_OBJECT, 3, 3, false, 1, 57, "", "for shooters that point right" );
+
+		DEFINE_MAP_OBJECT ("XU", "MAPOBJ_XU", 		55, ObjType.FAN_OBJECT, 0, 0, false, 0, 38, "overlay_fan_blow.bmp", "blows, points up" );
+		DEFINE_MAP_OBJECT ("XD", "MAPOBJ_XD", 		56, ObjType.FAN_OBJECT, 1, 3, false, 0, 38, "overlay_fan_blow.bmp", "blows, points down" );
+		DEFINE_MAP_OBJECT ("XL", "MAPOBJ_XL", 		57, ObjType.FAN_OBJECT, 2, 6, false, 0, 38, "overlay_fan_blow.bmp", "blows, points left" );
+		DEFINE_MAP_OBJECT ("XR", "MAPOBJ_XR", 		58, ObjType.FAN_OBJECT, 3, 6, true, 0, 38, "overlay_fan_blow.bmp", "blows, points right" );
+		DEFINE_MAP_OBJECT ("Xu", "MAPOBJ_Xu", 		55, ObjType.FAN_OBJECT, 0, 0, false, 0, 38, "overlay_fan_suck.bmp", "sucks, points up" );
+		DEFINE_MAP_OBJECT ("Xd", "MAPOBJ_Xd", 		56, ObjType.FAN_OBJECT, 1, 3, false, 0, 38, "overlay_fan_suck.bmp", "sucks, points down" );
+		DEFINE_MAP_OBJECT ("Xl", "MAPOBJ_Xl", 		57, ObjType.FAN_OBJECT, 2, 6, false, 0, 38, "overlay_fan_suck.bmp", "sucks, points left" );
+		DEFINE_MAP_OBJECT ("Xr", "MAPOBJ_Xr", 		58, ObjType.FAN_OBJECT, 3, 6, true, 0, 38, "overlay_fan_suck.bmp", "sucks, points right" );
+		DEFINE_MAP_OBJECT ("xU", "MAPOBJ_xU", 		55, ObjType.FAN_OBJECT, 0, 0, false, 0, 38, "overlay_fan_off.bmp", "off, points up" );
+		DEFINE_MAP_OBJECT ("xD", "MAPOBJ_xD", 		56, ObjType.FAN_OBJECT, 1, 3, false, 0, 38, "overlay_fan_off.bmp", "off, points down" );
+		DEFINE_MAP_OBJECT ("xL", "MAPOBJ_xL", 		57, ObjType.FAN_OBJECT, 2, 6, false, 0, 38, "overlay_fan_off.bmp", "off, points left" );
+		DEFINE_MAP_OBJECT ("xR", "MAPOBJ_xR", 		58, ObjType.FAN_OBJECT, 3, 6, true, 0, 38, "overlay_fan_off.bmp", "off, points right" );
+
+		DEFINE_MAP_OBJECT ("2U", "MAPOBJ_2U", 		59, ObjType.ALIGNER_OBJECT, 0, 0, false, 1, 52, "", "points up" );
+		DEFINE_MAP_OBJECT ("2D", "MAPOBJ_2D", 		60, ObjType.ALIGNER_OBJECT, 1, 4, false, 1, 52, "", "points down" );
+		DEFINE_MAP_OBJECT ("2L", "MAPOBJ_2L", 		61, ObjType.ALIGNER_OBJECT, 2, 8, false, 1, 52, "", "points left" );
+		DEFINE_MAP_OBJECT ("2R", "MAPOBJ_2R", 		62, ObjType.ALIGNER_OBJECT, 3, 8, true, 1, 52, "", "points right" );
+
+		DEFINE_MAP_OBJECT ("QU", "MAPOBJ_QU", 		7,	ObjType.MOVING_STICKY_PLATFORM_OBJECT, 0, 0, false,	0, 15, "overlay_arrow_up_reverse.bmp", "initially moves up, reverses after colliding" );
+		DEFINE_MAP_OBJECT ("QD", "MAPOBJ_QD", 		7,	ObjType.MOVING_STICKY_PLATFORM_OBJECT, 0, 0, false,		0, 15, "overlay_arrow_down_reverse.bmp", "initially moves down, reverses after colliding" );
+		DEFINE_MAP_OBJECT ("QL", "MAPOBJ_QL", 		7,	ObjType.MOVING_STICKY_PLATFORM_OBJECT, 0, 0, false,	0, 15, "overlay_arrow_left_reverse.bmp", "initially moves left, reverses after colliding" );
+		DEFINE_MAP_OBJECT ("QR", "MAPOBJ_QR", 		7,	ObjType.MOVING_STICKY_PLATFORM_OBJECT, 0, 0, false,		0, 15, "overlay_arrow_right_reverse.bmp", "initially moves right, reverses after colliding" );
+		DEFINE_MAP_OBJECT ("qU", "MAPOBJ_qU", 		7,	ObjType.MOVING_STICKY_PLATFORM_OBJECT, 0, 0, false,	0, 15, "overlay_arrow_up_turnleft.bmp", "initially moves up, turns left after colliding" );
+		DEFINE_MAP_OBJECT ("qD", "MAPOBJ_qD", 		7,	ObjType.MOVING_STICKY_PLATFORM_OBJECT, 0, 0, false,		0, 15, "overlay_arrow_down_turnleft.bmp", "initially moves down, turns left after colliding" );
+		DEFINE_MAP_OBJECT ("qL", "MAPOBJ_qL", 		7,	ObjType.MOVING_STICKY_PLATFORM_OBJECT, 0, 0, false,	0, 15, "overlay_arrow_left_turnleft.bmp", "initially moves left, turns left after colliding" );
+		DEFINE_MAP_OBJECT ("qR", "MAPOBJ_qR", 		7,	ObjType.MOVING_STICKY_PLATFORM_OBJECT, 0, 0, false,		0, 15, "overlay_arrow_right_turnleft.bmp", "initially moves right, turns left after colliding" );
+		DEFINE_MAP_OBJECT ("Qu", "MAPOBJ_Qu", 		7,	ObjType.MOVING_STICKY_PLATFORM_OBJECT, 0, 0, false,	0, 15, "overlay_arrow_up_turnright.bmp", "initially moves up, turns right after colliding" );
+		DEFINE_MAP_OBJECT ("Qd", "MAPOBJ_Qd", 		7,	ObjType.MOVING_STICKY_PLATFORM_OBJECT, 0, 0, false,		0, 15, "overlay_arrow_down_turnright.bmp", "initially moves down, turns right after colliding" );
+		DEFINE_MAP_OBJECT ("Ql", "MAPOBJ_Ql", 		7,	ObjType.MOVING_STICKY_PLATFORM_OBJECT, 0, 0, false,	0, 15, "overlay_arrow_left_turnright.bmp", "initially moves left, turns right after colliding" );
+		DEFINE_MAP_OBJECT ("Qr", "MAPOBJ_Qr", 		7,	ObjType.MOVING_STICKY_PLATFORM_OBJECT, 0, 0, false,		0, 15, "overlay_arrow_right_turnright.bmp", "initially moves right, turns right after colliding" );
+
+		DEFINE_MAP_OBJECT ("FU", "MAPOBJ_FU", 		63,	ObjType.MOVING_GOAL_OBJECT, 0, 0, false,	0, 14, "overlay_arrow_up_reverse.bmp", "initially moves up, reverses after colliding" );
+		DEFINE_MAP_OBJECT ("FD", "MAPOBJ_FD", 		63,	ObjType.MOVING_GOAL_OBJECT, 0, 0, false,	0, 14, "overlay_arrow_down_reverse.bmp", "initially moves down, reverses after colliding" );
+		DEFINE_MAP_OBJECT ("FL", "MAPOBJ_FL", 		63,	ObjType.MOVING_GOAL_OBJECT, 0, 0, false,	0, 14, "overlay_arrow_left_reverse.bmp", "initially moves left, reverses after colliding" );
+		DEFINE_MAP_OBJECT ("FR", "MAPOBJ_FR", 		63,	ObjType.MOVING_GOAL_OBJECT, 0, 0, false,	0, 14, "overlay_arrow_right_reverse.bmp", "initially moves right, reverses after colliding" );
+		DEFINE_MAP_OBJECT ("fU", "MAPOBJ_fU", 		63,	ObjType.MOVING_GOAL_OBJECT, 0, 0, false,	0, 14, "overlay_arrow_up_turnleft.bmp", "initially moves up, turns left after colliding" );
+		DEFINE_MAP_OBJECT ("fD", "MAPOBJ_fD", 		63,	ObjType.MOVING_GOAL_OBJECT, 0, 0, false,	0, 14, "overlay_arrow_down_turnleft.bmp", "initially moves down, turns left after colliding" );
+		DEFINE_MAP_OBJECT ("fL", "MAPOBJ_fL", 		63,	ObjType.MOVING_GOAL_OBJECT, 0, 0, false,	0, 14, "overlay_arrow_left_turnleft.bmp", "initially moves left, turns left after colliding" );
+		DEFINE_MAP_OBJECT ("fR", "MAPOBJ_fR", 		63,	ObjType.MOVING_GOAL_OBJECT, 0, 0, false,	0, 14, "overlay_arrow_right_turnleft.bmp", "initially moves right, turns left after colliding" );
+		DEFINE_MAP_OBJECT ("Fu", "MAPOBJ_Fu", 		63,	ObjType.MOVING_GOAL_OBJECT, 0, 0, false,	0, 14, "overlay_arrow_up_turnright.bmp", "initially moves up, turns right after colliding" );
+		DEFINE_MAP_OBJECT ("Fd", "MAPOBJ_Fd", 		63,	ObjType.MOVING_GOAL_OBJECT, 0, 0, false,	0, 14, "overlay_arrow_down_turnright.bmp", "initially moves down, turns right after colliding" );
+		DEFINE_MAP_OBJECT ("Fl", "MAPOBJ_Fl", 		63,	ObjType.MOVING_GOAL_OBJECT, 0, 0, false,	0, 14, "overlay_arrow_left_turnright.bmp", "initially moves left, turns right after colliding");
+		DEFINE_MAP_OBJECT ("Fr", "MAPOBJ_Fr", 		63,	ObjType.MOVING_GOAL_OBJECT, 0, 0, false,	0, 14, "overlay_arrow_right_turnright.bmp", "initially moves right, turns right after colliding" );
+		DEFINE_MAP_OBJECT ("GO", "MAPOBJ_GO", 		63,	ObjType.STAGNANT_GOAL_OBJECT, 0, 0, false,	0, 3100, "overlay_stagnant.bmp", "" );
+
+		DEFINE_MAP_OBJECT ("R1", "MAPOBJ_R1", 		64, ObjType.ROCK_1_OBJECT, 0, 0, false,   	0, 22, "", "" );
+		DEFINE_MAP_OBJECT ("R2", "MAPOBJ_R2", 		65, ObjType.ROCK_2_OBJECT, 0, 0, false,  	0, 23, "", "" );
+		DEFINE_MAP_OBJECT ("R3", "MAPOBJ_R3", 		66, ObjType.ROCK_3_OBJECT, 0, 0, false,  	0, 24, "", "" );
+		DEFINE_MAP_OBJECT ("B1", "MAPOBJ_B1", 		67, ObjType.BUSH_1_OBJECT, 0, 0, false,   	0, 25, "", "" );
+		DEFINE_MAP_OBJECT ("B2", "MAPOBJ_B2", 		67, ObjType.BUSH_2_OBJECT, 0, 0, false,  	0, 26, "", "" );
+		DEFINE_MAP_OBJECT ("B3", "MAPOBJ_B3", 		67, ObjType.BUSH_3_OBJECT, 0, 0, false,  	0, 27, "", "" );
+		DEFINE_MAP_OBJECT ("C1", "MAPOBJ_C1", 		68, ObjType.CACTUS_1_OBJECT, 0, 0, false,   0, 28, "", "" );
+		DEFINE_MAP_OBJECT ("C2", "MAPOBJ_C2", 		68, ObjType.CACTUS_2_OBJECT, 0, 0, false,  	0, 29, "", "" );
+		DEFINE_MAP_OBJECT ("C3", "MAPOBJ_C3", 		68, ObjType.CACTUS_3_OBJECT, 0, 0, false,  	0, 30, "", "" );
+
+		DEFINE_MAP_OBJECT ("WA", "MAPOBJ_WA", 		69, ObjType.LARGE_WATER_OBJECT, 0, 0, false, 	1, 4001, "", "" );
+		DEFINE_MAP_OBJECT ("WB", "MAPOBJ_WB", 		69, ObjType.LARGE_WATER_OBJECT, 0, 0, false, 	1, 4001, "", "" );
+		DEFINE_MAP_OBJECT ("W1", "MAPOBJ_W1", 		70, ObjType.LARGE_WATER_OBJECT, 1, 3, false,   	1, 4001, "", "" );
+		DEFINE_MAP_OBJECT ("W2", "MAPOBJ_W2", 		71, ObjType.LARGE_WATER_OBJECT, 2, 6, false,  	1, 4001, "", "" );
+		DEFINE_MAP_OBJECT ("W3", "MAPOBJ_W3", 		72, ObjType.LARGE_WATER_OBJECT, 3, 9, false,   	1, 4001, "", "" );
+		DEFINE_MAP_OBJECT ("W4", "MAPOBJ_W4", 		73, ObjType.LARGE_WATER_OBJECT, 4, 12, false,   1, 4001, "", "" );
+		DEFINE_MAP_OBJECT ("W5", "MAPOBJ_W5", 		74, ObjType.LARGE_WATER_OBJECT, 5, 15, false,   1, 4001, "", "" );
+		DEFINE_MAP_OBJECT ("W6", "MAPOBJ_W6", 		75, ObjType.LARGE_WATER_OBJECT, 6, 18, false,   1, 4001, "", "" );
+		DEFINE_MAP_OBJECT ("W7", "MAPOBJ_W7", 		76, ObjType.LARGE_WATER_OBJECT, 7, 21, false,   1, 4001, "", "" );
+		DEFINE_MAP_OBJECT ("W8", "MAPOBJ_W8", 		77, ObjType.LARGE_WATER_OBJECT, 8, 24, false,   1, 4001, "", "" );
+		DEFINE_MAP_OBJECT ("WU", "MAPOBJ_WU", 		78, ObjType.LARGE_WATER_OBJECT, 9, 27, false,   1, 4001, "", "" );
+		DEFINE_MAP_OBJECT ("WD", "MAPOBJ_WD", 		79, ObjType.LARGE_WATER_OBJECT, 10, 30, false,   1, 4001, "", "" );
+		DEFINE_MAP_OBJECT ("WL", "MAPOBJ_WL", 		80, ObjType.LARGE_WATER_OBJECT, 11, 33, false,   1, 4001, "", "" );
+		DEFINE_MAP_OBJECT ("WR", "MAPOBJ_WR", 		81, ObjType.LARGE_WATER_OBJECT, 12, 36, false,   1, 4001, "", "" );
+		DEFINE_MAP_OBJECT ("Wu", "MAPOBJ_Wu", 		78, ObjType.LARGE_WATER_OBJECT, 13, 39, false,   1, 4001, "", "" );
+		DEFINE_MAP_OBJECT ("Wd", "MAPOBJ_Wd", 		79, ObjType.LARGE_WATER_OBJECT, 14, 42, false,   1, 4001, "", "" );
+		DEFINE_MAP_OBJECT ("Wl", "MAPOBJ_Wl", 		80, ObjType.LARGE_WATER_OBJECT, 15, 45, false,   1, 4001, "", "" );
+		DEFINE_MAP_OBJECT ("Wr", "MAPOBJ_Wr", 		81, ObjType.LARGE_WATER_OBJECT, 16, 48, false,   1, 4001, "", "" );
+		DEFINE_MAP_OBJECT ("W=", "MAPOBJ_WEQUAL", 	82, ObjType.LARGE_WATER_OBJECT, 17, 51, false,   1, 4001, "", "" );
+		DEFINE_MAP_OBJECT ("W|", "MAPOBJ_WPIPE", 	83, ObjType.LARGE_WATER_OBJECT, 18, 54, false,  1, 4001, "", "" );
+		DEFINE_MAP_OBJECT ("W-", "MAPOBJ_WDASH", 	82, ObjType.LARGE_WATER_OBJECT, 19, 57, false,  1, 4001, "", "" );
+		DEFINE_MAP_OBJECT ("WI", "MAPOBJ_WI", 		83, ObjType.LARGE_WATER_OBJECT, 20, 60, false,  1, 4001, "", "" );
+
+		DEFINE_MAP_OBJECT ("wA", "MAPOBJ_wA", 		211, ObjType.LARGE_LAVA_OBJECT, 0, 0, false, 	1, 4002, "", "" );
+		DEFINE_MAP_OBJECT ("wB", "MAPOBJ_wB", 		211, ObjType.LARGE_LAVA_OBJECT, 0, 0, false, 	1, 4002, "", "" );
+		DEFINE_MAP_OBJECT ("w1", "MAPOBJ_w1", 		212, ObjType.LARGE_LAVA_OBJECT, 1, 3, false,   	1, 4002, "", "" );
+		DEFINE_MAP_OBJECT ("w2", "MAPOBJ_w2", 		213, ObjType.LARGE_LAVA_OBJECT, 2, 6, false,  	1, 4002, "", "" );
+		DEFINE_MAP_OBJECT ("w3", "MAPOBJ_w3", 		214, ObjType.LARGE_LAVA_OBJECT, 3, 9, false,   	1, 4002, "", "" );
+		DEFINE_MAP_OBJECT ("w4", "MAPOBJ_w4", 		215, ObjType.LARGE_LAVA_OBJECT, 4, 12, false,   1, 4002, "", "" );
+		DEFINE_MAP_OBJECT ("w5", "MAPOBJ_w5", 		216, ObjType.LARGE_LAVA_OBJECT, 5, 15, false,   1, 4002, "", "" );
+		DEFINE_MAP_OBJECT ("w6", "MAPOBJ_w6", 		217, ObjType.LARGE_LAVA_OBJECT, 6, 18, false,   1, 4002, "", "" );
+		DEFINE_MAP_OBJECT ("w7", "MAPOBJ_w7", 		218, ObjType.LARGE_LAVA_OBJECT, 7, 21, false,   1, 4002, "", "" );
+		DEFINE_MAP_OBJECT ("w8", "MAPOBJ_w8", 		219, ObjType.LARGE_LAVA_OBJECT, 8, 24, false,   1, 4002, "", "" );
+		DEFINE_MAP_OBJECT ("wU", "MAPOBJ_wU", 		220, ObjType.LARGE_LAVA_OBJECT, 9, 27, false,   1, 4002, "", "" );
+		DEFINE_MAP_OBJECT ("wD", "MAPOBJ_wD", 		221, ObjType.LARGE_LAVA_OBJECT, 10, 30, false,   1, 4002, "", "" );
+		DEFINE_MAP_OBJECT ("wL", "MAPOBJ_wL", 		222, ObjType.LARGE_LAVA_OBJECT, 11, 33, false,   1, 4002, "", "" );
+		DEFINE_MAP_OBJECT ("wR", "MAPOBJ_wR", 		223, ObjType.LARGE_LAVA_OBJECT, 12, 36, false,   1, 4002, "", "" );
+		DEFINE_MAP_OBJECT ("wu", "MAPOBJ_wu", 		220, ObjType.LARGE_LAVA_OBJECT, 13, 39, false,   1, 4002, "", "" );
+		DEFINE_MAP_OBJECT ("wd", "MAPOBJ_wd", 		221, ObjType.LARGE_LAVA_OBJECT, 14, 42, false,   1, 4002, "", "" );
+		DEFINE_MAP_OBJECT ("wl", "MAPOBJ_wl", 		222, ObjType.LARGE_LAVA_OBJECT, 15, 45, false,   1, 4002, "", "" );
+		DEFINE_MAP_OBJECT ("wr", "MAPOBJ_wr", 		223, ObjType.LARGE_LAVA_OBJECT, 16, 48, false,   1, 4002, "", "" );
+		DEFINE_MAP_OBJECT ("w=", "MAPOBJ_wEQUAL", 	224, ObjType.LARGE_LAVA_OBJECT, 17, 51, false,   1, 4002, "", "" );
+		DEFINE_MAP_OBJECT ("w|", "MAPOBJ_wPIPE", 	225, ObjType.LARGE_LAVA_OBJECT, 18, 54, false,  1, 4002, "", "" );
+		DEFINE_MAP_OBJECT ("w-", "MAPOBJ_wDASH", 	224, ObjType.LARGE_LAVA_OBJECT, 19, 57, false,  1, 4002, "", "" );
+		DEFINE_MAP_OBJECT ("wI", "MAPOBJ_wI", 		225, ObjType.LARGE_LAVA_OBJECT, 20, 60, false,  1, 4002, "", "" );
+
+		DEFINE_MAP_OBJECT ("5A", "MAPOBJ_5A", 		84, ObjType.LARGE_HOLE_OBJECT, 0, 0, false,   	1, 41, "", "" );
+		DEFINE_MAP_OBJECT ("5B", "MAPOBJ_5B", 		84, ObjType.LARGE_HOLE_OBJECT, 1, 1, false,   	1, 41, "", "" );
+		DEFINE_MAP_OBJECT ("51", "MAPOBJ_51", 		85, ObjType.LARGE_HOLE_OBJECT, 2, 2, false,  	1, 41, "", "" );
+		DEFINE_MAP_OBJECT ("52", "MAPOBJ_52", 		86, ObjType.LARGE_HOLE_OBJECT, 3, 3, false,   	1, 41, "", "" );
+		DEFINE_MAP_OBJECT ("53", "MAPOBJ_53", 		87, ObjType.LARGE_HOLE_OBJECT, 4, 4, false,   	1, 41, "", "" );
+		DEFINE_MAP_OBJECT ("54", "MAPOBJ_54", 		88, ObjType.LARGE_HOLE_OBJECT, 5, 5, false,   	1, 41, "", "" );
+		DEFINE_MAP_OBJECT ("55", "MAPOBJ_55", 		89, ObjType.LARGE_HOLE_OBJECT, 6, 6, false,   	1, 41, "", "" );
+		DEFINE_MAP_OBJECT ("56", "MAPOBJ_56", 		90, ObjType.LARGE_HOLE_OBJECT, 7, 7, false,   	1, 41, "", "" );
+		DEFINE_MAP_OBJECT ("57", "MAPOBJ_57", 		91, ObjType.LARGE_HOLE_OBJECT, 8, 8, false,   	1, 41, "", "" );
+		DEFINE_MAP_OBJECT ("58", "MAPOBJ_58", 		92, ObjType.LARGE_HOLE_OBJECT, 9, 9, false,   	1, 41, "", "" );
+		DEFINE_MAP_OBJECT ("5U", "MAPOBJ_5U", 		93, ObjType.LARGE_HOLE_OBJECT, 10, 10, false, 	1, 41, "", "" );
+		DEFINE_MAP_OBJECT ("5D", "MAPOBJ_5D", 		94, ObjType.LARGE_HOLE_OBJECT, 11, 11, false, 	1, 41, "", "" );
+		DEFINE_MAP_OBJECT ("5L", "MAPOBJ_5L", 		95, ObjType.LARGE_HOLE_OBJECT, 12, 12, false, 	1, 41, "", "" );
+		DEFINE_MAP_OBJECT ("5R", "MAPOBJ_5R", 		96, ObjType.LARGE_HOLE_OBJECT, 13, 13, false, 	1, 41, "", "" );
+		DEFINE_MAP_OBJECT ("5u", "MAPOBJ_5u", 		93, ObjType.LARGE_HOLE_OBJECT, 14, 14, false, 	1, 41, "", "" );
+		DEFINE_MAP_OBJECT ("5d", "MAPOBJ_5d", 		94, ObjType.LARGE_HOLE_OBJECT, 15, 15, false, 	1, 41, "", "" );
+		DEFINE_MAP_OBJECT ("5l", "MAPOBJ_5l", 		95, ObjType.LARGE_HOLE_OBJECT, 16, 16, false, 	1, 41, "", "" );
+		DEFINE_MAP_OBJECT ("5r", "MAPOBJ_5r", 		96, ObjType.LARGE_HOLE_OBJECT, 17, 17, false, 	1, 41, "", "" );
+
+		DEFINE_MAP_OBJECT ("B=", "MAPOBJ_BEQUAL", 		97, ObjType.BRIDGE_OBJECT, 0, 0, false, 	0, 42, "", "horizontal bridge" );
+		DEFINE_MAP_OBJECT ("B|", "MAPOBJ_BPIPE", 		98, ObjType.BRIDGE_OBJECT, 1, 1, false, 	0, 42, "", "vertical bridge" );
+		DEFINE_MAP_OBJECT ("B(", "MAPOBJ_BOPEN", 		99, ObjType.BRIDGE_OBJECT, 2, 2, false, 	1, 42, "", "ramp horizontal left side" );
+		DEFINE_MAP_OBJECT ("B)", "MAPOBJ_BCLOSE", 		100, ObjType.BRIDGE_OBJECT, 3, 3, false, 	1, 42, "", "ramp horizontal right side" );
+		DEFINE_MAP_OBJECT ("B^", "MAPOBJ_BHAT", 		101, ObjType.BRIDGE_OBJECT, 4, 4, false, 	1, 42, "", "ramp vertical upper side" );
+		DEFINE_MAP_OBJECT ("BV", "MAPOBJ_BV", 		102, ObjType.BRIDGE_OBJECT, 5, 5, false, 	1, 42, "", "ramp vertical lower side" );
+
+		DEFINE_MAP_OBJECT ("FW", "MAPOBJ_FW", 		0, ObjType.FLOWERS_1_OBJECT, 0, 0, false, 	1, 43, "", "" );
+		DEFINE_MAP_OBJECT ("fW", "MAPOBJ_fW", 		0, ObjType.FLOWERS_2_OBJECT, 0, 0, false, 	1, 44, "", "" );
+		DEFINE_MAP_OBJECT ("Fw", "MAPOBJ_Fw", 		0, ObjType.FLOWERS_3_OBJECT, 0, 0, false, 	1, 45, "", "" );
+		DEFINE_MAP_OBJECT ("RK", "MAPOBJ_RK", 		0, ObjType.PEBBLES_1_OBJECT, 0, 0, false, 	1, 46, "", "" );
+		DEFINE_MAP_OBJECT ("rK", "MAPOBJ_rK", 		0, ObjType.PEBBLES_2_OBJECT, 0, 0, false, 	1, 47, "", "" );
+		DEFINE_MAP_OBJECT ("WE", "MAPOBJ_WE", 		0, ObjType.WEEDS_1_OBJECT, 0, 0, false, 	1, 48, "", "" );
+		DEFINE_MAP_OBJECT ("wE", "MAPOBJ_wE", 		0, ObjType.WEEDS_2_OBJECT, 0, 0, false, 	1, 49, "", "" );
+		DEFINE_MAP_OBJECT ("*U", "MAPOBJ_LESSU", 		0, ObjType.DIRT_ARROW_OBJECT, 0, 0, false, 	1, 50, "", "" );
+		DEFINE_MAP_OBJECT ("*D", "MAPOBJ_LESSD", 		0, ObjType.DIRT_ARROW_OBJECT, 1, 1, false, 	1, 50, "", "" );
+		DEFINE_MAP_OBJECT ("*L", "MAPOBJ_LESSL", 		0, ObjType.DIRT_ARROW_OBJECT, 2, 2, false, 	1, 50, "", "" );
+		DEFINE_MAP_OBJECT ("*R", "MAPOBJ_LESSR", 		0, ObjType.DIRT_ARROW_OBJECT, 3, 2, true, 	1, 50, "", "" );
+		DEFINE_MAP_OBJECT ("BS", "MAPOBJ_BS", 		0, ObjType.BULL_SKULL_OBJECT, 0, 0, false, 	1, 51, "", "" );
+
+		DEFINE_MAP_OBJECT ("H2", "MAPOBJ_H2", 		103, ObjType.HEDGE_1_OBJECT, 0, 0, false, 	0, 2102, "", "" );
+		DEFINE_MAP_OBJECT ("H5", "MAPOBJ_H5", 		104, ObjType.HEDGE_1_OBJECT, 1, 1, false, 	0, 2102, "", "" );
+		DEFINE_MAP_OBJECT ("H1", "MAPOBJ_H1", 		105, ObjType.HEDGE_1_OBJECT, 2, 2, false, 	0, 2102, "", "" );
+		DEFINE_MAP_OBJECT ("H6", "MAPOBJ_H6", 		106, ObjType.HEDGE_1_OBJECT, 3, 3, false, 	0, 2102, "", "" );
+		DEFINE_MAP_OBJECT ("H+", "MAPOBJ_HPLUS", 		107, ObjType.HEDGE_1_OBJECT, 4, 4, false, 	0, 2102, "", "" );
+		DEFINE_MAP_OBJECT ("H8", "MAPOBJ_H8", 		108, ObjType.HEDGE_1_OBJECT, 5, 5, false, 	0, 2102, "", "" );
+		DEFINE_MAP_OBJECT ("H0", "MAPOBJ_H0", 		109, ObjType.HEDGE_1_OBJECT, 6, 6, false, 	0, 2102, "", "" );
+		DEFINE_MAP_OBJECT ("H3", "MAPOBJ_H3", 		110, ObjType.HEDGE_1_OBJECT, 7, 7, false, 	0, 2102, "", "" );
+		DEFINE_MAP_OBJECT ("H7", "MAPOBJ_H7", 		111, ObjType.HEDGE_1_OBJECT, 8, 8, false, 	0, 2102, "", "" );
+		DEFINE_MAP_OBJECT ("H4", "MAPOBJ_H4", 		112, ObjType.HEDGE_1_OBJECT, 9, 9, false, 	0, 2102, "", "" );
+		DEFINE_MAP_OBJECT ("H(", "MAPOBJ_HOPEN", 		113, ObjType.HEDGE_1_OBJECT, 10, 10, false, 	0, 2102, "", "" );
+		DEFINE_MAP_OBJECT ("H=", "MAPOBJ_HEQUAL", 		114, ObjType.HEDGE_1_OBJECT, 11, 11, false, 	0, 2102, "", "" );
+		DEFINE_MAP_OBJECT ("H-", "MAPOBJ_HDASH", 		115, ObjType.HEDGE_1_OBJECT, 12, 12, false, 	0, 2102, "", "" );
+		DEFINE_MAP_OBJECT ("H)", "MAPOBJ_HCLOSE", 		116, ObjType.HEDGE_1_OBJECT, 13, 13, false, 	0, 2102, "", "" );
+		DEFINE_MAP_OBJECT ("H^", "MAPOBJ_HHAT", 		117, ObjType.HEDGE_1_OBJECT, 14, 14, false, 	0, 2102, "", "" );
+		DEFINE_MAP_OBJECT ("H|", "MAPOBJ_HPIPE", 		118, ObjType.HEDGE_1_OBJECT, 15, 15, false, 	0, 2102, "", "" );
+		DEFINE_MAP_OBJECT ("HI", "MAPOBJ_HI", 		119, ObjType.HEDGE_1_OBJECT, 16, 16, false, 	0, 2102, "", "" );
+		DEFINE_MAP_OBJECT ("HV", "MAPOBJ_HV", 		120, ObjType.HEDGE_1_OBJECT, 17, 17, false, 	0, 2102, "", "" );
+
+		DEFINE_MAP_OBJECT ("a2", "MAPOBJ_a2", 		121, ObjType.HEDGE_2_OBJECT, 0, 0, false, 	0, 2101, "", "" );
+		DEFINE_MAP_OBJECT ("a5", "MAPOBJ_a5", 		122, ObjType.HEDGE_2_OBJECT, 1, 1, false, 	0, 2101, "", "" );
+		DEFINE_MAP_OBJECT ("a1", "MAPOBJ_a1", 		123, ObjType.HEDGE_2_OBJECT, 2, 2, false, 	0, 2101, "", "" );
+		DEFINE_MAP_OBJECT ("a6", "MAPOBJ_a6", 		124, ObjType.HEDGE_2_OBJECT, 3, 3, false, 	0, 2101, "", "" );
+		DEFINE_MAP_OBJECT ("a+", "MAPOBJ_aPLUS", 		125, ObjType.HEDGE_2_OBJECT, 4, 4, false, 	0, 2101, "", "" );
+		DEFINE_MAP_OBJECT ("a8", "MAPOBJ_a8", 		126, ObjType.HEDGE_2_OBJECT, 5, 5, false, 	0, 2101, "", "" );
+		DEFINE_MAP_OBJECT ("a0", "MAPOBJ_a0", 		127, ObjType.HEDGE_2_OBJECT, 6, 6, false, 	0, 2101, "", "" );
+		DEFINE_MAP_OBJECT ("a3", "MAPOBJ_a3", 		128, ObjType.HEDGE_2_OBJECT, 7, 7, false, 	0, 2101, "", "" );
+		DEFINE_MAP_OBJECT ("a7", "MAPOBJ_a7", 		129, ObjType.HEDGE_2_OBJECT, 8, 8, false, 	0, 2101, "", "" );
+		DEFINE_MAP_OBJECT ("a4", "MAPOBJ_a4", 		130, ObjType.HEDGE_2_OBJECT, 9, 9, false, 	0, 2101, "", "" );
+		DEFINE_MAP_OBJECT ("a(", "MAPOBJ_aOPEN", 		131, ObjType.HEDGE_2_OBJECT, 10, 10, false, 	0, 2101, "", "" );
+		DEFINE_MAP_OBJECT ("a=", "MAPOBJ_aEQUAL", 		132, ObjType.HEDGE_2_OBJECT, 11, 11, false, 	0, 2101, "", "" );
+		DEFINE_MAP_OBJECT ("a-", "MAPOBJ_aDASH", 		133, ObjType.HEDGE_2_OBJECT, 12, 12, false, 	0, 2101, "", "" );
+		DEFINE_MAP_OBJECT ("a)", "MAPOBJ_aCLOSE", 		134, ObjType.HEDGE_2_OBJECT, 13, 13, false, 	0, 2101, "", "" );
+		DEFINE_MAP_OBJECT ("a^", "MAPOBJ_aHAT", 		135, ObjType.HEDGE_2_OBJECT, 14, 14, false, 	0, 2101, "", "" );
+		DEFINE_MAP_OBJECT ("a|", "MAPOBJ_aPIPE", 		136, ObjType.HEDGE_2_OBJECT, 15, 15, false, 	0, 2101, "", "" );
+		DEFINE_MAP_OBJECT ("aI", "MAPOBJ_aI", 		137, ObjType.HEDGE_2_OBJECT, 16, 16, false, 	0, 2101, "", "" );
+		DEFINE_MAP_OBJECT ("aV", "MAPOBJ_aV", 		138, ObjType.HEDGE_2_OBJECT, 17, 17, false, 	0, 2101, "", "" );
+
+		DEFINE_MAP_OBJECT ("b2", "MAPOBJ_b2", 		139, ObjType.HEDGE_3_OBJECT, 0, 0, false, 	0, 2103, "", "" );
+		DEFINE_MAP_OBJECT ("b5", "MAPOBJ_b5", 		140, ObjType.HEDGE_3_OBJECT, 1, 1, false, 	0, 2103, "", "" );
+		DEFINE_MAP_OBJECT ("b1", "MAPOBJ_b1", 		141, ObjType.HEDGE_3_OBJECT, 2, 2, false, 	0, 2103, "", "" );
+		DEFINE_MAP_OBJECT ("b6", "MAPOBJ_b6", 		142, ObjType.HEDGE_3_OBJECT, 3, 3, false, 	0, 2103, "", "" );
+		DEFINE_MAP_OBJECT ("b+", "MAPOBJ_bPLUS", 		143, ObjType.HEDGE_3_OBJECT, 4, 4, false, 	0, 2103, "", "" );
+		DEFINE_MAP_OBJECT ("b8", "MAPOBJ_b8", 		144, ObjType.HEDGE_3_OBJECT, 5, 5, false, 	0, 2103, "", "" );
+		DEFINE_MAP_OBJECT ("b0", "MAPOBJ_b0", 		145, ObjType.HEDGE_3_OBJECT, 6, 6, false, 	0, 2103, "", "" );
+		DEFINE_MAP_OBJECT ("b3", "MAPOBJ_b3", 		146, ObjType.HEDGE_3_OBJECT, 7, 7, false, 	0, 2103, "", "" );
+		DEFINE_MAP_OBJECT ("b7", "MAPOBJ_b7", 		147, ObjType.HEDGE_3_OBJECT, 8, 8, false, 	0, 2103, "", "" );
+		DEFINE_MAP_OBJECT ("b4", "MAPOBJ_b4", 		148, ObjType.HEDGE_3_OBJECT, 9, 9, false, 	0, 2103, "", "" );
+		DEFINE_MAP_OBJECT ("b(", "MAPOBJ_bOPEN", 		149, ObjType.HEDGE_3_OBJECT, 10, 10, false, 	0, 2103, "", "" );
+		DEFINE_MAP_OBJECT ("b=", "MAPOBJ_bEQUAL", 		150, ObjType.HEDGE_3_OBJECT, 11, 11, false, 	0, 2103, "", "" );
+		DEFINE_MAP_OBJECT ("b-", "MAPOBJ_bDASH", 		151, ObjType.HEDGE_3_OBJECT, 12, 12, false, 	0, 2103, "", "" );
+		DEFINE_MAP_OBJECT ("b)", "MAPOBJ_bCLOSE", 		152, ObjType.HEDGE_3_OBJECT, 13, 13, false, 	0, 2103, "", "" );
+		DEFINE_MAP_OBJECT ("b^", "MAPOBJ_bHAT", 		153, ObjType.HEDGE_3_OBJECT, 14, 14, false, 	0, 2103, "", "" );
+		DEFINE_MAP_OBJECT ("b|", "MAPOBJ_bPIPE", 		154, ObjType.HEDGE_3_OBJECT, 15, 15, false, 	0, 2103, "", "" );
+		DEFINE_MAP_OBJECT ("bI", "MAPOBJ_bI", 		155, ObjType.HEDGE_3_OBJECT, 16, 16, false, 	0, 2103, "", "" );
+		DEFINE_MAP_OBJECT ("bV", "MAPOBJ_bV", 		156, ObjType.HEDGE_3_OBJECT, 17, 17, false, 	0, 2103, "", "" );
+
+		DEFINE_MAP_OBJECT ("A2", "MAPOBJ_A2", 		157, ObjType.WALL_1_OBJECT, 0, 0, false, 	0, 2002, "", "" );
+		DEFINE_MAP_OBJECT ("A5", "MAPOBJ_A5", 		158, ObjType.WALL_1_OBJECT, 1, 1, false, 	0, 2002, "", "" );
+		DEFINE_MAP_OBJECT ("A1", "MAPOBJ_A1", 		159, ObjType.WALL_1_OBJECT, 2, 2, false, 	0, 2002, "", "" );
+		DEFINE_MAP_OBJECT ("A6", "MAPOBJ_A6", 		160, ObjType.WALL_1_OBJECT, 3, 3, false, 	0, 2002, "", "" );
+		DEFINE_MAP_OBJECT ("A+", "MAPOBJ_APLUS", 		161, ObjType.WALL_1_OBJECT, 4, 4, false, 	0, 2002, "", "" );
+		DEFINE_MAP_OBJECT ("A8", "MAPOBJ_A8", 		162, ObjType.WALL_1_OBJECT, 5, 5, false, 	0, 2002, "", "" );
+		DEFINE_MAP_OBJECT ("A0", "MAPOBJ_A0", 		163, ObjType.WALL_1_OBJECT, 6, 6, false, 	0, 2002, "", "" );
+		DEFINE_MAP_OBJECT ("A3", "MAPOBJ_A3", 		164, ObjType.WALL_1_OBJECT, 7, 7, false, 	0, 2002, "", "" );
+		DEFINE_MAP_OBJECT ("A7", "MAPOBJ_A7", 		165, ObjType.WALL_1_OBJECT, 8, 8, false, 	0, 2002, "", "" );
+		DEFINE_MAP_OBJECT ("A4", "MAPOBJ_A4", 		166, ObjType.WALL_1_OBJECT, 9, 9, false, 	0, 2002, "", "" );
+		DEFINE_MAP_OBJECT ("A(", "MAPOBJ_AOPEN", 		167, ObjType.WALL_1_OBJECT, 10, 10, false, 	0, 2002, "", "" );
+		DEFINE_MAP_OBJECT ("A=", "MAPOBJ_AEQUAL", 		168, ObjType.WALL_1_OBJECT, 11, 11, false, 	0, 2002, "", "" );
+		DEFINE_MAP_OBJECT ("A-", "MAPOBJ_ADASH", 		169, ObjType.WALL_1_OBJECT, 12, 12, false, 	0, 2002, "", "" );
+		DEFINE_MAP_OBJECT ("A)", "MAPOBJ_ACLOSE", 		170, ObjType.WALL_1_OBJECT, 13, 13, false, 	0, 2002, "", "" );
+		DEFINE_MAP_OBJECT ("A^", "MAPOBJ_AHAT", 		171, ObjType.WALL_1_OBJECT, 14, 14, false, 	0, 2002, "", "" );
+		DEFINE_MAP_OBJECT ("A|", "MAPOBJ_APIPE", 		172, ObjType.WALL_1_OBJECT, 15, 15, false, 	0, 2002, "", "" );
+		DEFINE_MAP_OBJECT ("AI", "MAPOBJ_AI", 		173, ObjType.WALL_1_OBJECT, 16, 16, false, 	0, 2002, "", "" );
+		DEFINE_MAP_OBJECT ("AV", "MAPOBJ_AV", 		174, ObjType.WALL_1_OBJECT, 17, 17, false, 	0, 2002, "", "" );
+
+		DEFINE_MAP_OBJECT ("c2", "MAPOBJ_c2", 		175, ObjType.WALL_2_OBJECT, 0, 0, false, 	0, 2001, "", "" );
+		DEFINE_MAP_OBJECT ("c5", "MAPOBJ_c5", 		176, ObjType.WALL_2_OBJECT, 1, 1, false, 	0, 2001, "", "" );
+		DEFINE_MAP_OBJECT ("c1", "MAPOBJ_c1", 		177, ObjType.WALL_2_OBJECT, 2, 2, false, 	0, 2001, "", "" );
+		DEFINE_MAP_OBJECT ("c6", "MAPOBJ_c6", 		178, ObjType.WALL_2_OBJECT, 3, 3, false, 	0, 2001, "", "" );
+		DEFINE_MAP_OBJECT ("c+", "MAPOBJ_cPLUS", 		179, ObjType.WALL_2_OBJECT, 4, 4, false, 	0, 2001, "", "" );
+		DEFINE_MAP_OBJECT ("c8", "MAPOBJ_c8", 		180, ObjType.WALL_2_OBJECT, 5, 5, false, 	0, 2001, "", "" );
+		DEFINE_MAP_OBJECT ("c0", "MAPOBJ_c0", 		181, ObjType.WALL_2_OBJECT, 6, 6, false, 	0, 2001, "", "" );
+		DEFINE_MAP_OBJECT ("c3", "MAPOBJ_c3", 		182, ObjType.WALL_2_OBJECT, 7, 7, false, 	0, 2001, "", "" );
+		DEFINE_MAP_OBJECT ("c7", "MAPOBJ_c7", 		183, ObjType.WALL_2_OBJECT, 8, 8, false, 	0, 2001, "", "" );
+		DEFINE_MAP_OBJECT ("c4", "MAPOBJ_c4", 		184, ObjType.WALL_2_OBJECT, 9, 9, false, 	0, 2001, "", "" );
+		DEFINE_MAP_OBJECT ("c(", "MAPOBJ_cOPEN", 		185, ObjType.WALL_2_OBJECT, 10, 10, false, 	0, 2001, "", "" );
+		DEFINE_MAP_OBJECT ("c=", "MAPOBJ_cEQUAL", 		186, ObjType.WALL_2_OBJECT, 11, 11, false, 	0, 2001, "", "" );
+		DEFINE_MAP_OBJECT ("c-", "MAPOBJ_cDASH", 		187, ObjType.WALL_2_OBJECT, 12, 12, false, 	0, 2001, "", "" );
+		DEFINE_MAP_OBJECT ("c)", "MAPOBJ_cCLOSE", 		188, ObjType.WALL_2_OBJECT, 13, 13, false, 	0, 2001, "", "" );
+		DEFINE_MAP_OBJECT ("c^", "MAPOBJ_cHAT", 		189, ObjType.WALL_2_OBJECT, 14, 14, false, 	0, 2001, "", "" );
+		DEFINE_MAP_OBJECT ("c|", "MAPOBJ_cPIPE", 		190, ObjType.WALL_2_OBJECT, 15, 15, false, 	0, 2001, "", "" );
+		DEFINE_MAP_OBJECT ("cI", "MAPOBJ_cI", 		191, ObjType.WALL_2_OBJECT, 16, 16, false, 	0, 2001, "", "" );
+		DEFINE_MAP_OBJECT ("cV", "MAPOBJ_cV", 		192, ObjType.WALL_2_OBJECT, 17, 17, false, 	0, 2001, "", "" );
+
+		DEFINE_MAP_OBJECT ("e2", "MAPOBJ_e2", 		193, ObjType.WALL_3_OBJECT, 0, 0, false, 	0, 2000, "", "" );
+		DEFINE_MAP_OBJECT ("e5", "MAPOBJ_e5", 		194, ObjType.WALL_3_OBJECT, 1, 1, false, 	0, 2000, "", "" );
+		DEFINE_MAP_OBJECT ("e1", "MAPOBJ_e1", 		195, ObjType.WALL_3_OBJECT, 2, 2, false, 	0, 2000, "", "" );
+		DEFINE_MAP_OBJECT ("e6", "MAPOBJ_e6", 		196, ObjType.WALL_3_OBJECT, 3, 3, false, 	0, 2000, "", "" );
+		DEFINE_MAP_OBJECT ("e+", "MAPOBJ_ePLUS", 		197, ObjType.WALL_3_OBJECT, 4, 4, false, 	0, 2000, "", "" );
+		DEFINE_MAP_OBJECT ("e8", "MAPOBJ_e8", 		198, ObjType.WALL_3_OBJECT, 5, 5, false, 	0, 2000, "", "" );
+		DEFINE_MAP_OBJECT ("e0", "MAPOBJ_e0", 		199, ObjType.WALL_3_OBJECT, 6, 6, false, 	0, 2000, "", "" );
+		DEFINE_MAP_OBJECT ("e3", "MAPOBJ_e3", 		200, ObjType.WALL_3_OBJECT, 7, 7, false, 	0, 2000, "", "" );
+		DEFINE_MAP_OBJECT ("e7", "MAPOBJ_e7", 		201, ObjType.WALL_3_OBJECT, 8, 8, false, 	0, 2000, "", "" );
+		DEFINE_MAP_OBJECT ("e4", "MAPOBJ_e4", 		202, ObjType.WALL_3_OBJECT, 9, 9, false, 	0, 2000, "", "" );
+		DEFINE_MAP_OBJECT ("e(", "MAPOBJ_eOPEN", 		203, ObjType.WALL_3_OBJECT, 10, 10, false, 	0, 2000, "", "" );
+		DEFINE_MAP_OBJECT ("e=", "MAPOBJ_eEQUAL", 		204, ObjType.WALL_3_OBJECT, 11, 11, false, 	0, 2000, "", "" );
+		DEFINE_MAP_OBJECT ("e-", "MAPOBJ_eDASH", 		205, ObjType.WALL_3_OBJECT, 12, 12, false, 	0, 2000, "", "" );
+		DEFINE_MAP_OBJECT ("e)", "MAPOBJ_eCLOSE", 		206, ObjType.WALL_3_OBJECT, 13, 13, false, 	0, 2000, "", "" );
+		DEFINE_MAP_OBJECT ("e^", "MAPOBJ_eHAT", 		207, ObjType.WALL_3_OBJECT, 14, 14, false, 	0, 2000, "", "" );
+		DEFINE_MAP_OBJECT ("e|", "MAPOBJ_ePIPE", 		208, ObjType.WALL_3_OBJECT, 15, 15, false, 	0, 2000, "", "" );
+		DEFINE_MAP_OBJECT ("eI", "MAPOBJ_eI", 		209, ObjType.WALL_3_OBJECT, 16, 16, false, 	0, 2000, "", "" );
+		DEFINE_MAP_OBJECT ("eV", "MAPOBJ_eV", 		210, ObjType.WALL_3_OBJECT, 17, 17, false, 	0, 2000, "", "" );
+
+		DEFINE_MAP_OBJECT ("IP", "MAPOBJ_IP", 		0, ObjType.INVISIBLE_PU_OBSTACLE_OBJECT, 0, 0, false, 	0, 413, "overlay_no_powerups.bmp", "no powerups" );
+		DEFINE_MAP_OBJECT ("Ip", "MAPOBJ_Ip", 		0, ObjType.INVISIBLE_PU_OBSTACLE_OBJECT, 0, 0, false, 	1, 413, "overlay_no_powerups.bmp", "no powerups" );
+		DEFINE_MAP_OBJECT ("IC", "MAPOBJ_IC", 		0, ObjType.INVISIBLE_MONSTER_OBSTACLE_OBJECT, 0, 0, false, 	0, 413, "overlay_no_monsters.bmp", "no monsters" );
+
+		DEFINE_MAP_OBJECT ("IH", "MAPOBJ_IH", 		0, ObjType.INVISIBLE_MOVING_OBJECT_OBSTACLE_OBJECT, 0, 0, false, 	0, 413, "overlay_no_vertical.bmp", "allow horz motion, stop vert motion" );
+		DEFINE_MAP_OBJECT ("IV", "MAPOBJ_IV", 		0, ObjType.INVISIBLE_MOVING_OBJECT_OBSTACLE_OBJECT, 0, 0, false, 	0, 413, "overlay_no_horizontal.bmp", "allow vert motion, stop horz motion" );
+		DEFINE_MAP_OBJECT ("IX", "MAPOBJ_IX", 		0, ObjType.INVISIBLE_MOVING_OBJECT_OBSTACLE_OBJECT, 0, 0, false, 	0, 413, "overlay_no_motion.bmp", "allow no motion" );
+
+		DEFINE_MAP_OBJECT ("7U", "MAPOBJ_7U", 		0, ObjType.INVISIBLE_SYNC_TILE_OBJECT, 0, 0, false, 	0, 413, "overlay_0_up.bmp", "up motion sync tile, id = 0" );
+		DEFINE_MAP_OBJECT ("7D", "MAPOBJ_7D", 		0, ObjType.INVISIBLE_SYNC_TILE_OBJECT, 0, 0, false, 	0, 413, "overlay_0_down.bmp", "down motion sync tile, id = 0" );
+		DEFINE_MAP_OBJECT ("7L", "MAPOBJ_7L", 		0, ObjType.INVISIBLE_SYNC_TILE_OBJECT, 0, 0, false, 	0, 413, "overlay_0_left.bmp", "left motion sync tile, id = 0" );
+		DEFINE_MAP_OBJECT ("7R", "MAPOBJ_7R", 		0, ObjType.INVISIBLE_SYNC_TILE_OBJECT, 0, 0, false, 	0, 413, "overlay_0_right.bmp", "right motion sync tile, id = 0" );
+		DEFINE_MAP_OBJECT ("7X", "MAPOBJ_7X", 		0, ObjType.INVISIBLE_SYNC_TILE_OBJECT, 0, 0, false, 	0, 413, "overlay_0.bmp", "all motion sync tile, id = 0" );
+		DEFINE_MAP_OBJECT ("8U", "MAPOBJ_8U", 		0, ObjType.INVISIBLE_SYNC_TILE_OBJECT, 0, 0, false, 	0, 413, "overlay_1_up.bmp", "up motion sync tile, id = 1" );
+		DEFINE_MAP_OBJECT ("8D", "MAPOBJ_8D", 		0, ObjType.INVISIBLE_SYNC_TILE_OBJECT, 0, 0, false, 	0, 413, "overlay_1_down.bmp", "down motion sync tile, id = 1" );
+		DEFINE_MAP_OBJECT ("8L", "MAPOBJ_8L", 		0, ObjType.INVISIBLE_SYNC_TILE_OBJECT, 0, 0, false, 	0, 413, "overlay_1_left.bmp", "left motion sync tile, id = 1" );
+		DEFINE_MAP_OBJECT ("8R", "MAPOBJ_8R", 		0, ObjType.INVISIBLE_SYNC_TILE_OBJECT, 0, 0, false, 	0, 413, "overlay_1_right.bmp", "right motion sync tile, id = 1" );
+		DEFINE_MAP_OBJECT ("8X", "MAPOBJ_8X", 		0, ObjType.INVISIBLE_SYNC_TILE_OBJECT, 0, 0, false, 	0, 413, "overlay_1.bmp", "all motion sync tile, id = 1" );
+		DEFINE_MAP_OBJECT ("9U", "MAPOBJ_9U", 		0, ObjType.INVISIBLE_SYNC_TILE_OBJECT, 0, 0, false, 	0, 413, "overlay_2_up.bmp", "up motion sync tile, id = 2" );
+		DEFINE_MAP_OBJECT ("9D", "MAPOBJ_9D", 		0, ObjType.INVISIBLE_SYNC_TILE_OBJECT, 0, 0, false, 	0, 413, "overlay_2_down.bmp", "down motion sync tile, id = 2" );
+		DEFINE_MAP_OBJECT ("9L", "MAPOBJ_9L", 		0, ObjType.INVISIBLE_SYNC_TILE_OBJECT, 0, 0, false, 	0, 413, "overlay_2_left.bmp", "left motion sync tile, id = 2" );
+		DEFINE_MAP_OBJECT ("9R", "MAPOBJ_9R", 		0, ObjType.INVISIBLE_SYNC_TILE_OBJECT, 0, 0, false, 	0, 413, "overlay_2_right.bmp", "right motion sync tile, id = 2" );
+		DEFINE_MAP_OBJECT ("9X", "MAPOBJ_9X", 		0, ObjType.INVISIBLE_SYNC_TILE_OBJECT, 0, 0, false, 	0, 413, "overlay_2.bmp", "all motion sync tile, id = 2" );
+		DEFINE_MAP_OBJECT ("0U", "MAPOBJ_0U", 		0, ObjType.INVISIBLE_SYNC_TILE_OBJECT, 0, 0, false, 	0, 413, "overlay_3_up.bmp", "up motion sync tile, id = 3" );
+		DEFINE_MAP_OBJECT ("0D", "MAPOBJ_0D", 		0, ObjType.INVISIBLE_SYNC_TILE_OBJECT, 0, 0, false, 	0, 413, "overlay_3_down.bmp", "down motion sync tile, id = 3" );
+		DEFINE_MAP_OBJECT ("0L", "MAPOBJ_0L", 		0, ObjType.INVISIBLE_SYNC_TILE_OBJECT, 0, 0, false, 	0, 413, "overlay_3_left.bmp", "left motion sync tile, id = 3" );
+		DEFINE_MAP_OBJECT ("0R", "MAPOBJ_0R", 		0, ObjType.INVISIBLE_SYNC_TILE_OBJECT, 0, 0, false, 	0, 413, "overlay_3_right.bmp", "right motion sync tile, id = 3" );
+		DEFINE_MAP_OBJECT ("0X", "MAPOBJ_0X", 		0, ObjType.INVISIBLE_SYNC_TILE_OBJECT, 0, 0, false, 	0, 413, "overlay_3.bmp", "all motion sync tile, id = 3" );
+
+		DEFINE_MAP_OBJECT ("P1", "MAPOBJ_P1", 		0, ObjType.S_POINTS_POWER_UP_OBJECT, 0, 0, false, 	0, 58, "", "" );
+		DEFINE_MAP_OBJECT ("P2", "MAPOBJ_P2", 		0, ObjType.M_POINTS_POWER_UP_OBJECT, 0, 0, false, 	0, 59, "", "" );
+		DEFINE_MAP_OBJECT ("P3", "MAPOBJ_P3", 		0, ObjType.L_POINTS_POWER_UP_OBJECT, 0, 0, false, 	0, 60, "", "" );
+
+		DEFINE_MAP_OBJECT ("T1", "MAPOBJ_T1", 		227, ObjType.LARGE_WATER_OBJECT, 21, 63, false, 	1, 4001, "", "" );
+		DEFINE_MAP_OBJECT ("T2", "MAPOBJ_T2", 		228, ObjType.LARGE_WATER_OBJECT, 22, 66, false, 	1, 4001, "", "" );
+		DEFINE_MAP_OBJECT ("T3", "MAPOBJ_T3", 		229, ObjType.LARGE_WATER_OBJECT, 23, 69, false, 	1, 4001, "", "" );
+		DEFINE_MAP_OBJECT ("T4", "MAPOBJ_T4", 		230, ObjType.LARGE_WATER_OBJECT, 24, 72, false, 	1, 4001, "", "" );
+		DEFINE_MAP_OBJECT ("AU", "MAPOBJ_AU", 		231, ObjType.LARGE_WATER_OBJECT, 25, 75, false, 	1, 4001, "", "" );
+		DEFINE_MAP_OBJECT ("AD", "MAPOBJ_AD", 		232, ObjType.LARGE_WATER_OBJECT, 26, 78, false, 	1, 4001, "", "" );
+		DEFINE_MAP_OBJECT ("AL", "MAPOBJ_AL", 		233, ObjType.LARGE_WATER_OBJECT, 27, 81, false, 	1, 4001, "", "" );
+		DEFINE_MAP_OBJECT ("AR", "MAPOBJ_AR", 		234, ObjType.LARGE_WATER_OBJECT, 28, 84, false, 	1, 4001, "", "" );
+		DEFINE_MAP_OBJECT ("BU", "MAPOBJ_BU", 		235, ObjType.LARGE_WATER_OBJECT, 29, 87, false, 	1, 4001, "", "" );
+		DEFINE_MAP_OBJECT ("BD", "MAPOBJ_BD", 		236, ObjType.LARGE_WATER_OBJECT, 30, 90, false, 	1, 4001, "", "" );
+		DEFINE_MAP_OBJECT ("BL", "MAPOBJ_BL", 		237, ObjType.LARGE_WATER_OBJECT, 31, 93, false, 	1, 4001, "", "" );
+		DEFINE_MAP_OBJECT ("BR", "MAPOBJ_BR", 		238, ObjType.LARGE_WATER_OBJECT, 32, 96, false, 	1, 4001, "", "" );
+		DEFINE_MAP_OBJECT ("CU", "MAPOBJ_CU", 		239, ObjType.LARGE_WATER_OBJECT, 33, 99, false, 	1, 4001, "", "" );
+		DEFINE_MAP_OBJECT ("CD", "MAPOBJ_CD", 		240, ObjType.LARGE_WATER_OBJECT, 34, 102, false, 	1, 4001, "", "" );
+		DEFINE_MAP_OBJECT ("CL", "MAPOBJ_CL", 		241, ObjType.LARGE_WATER_OBJECT, 35, 105, false, 	1, 4001, "", "" );
+		DEFINE_MAP_OBJECT ("CR", "MAPOBJ_CR", 		242, ObjType.LARGE_WATER_OBJECT, 36, 108, false, 	1, 4001, "", "" );
+		DEFINE_MAP_OBJECT ("AW", "MAPOBJ_AW", 		243, ObjType.LARGE_WATER_OBJECT, 37, 111, false, 	1, 4001, "", "" );
+		DEFINE_MAP_OBJECT ("BW", "MAPOBJ_BW", 		244, ObjType.LARGE_WATER_OBJECT, 38, 114, false, 	1, 4001, "", "" );
+		DEFINE_MAP_OBJECT ("CW", "MAPOBJ_CW", 		245, ObjType.LARGE_WATER_OBJECT, 39, 117, false, 	1, 4001, "", "" );
+		DEFINE_MAP_OBJECT ("DW", "MAPOBJ_DW", 		246, ObjType.LARGE_WATER_OBJECT, 40, 120, false, 	1, 4001, "", "" );
+		DEFINE_MAP_OBJECT ("EW", "MAPOBJ_EW", 		247, ObjType.LARGE_WATER_OBJECT, 41, 123, false, 	1, 4001, "", "" );
+		DEFINE_MAP_OBJECT ("LW", "MAPOBJ_LW", 		248, ObjType.LARGE_WATER_OBJECT, 42, 126, false, 	1, 4001, "", "" );
+		DEFINE_MAP_OBJECT ("MW", "MAPOBJ_MW", 		249, ObjType.LARGE_WATER_OBJECT, 43, 129, false, 	1, 4001, "", "" );
+		DEFINE_MAP_OBJECT ("HW", "MAPOBJ_HW", 		250, ObjType.LARGE_WATER_OBJECT, 44, 132, false, 	1, 4001, "", "" );
+		DEFINE_MAP_OBJECT ("IW", "MAPOBJ_IW", 		251, ObjType.LARGE_WATER_OBJECT, 45, 135, false, 	1, 4001, "", "" );
+		DEFINE_MAP_OBJECT ("JW", "MAPOBJ_JW", 		252, ObjType.LARGE_WATER_OBJECT, 46, 138, false, 	1, 4001, "", "" );
+		DEFINE_MAP_OBJECT ("KW", "MAPOBJ_KW", 		253, ObjType.LARGE_WATER_OBJECT, 47, 141, false, 	1, 4001, "", "" );
+
+		DEFINE_MAP_OBJECT ("L1", "MAPOBJ_L1", 		254, ObjType.LARGE_LAVA_OBJECT, 21, 63, false,   	1, 4002, "", "" );
+		DEFINE_MAP_OBJECT ("L2", "MAPOBJ_L2", 		255, ObjType.LARGE_LAVA_OBJECT, 22, 66, false,  	1, 4002, "", "" );
+		DEFINE_MAP_OBJECT ("L3", "MAPOBJ_L3", 		256, ObjType.LARGE_LAVA_OBJECT, 23, 69, false,   	1, 4002, "", "" );
+		DEFINE_MAP_OBJECT ("L4", "MAPOBJ_L4", 		257, ObjType.LARGE_LAVA_OBJECT, 24, 72, false,   	1, 4002, "", "" );
+		DEFINE_MAP_OBJECT ("GU", "MAPOBJ_GU", 		258, ObjType.LARGE_LAVA_OBJECT, 25, 75, false,   	1, 4002, "", "" );
+		DEFINE_MAP_OBJECT ("GD", "MAPOBJ_GD", 		259, ObjType.LARGE_LAVA_OBJECT, 26, 78, false,   	1, 4002, "", "" );
+		DEFINE_MAP_OBJECT ("GL", "MAPOBJ_GL", 		260, ObjType.LARGE_LAVA_OBJECT, 27, 81, false,   	1, 4002, "", "" );
+		DEFINE_MAP_OBJECT ("GR", "MAPOBJ_GR", 		261, ObjType.LARGE_LAVA_OBJECT, 28, 84, false,   	1, 4002, "", "" );
+		DEFINE_MAP_OBJECT ("EU", "MAPOBJ_EU", 		262, ObjType.LARGE_LAVA_OBJECT, 29, 87, false,   	1, 4002, "", "" );
+		DEFINE_MAP_OBJECT ("ED", "MAPOBJ_ED", 		263, ObjType.LARGE_LAVA_OBJECT, 30, 90, false,   	1, 4002, "", "" );
+		DEFINE_MAP_OBJECT ("EL", "MAPOBJ_EL", 		264, ObjType.LARGE_LAVA_OBJECT, 31, 93, false,   	1, 4002, "", "" );
+		DEFINE_MAP_OBJECT ("ER", "MAPOBJ_ER", 		265, ObjType.LARGE_LAVA_OBJECT, 32, 96, false,   	1, 4002, "", "" );
+		DEFINE_MAP_OBJECT ("IU", "MAPOBJ_IU", 		266, ObjType.LARGE_LAVA_OBJECT, 33, 99, false,   	1, 4002, "", "" );
+		DEFINE_MAP_OBJECT ("ID", "MAPOBJ_ID", 		267, ObjType.LARGE_LAVA_OBJECT, 34, 102, false,   	1, 4002, "", "" );
+		DEFINE_MAP_OBJECT ("IL", "MAPOBJ_IL", 		268, ObjType.LARGE_LAVA_OBJECT, 35, 105, false,   	1, 4002, "", "" );
+		DEFINE_MAP_OBJECT ("IR", "MAPOBJ_IR", 		269, ObjType.LARGE_LAVA_OBJECT, 36, 108, false,   	1, 4002, "", "" );
+		DEFINE_MAP_OBJECT ("AA", "MAPOBJ_AA", 		270, ObjType.LARGE_LAVA_OBJECT, 37, 111, false,   	1, 4002, "", "" );
+		DEFINE_MAP_OBJECT ("MA", "MAPOBJ_MA", 		271, ObjType.LARGE_LAVA_OBJECT, 38, 114, false,   	1, 4002, "", "" );
+		DEFINE_MAP_OBJECT ("CA", "MAPOBJ_CA", 		272, ObjType.LARGE_LAVA_OBJECT, 39, 117, false,   	1, 4002, "", "" );
+		DEFINE_MAP_OBJECT ("DA", "MAPOBJ_DA", 		273, ObjType.LARGE_LAVA_OBJECT, 40, 120, false,   	1, 4002, "", "" );
+		DEFINE_MAP_OBJECT ("EA", "MAPOBJ_EA", 		274, ObjType.LARGE_LAVA_OBJECT, 41, 123, false,   	1, 4002, "", "" );
+		DEFINE_MAP_OBJECT ("LA", "MAPOBJ_LA", 		275, ObjType.LARGE_LAVA_OBJECT, 42, 126, false,   	1, 4002, "", "" );
+		DEFINE_MAP_OBJECT ("NA", "MAPOBJ_NA", 		276, ObjType.LARGE_LAVA_OBJECT, 43, 129, false,   	1, 4002, "", "" );
+		DEFINE_MAP_OBJECT ("HA", "MAPOBJ_HA", 		277, ObjType.LARGE_LAVA_OBJECT, 44, 132, false,   	1, 4002, "", "" );
+		DEFINE_MAP_OBJECT ("IA", "MAPOBJ_IA", 		278, ObjType.LARGE_LAVA_OBJECT, 45, 135, false,   	1, 4002, "", "" );
+		DEFINE_MAP_OBJECT ("JA", "MAPOBJ_JA", 		279, ObjType.LARGE_LAVA_OBJECT, 46, 138, false,   	1, 4002, "", "" );
+		DEFINE_MAP_OBJECT ("KA", "MAPOBJ_KA", 		280, ObjType.LARGE_LAVA_OBJECT, 47, 141, false,   	1, 4002, "", "" );
+
+		DEFINE_MAP_OBJECT ("m1", "MAPOBJ_m1", 		97,	ObjType.MONSTER_1_OBJECT, 0, 7, false,   	0, 6, "", "scorpion on horizontal bridge" );
+		DEFINE_MAP_OBJECT ("1m", "MAPOBJ_1m", 		98,	ObjType.MONSTER_1_OBJECT, 0, 7, false,   	0, 6, "", "scorpion on vertical bridge" );
+		DEFINE_MAP_OBJECT ("m2", "MAPOBJ_m2", 		97,	ObjType.MONSTER_2_OBJECT, 0, 7, false,   	0, 7, "", "snake on horizontal bridge" );
+		DEFINE_MAP_OBJECT ("2m", "MAPOBJ_2m", 		98,	ObjType.MONSTER_2_OBJECT, 0, 7, false,   	0, 7, "", "snake on vertical bridge" );
+		DEFINE_MAP_OBJECT ("Ba", "MAPOBJ_Ba", 		5,	ObjType.BALL_OBJECT, 0, 0, false,   	0, 12, "", "ball on horizontal bridge" );
+		DEFINE_MAP_OBJECT ("ba", "MAPOBJ_ba", 		5,	ObjType.BALL_OBJECT, 0, 0, false,   	0, 12, "", "ball on vertical bridge" );
+		DEFINE_MAP_OBJECT ("Go", "MAPOBJ_Go", 		63,	ObjType.STAGNANT_GOAL_OBJECT, 0, 0, false,   	0, 3100, "overlay_stagnant.bmp", "coin on horizontal bridge" );
+		DEFINE_MAP_OBJECT ("go", "MAPOBJ_go", 		63,	ObjType.STAGNANT_GOAL_OBJECT, 0, 0, false,   	0, 3100, "overlay_stagnant.bmp", "coin on vertical bridge" );
+		DEFINE_MAP_OBJECT ("Ic", "MAPOBJ_Ic", 		97,	ObjType.INVISIBLE_MONSTER_OBSTACLE_OBJECT, 0, 0, false,   	0, 413, "overlay_no_monsters.bmp", "no monsters on horizontal bridge" );
+		DEFINE_MAP_OBJECT ("ic", "MAPOBJ_ic", 		98,	ObjType.INVISIBLE_MONSTER_OBSTACLE_OBJECT, 0, 0, false,   	0, 413, "overlay_no_monsters.bmp", "no monsters on vertical bridge" );
+	}
+
+	public static int GetHelpFrame (int mapid) {
+		int helpframenum;
+		int nbaseframe = MAPOBJID_TO_FRAMENUM [mapid];
+		switch (MAPOBJID_TO_OBJTYPE [mapid])
+		{
+		case ObjType.PLAYER_OBJECT: 					helpframenum = 29;  break;
+		case ObjType.MONSTER_1_OBJECT:
+		case ObjType.MONSTER_2_OBJECT:					helpframenum = 7;   break;
+		case ObjType.ONE_WAY_DOOR_YELLOW_OBJECT:
+		case ObjType.ONE_WAY_DOOR_BLUE_OBJECT: 
+		case ObjType.ONE_WAY_DOOR_RED_OBJECT:
+		case ObjType.ONE_WAY_DOOR_GREEN_OBJECT:	
+		case ObjType.TWO_WAY_DOOR_YELLOW_OBJECT:
+		case ObjType.TWO_WAY_DOOR_BLUE_OBJECT: 
+		case ObjType.TWO_WAY_DOOR_RED_OBJECT:
+		case ObjType.TWO_WAY_DOOR_GREEN_OBJECT: 		helpframenum = nbaseframe * 2;		break;
+		case ObjType.SINGLE_SPRING_OBJECT:				helpframenum = nbaseframe * 5;		break;
+		case ObjType.FAN_OBJECT:						helpframenum = nbaseframe * 3;		break;
+		case ObjType.LARGE_WATER_OBJECT:
+		case ObjType.LARGE_LAVA_OBJECT:					helpframenum = nbaseframe * 3;		break;
+		case ObjType.GATE_GRAY_OBJECT:
+		case ObjType.GATE_BLACK_OBJECT:					helpframenum = nbaseframe * 4;		break;
+		case ObjType.ALIGNER_OBJECT:					helpframenum = nbaseframe * 4;		break;
+		default: helpframenum = nbaseframe; break;
+		}
+		return helpframenum;
+	}
+}
