@@ -1,0 +1,10 @@
+using Xunit;
+
+public class SmokeTests
+{
+    [Fact]
+    public void BuildLoads()
+    {
+        Assert.NotNull(typeof(Dfn).Assembly);
+    }
+}
