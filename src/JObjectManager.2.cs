@@ -220,7 +220,7 @@ public partial class JObjectManager
                 
                 if ( !pObject.IsM2FlagSet( 8 ) && TimeToSyncObjectWithMSP( pObject, pMSP ) )
                 {
-                    SyncObjectWithMSP( pObject, pMSP ) ;
+                    SyncObjectWithMSP( pObject, pMSP, true ) ;
                 }
                 else if ( !pObject.m_sBRect.RectIntersect( pMSP.m_sBRect )  )
                 {
@@ -249,7 +249,7 @@ public partial class JObjectManager
                     {
                         if ( pObject2.IsM2FlagSet( 8 ) || ( pObject2.m_pM2I.m_nSpeedFactor == 0 && pObject.m_pM2I.m_nSpeedFactor == 0 ) )
                         {
-                            SyncObjectWithMSP( pObject2, pObject ) ;
+                            SyncObjectWithMSP( pObject2, pObject, true ) ;
                         }
                     }
                     pObject.ClearM2Flag( BELOW_GROUND_TUNNEL_OBJECT_CM ) ;
@@ -309,7 +309,7 @@ public partial class JObjectManager
                                 bool   bSoundAssociatedWithImpactFX = true ;
                                 if ( IsMonsterObject( ppCol[j].m_eObjectType ) )
                                 {
-                                    Replace ( m_pMonsterObjectList, ppCol[j] ) ;
+                                    Replace ( m_pMonsterObjectList, ppCol[j], -1 ) ;
                                 }
                                 else if ( ppCol[j].m_eObjectType == ObjType.PLAYER_OBJECT )
                                 {
@@ -394,7 +394,7 @@ public partial class JObjectManager
                     }
                     else
                     {
-                        Replace ( m_pMonsterObjectList, pObject ) ;
+                        Replace ( m_pMonsterObjectList, pObject, -1 ) ;
                     }
                 }
                 CheckForNoBackupCollisions ( pObject ) ;
@@ -530,7 +530,7 @@ public partial class JObjectManager
         if ( m_pPlayerObject.IsM2FlagSet ( 4 )
           && stop && !isFatal )
         {
-            SetStopMotionFlag ( m_pPlayerObject ) ;
+            SetStopMotionFlag ( m_pPlayerObject, null ) ;
         }
         else if ( stop )
         {

@@ -164,7 +164,7 @@ public class JBgManager: IDrawable
     {
         LayerInfo layerInfo = new LayerInfo(null, false, false, hAlign, vAlign, hMargin, vMargin, true);
         layerInfo.m_pObject = new JGraphicalObject();
-        layerInfo.m_pObject.SetTextData(text, textOffset, textLength, drawText, colors, properties, m_sortingLayerName);
+        layerInfo.m_pObject.SetTextData(text, textOffset, textLength, drawText, colors, properties, m_sortingLayerName, 0);
         layerInfo.m_pObject.SetBRectLocation(m_sBRect, layerInfo.hAlign, layerInfo.vAlign, layerInfo.hMargin, layerInfo.vMargin);
         InsertLayerInfo(layerInfo, zPlane);
     }
@@ -211,7 +211,7 @@ public class JBgManager: IDrawable
         if(copyObject)
         {
             layerInfo.m_pObject = new JGraphicalObject();
-            layerInfo.m_pObject.SetObjectData(obj, m_sortingLayerName);
+            layerInfo.m_pObject.SetObjectData(obj, m_sortingLayerName, 0);
         }
         else
             layerInfo.m_pObject = obj;

@@ -103,7 +103,7 @@ public partial class JObjectManager
 
                 ObjType projectileObjectType;
 
-                bool shootingLaser = (pCI.m_eProjectileType == ProjectileType.LASER_PROJECTILE);
+                bool shootingLaser = (pCI.m_eProjectileType == JObject.BULLET_PT);
 
                 pCI.m_nLastShotTime = m_pTimer.Time();
 

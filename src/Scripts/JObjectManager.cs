@@ -16,9 +16,9 @@ public partial class JObjectManager
 
 	{
 
-		obj.ClearM2Flag( 0x00000008, false  );
+		obj.ClearM2Flag( 0x00000008 );
 
-		obj.SetFrameSetAuto(0L);
+		obj.SetFrameSetAuto(false);
 
 	}
 
@@ -32,11 +32,11 @@ public partial class JObjectManager
 
 		{
 
-			if (!obj.IsM2FlagSet( 0x00000008, false  ))
+			if (!obj.IsM2FlagSet( 0x00000008 ))
 
 			{
 
-				if (msp.IsM2FlagSet( 0x00000040, false  ))
+				if (msp.IsM2FlagSet( 0x00000040 ))
 
 				{
 
@@ -44,7 +44,7 @@ public partial class JObjectManager
 
 				}
 
-				obj.SetM2Flag( 0x00000008, false  );
+				obj.SetM2Flag( 0x00000008 );
 
 				if (obj.m_pM2I.m_nSpeedFactor > 0)
 
@@ -104,7 +104,7 @@ public partial class JObjectManager
 
 	{
 
-		if (collideObject.m_pM2I.m_nOnPlatformId != mspObject.Id( false  ) && !collideObject.m_pM1I.m_sOldBRect.RectIntersect(mspObject.m_pM1I.m_sOldBRect, 0, 0))
+		if (collideObject.m_pM2I.m_nOnPlatformId != mspObject.Id() && !collideObject.m_pM1I.m_sOldBRect.RectIntersect(mspObject.m_pM1I.m_sOldBRect, 0, 0))
 
 		{
 
@@ -120,9 +120,9 @@ public partial class JObjectManager
 
 				bool doBackup = mspObject.m_pM2I.m_nSpeedFactor == 0 || collideObject.m_pM2I.m_nSpeedFactor == 0 || (collideObject.m_pM1I.m_nXSpeed != mspObject.m_pM1I.m_nXSpeed && collideObject.m_pM1I.m_nYSpeed != mspObject.m_pM1I.m_nYSpeed);
 
-				this.HandleObjectEnteredMSP(collideObject, mspObject, flag3, doBackup, false  );
+				this.HandleObjectEnteredMSP(collideObject, mspObject, flag3, doBackup);
 
-				if (mspObject.m_sBRect.x == collideObject.m_sBRect.x && mspObject.m_sBRect.y == collideObject.m_sBRect.y && !this.ObjectIsCollapsedPlayer(collideObject, false  ))
+				if (mspObject.m_sBRect.x == collideObject.m_sBRect.x && mspObject.m_sBRect.y == collideObject.m_sBRect.y && !this.ObjectIsCollapsedPlayer(collideObject))
 
 				{
 
@@ -170,7 +170,7 @@ public partial class JObjectManager
 
 			int num2 = iteration;
 
-			if (iteration == 1 && collideObjects[i] != null && collideObjects[i].IsM2FlagSet( 0x00000004, false  ))
+			if (iteration == 1 && collideObjects[i] != null && collideObjects[i].IsM2FlagSet( 0x00000004 ))
 
 			{
 
@@ -184,7 +184,7 @@ public partial class JObjectManager
 
 				this.CheckClearStopMotionFlag(movingObject);
 
-				movingObject.ClearM2Flag( 0x0000000080, false  );
+				movingObject.ClearM2Flag( 0x0000000080 );
 
 				if (collideObjects[i] != null && array3[0] == 1)
 
@@ -192,11 +192,11 @@ public partial class JObjectManager
 
 					this.CheckClearStopMotionFlag(collideObjects[i]);
 
-					if (collideObjects[i].IsM2FlagSet( 0x0000000080, false  ) && collideObjects[i].Moved(false  ))
+					if (collideObjects[i].IsM2FlagSet( 0x0000000080 ) && collideObjects[i].Moved())
 
 					{
 
-						collideObjects[i].ClearM2Flag( 0x0000000080, false  );
+						collideObjects[i].ClearM2Flag( 0x0000000080 );
 
 					}
 
@@ -214,7 +214,7 @@ public partial class JObjectManager
 
 				{
 
-					num = this.Collide(movingObject, array, array2, 10, movingObject.m_pM2I.m_nBackupCM & 0x0003400000, false  );
+					num = this.Collide(movingObject, array, array2, 10, movingObject.m_pM2I.m_nBackupCM & 0x0003400000);
 
 					if (num > 0)
 
@@ -240,7 +240,7 @@ public partial class JObjectManager
 
 				{
 
-					movingObject.SetM2Flag( 0x00000004, false  );
+					movingObject.SetM2Flag( 0x00000004 );
 
 				}
 
@@ -250,7 +250,7 @@ public partial class JObjectManager
 
 			{
 
-				num = this.Collide(collideObjects[i], array, array2, 10, collideObjects[i].m_pM2I.m_nBackupCM & 0x0003400000, false  );
+				num = this.Collide(collideObjects[i], array, array2, 10, collideObjects[i].m_pM2I.m_nBackupCM & 0x0003400000);
 
 				if (num > 0)
 
@@ -318,7 +318,7 @@ public partial class JObjectManager
 
 							}
 
-							this.CancelObjectTurns(movingObject, false  );
+							this.CancelObjectTurns(movingObject);
 
 						}
 
@@ -388,7 +388,7 @@ public partial class JObjectManager
 
 			case ObjType.WEDGE_OBJECT:
 
-				if (!movingObject.IsM2FlagSet( 0x00000008, false  ) || Util.GetMagnitudeSum(movingObject.m_pM1I.m_nXSpeed, movingObject.m_pM1I.m_nYSpeed) == 300)
+				if (!movingObject.IsM2FlagSet( 0x00000008 ) || Util.GetMagnitudeSum(movingObject.m_pM1I.m_nXSpeed, movingObject.m_pM1I.m_nYSpeed) == 300)
 
 				{
 
@@ -404,7 +404,7 @@ public partial class JObjectManager
 
 						{
 
-							this.ActivateTip(Tip.Wedge);
+							this.ActivateTip(JTipManager.WEDGE_TIP);
 
 						}
 
@@ -430,7 +430,7 @@ public partial class JObjectManager
 
 					{
 
-						this.ActivateTip(Tip.Tunnel);
+						this.ActivateTip(JTipManager.TUNNEL_TIP);
 
 					}
 
@@ -474,7 +474,7 @@ public partial class JObjectManager
 
 					{
 
-						this.ActivateTip(Tip.Deflector);
+						this.ActivateTip(JTipManager.ALIGNER_TIP);
 
 					}
 
@@ -504,7 +504,7 @@ public partial class JObjectManager
 
 			case ObjType.FAN_OBJECT:
 
-				if (!this.m_bGotLastCoin && !jObject.IsFlagSet( 0x0000000040, false  ))
+				if (!this.m_bGotLastCoin && !jObject.IsFlagSet( 0x0000000040 ))
 
 				{
 
@@ -518,7 +518,7 @@ public partial class JObjectManager
 
 						{
 
-							this.ActivateTip(Tip.Fan);
+							this.ActivateTip(JTipManager.FAN_TIP);
 
 						}
 
@@ -562,7 +562,7 @@ public partial class JObjectManager
 
 							this.StopAllMovingObjects();
 
-							this.CancelObjectTurns(movingObject, false  );
+							this.CancelObjectTurns(movingObject);
 
 							movingObject.SetSpeedDir(0, 1);
 
@@ -570,9 +570,9 @@ public partial class JObjectManager
 
 							this.m_pScoreMgr.SetUpdateTime(false);
 
-							this.m_cGreatJobGObject.ResetMotion(this.m_pTimer.Time(), -1L, -1L, -1L);
+							this.m_cGreatJobGObject.ResetMotion(this.m_pTimer.Time());
 
-							this.m_cGreatJobBgGObject.ResetMotion(this.m_pTimer.Time(), -1L, -1L, -1L);
+							this.m_cGreatJobBgGObject.ResetMotion(this.m_pTimer.Time());
 
 							this.m_nGreatJobGObjectMotionStartTime = this.m_pTimer.Time();
 
@@ -580,7 +580,7 @@ public partial class JObjectManager
 
 						this.Replace((jObject.m_eObjectType == ObjType.STAGNANT_GOAL_OBJECT) ? this.m_pAboveGroundStagnantObjectList : this.m_pMovingGoalObjectList, jObject, -1);
 
-						this.ActivateTip(Tip.Shard);
+						this.ActivateTip(JTipManager.GET_OTHERS_TIP);
 
 					}
 
@@ -666,7 +666,7 @@ public partial class JObjectManager
 
 			int nNoBackupCM = movingObject.m_pM2I.m_nNoBackupCM;
 
-			if (movingObject.IsM2FlagSet( 0x00000008, false  ))
+			if (movingObject.IsM2FlagSet( 0x00000008 ))
 
 			{
 
@@ -678,13 +678,13 @@ public partial class JObjectManager
 
 			{
 
-				movingObject.SetM2Flag( 0x0000000010, false  );
+				movingObject.SetM2Flag( 0x0000000010 );
 
 			}
 
 			JObject[] array = new JObject[10];
 
-			int num = this.Collide(movingObject, array, null, 10, nNoBackupCM, false  );
+			int num = this.Collide(movingObject, array, null, 10, nNoBackupCM);
 
 			this.HandleNoBackupCollision(movingObject, movingObjectIndex, array, num);
 
@@ -694,7 +694,7 @@ public partial class JObjectManager
 
 		{
 
-			movingObject.ClearM2Flag( 0x0000000010, false  );
+			movingObject.ClearM2Flag( 0x0000000010 );
 
 		}
 
@@ -782,17 +782,17 @@ public partial class JObjectManager
 
 	{
 
-		if (!door.IsFlagSet( 0x0000000080, false  ) && door.m_rotateDuration == 0)
+		if (!door.IsFlagSet( 0x0000000080 ) && door.m_rotateDuration == 0)
 
 		{
 
 			JObject[] array = new JObject[10];
 
-			bool flag = door.IsAFlagSet( 0x00000002, false  );
+			bool flag = door.IsAFlagSet( 0x00000002 );
 
 			bool flag2 = false;
 
-			int num = this.Collide(door, array, null, 2, 190840832, false  );
+			int num = this.Collide(door, array, null, 2, 190840832);
 
 			if (num > 0)
 
@@ -862,7 +862,7 @@ public partial class JObjectManager
 
 		}
 
-		if (this.m_pPlayerObject.m_pM2I.m_nSpeedFactor > 0 && !this.m_pPlayerObject.IsM2FlagSet( 0x00000008, false  ))
+		if (this.m_pPlayerObject.m_pM2I.m_nSpeedFactor > 0 && !this.m_pPlayerObject.IsM2FlagSet( 0x00000008 ))
 
 		{
 
@@ -884,7 +884,7 @@ public partial class JObjectManager
 
 			JObject jObject = this.m_pAboveGroundMovingObjectList[i];
 
-			if (jObject.m_pM3I == null && jObject.m_pM2I.m_nSpeedFactor > 0 && !jObject.IsM2FlagSet( 0x00000008, false  ))
+			if (jObject.m_pM3I == null && jObject.m_pM2I.m_nSpeedFactor > 0 && !jObject.IsM2FlagSet( 0x00000008 ))
 
 			{
 
@@ -900,7 +900,7 @@ public partial class JObjectManager
 
 			JObject jObject2 = this.m_pBelowGroundSpecialObjectList[j];
 
-			if (jObject2.IsM2FlagSet( 0x00000001, false  ))
+			if (jObject2.IsM2FlagSet( 0x00000001 ))
 
 			{
 

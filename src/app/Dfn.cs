@@ -1086,6 +1086,71 @@ public class Dfn {
 	// Popup dialog constants.
 	public const int POPUP_DIALOG_ITEM_SEPARATION = 6 * 4;
 	public const int MAX_POPUP_DIALOG_TEXT_WIDTH = 600;
+
+	// Level splash list margins (body left, right, top, bottom, title left, right, top), as the level success list's.
+	public const int DEF_LIST_MARGIN_LEFT_SPLASH = 32;
+	public const int DEF_LIST_MARGIN_RIGHT_SPLASH = 32;
+	public const int LIST_SEPARATOR_WIDTH = 16;
+	public const int DEF_LIST_MARGIN_TOP = 0;
+	public const int DEF_LIST_MARGIN_BOTTOM = 32;
+	public const int PULSE_EXTRA_WIDTH = 32;
+	public const int PULSE_EXTRA_HEIGHT = 0;
+
+	///////////////////////////////////////////////////////////////////////////////
+	// LIST FIELD CONSTANTS
+	///////////////////////////////////////////////////////////////////////////////
+
+	// Field property bits: alignment codes (see AARect.RectAlignRect1InRect2) and choice field kinds.
+	public const int FIELD_HORIZONTAL_ALIGN_MASK = 0x300;
+	public const int FIELD_HORIZONTAL_ALIGN_SHIFT = 8;
+	public const int FIELD_VERTICAL_ALIGN_MASK = 0xC00;
+	public const int FIELD_VERTICAL_ALIGN_SHIFT = 10;
+	public const int FIELD_TIME_CHOICE_BIT = 0x4000;
+	public const int FIELD_MOVES_CHOICE_BIT = 0x40000;
+	public const int FIELD_SHOW_BEST_SCORE_STARS = 0x2000000;
+
+	// Property bits of a field's choice objects; AGR marks an unavailable choice with 1.
+	public const int FIELD_CHOICE_OBJECT_BIT = 0x8000000;
+	public const int FIELD_UNAVAILABLE_BIT = 0x1;
+
+	// Item property bits: the callers append inactive items with 1 and message rows with 0x8001.
+	public const int ITEM_UNSELECTABLE_BIT = 0x8000;
+	public const int ITEM_SELECTED_BIT = 0x10000;
+	public const int ITEM_DISABLED_BIT = 0x1;
+
+	// Graphical object flag bits (beside the JGraphicalObject *_GOF flags), and the properties of a list's
+	// foreground text object.
+	public const int GROBJ_ANIMATING_BIT = 0x400;
+	public const int GROBJ_HIDDEN_UNTIL_BACKGROUND_FINISHED = 0x800;
+	public const int GROBJ_IS_FG_OBJECT_BIT = 0x00800000;		// the text object property
+
+	// Animation info flag: the one-shot background animation holds its last frame.
+	public const int THGTREL_HOLD_FRAME_AT_THE_END = 4;
+
+	// List options.
+	public const int PLAYERSELECT = JListLayout.DONT_SCALE_SELECTED_ITEM_OPTION;
+	public const int REVEAL_OPTIONS_ONLY_WHEN_BACKGROUND_FINISHED = JListLayout.MAKE_ITEMS_INVISIBLE_DURING_BG_ONE_SHOT_ANIM_OPTION;
+
+	// Field processing functions: the JListLayout *_POF codes, and codes that the layout leaves alone.
+	public const int PROCESS_DIRTYRECT_CHECK = 4;
+	public const int PROCESS_DRAW_STATE = JListLayout.CHECK_DRAW_POF;
+	public const int PROCESS_SELECT = 6;
+	public const int PROCESS_FIELD_CHOICE_ARROW_SELECT = 7;
+	public const int PROCESS_START_TRANSITION = JListLayout.SET_MOTION_POF;
+	public const int FIELD_CHOICE_ARROW_SELECT_SCROLL = 1;
+	public const int SELECTED_CHOICE_SCROLLED = 1;
+
+	// The stars object stands just right of its number (align code 4).
+	public const int SET_BR_ANCHOR_RIGHT = 4;
+
+	// Util.AppendStarsToString padding modes (star counts are 0 to 3).
+	public const int LEADING_AND_TRAILING_SPACE_AND_PADDING = 4;
+	public const int ONLY_SPACE_PADDING = 5;
+	public const int LEADING_AND_TRAILING_SPACE_BUT_NO_PADDING = 6;
+
+	// Times are in tenths of a second: FormatTimeString and GetMinutes take one fraction digit.
+	public const int FORMAT_TIME_STRING_TENTHS = 1;
+	public const int MINUTES_AROUND = 1;
 	
 	///////////////////////////////////////////////////////////////////////////////
 	// PROGRESS BAR CONSTANTS
@@ -1108,6 +1173,7 @@ public class Dfn {
 	public const int DEFAULT_PROGRESS_BAR_NUM_SEGMENT_DATA_POINTS = 0;
 	public const int DEFAULT_PROGRESS_BAR_SEGMENT_COLOR_1_LOC = 0;
 	public const int DEFAULT_PROGRESS_BAR_SEGMENT_COLOR_2_LOC = 34;
+	public const int PROGRESS_BAR_FOREGROUND_WIDTH = DEFAULT_PROGRESS_BAR_SEGMENT_HEIGHT;
 
 	///////////////////////////////////////////////////////////////////////////////
 	// TIP CONSTANTS
@@ -1324,6 +1390,16 @@ public class Dfn {
 	// This should always be located at the end of the file.
 	public const int SAVED_OBJECTS_FILE_OFFSET =
 		SAVED_TIP_STATE_FILE_OFFSET + SAVED_TIP_STATE_FILE_SIZE;
+
+	// Level stats: no best time, minimum moves or high score yet (a time is in tenths of a second, 35999 the
+	// most shown), and which of two values is kept when merging stats.
+	public const int LEVELS_MAX_TIME = 36000;
+	public const int LEVELS_MAX_MOVES = 1000;
+	public const int LEVELS_MIN_POINTS = 0;
+	public const bool HIGHER_IS_BETTER = true;
+	public const bool LOWER_IS_BETTER = false;
+	public const bool RIIB_HIGHER_IS_BETTER = true;
+	public const bool RIIB_LOWER_IS_BETTER = false;
 
 	///////////////////////////////////////////////////////////////////////////////
 	// LAYER AND ORDER CONSTANTS

@@ -39,7 +39,7 @@ class AAModeLevelSplash : AAMode
     //========================================================
 
     public AAModeLevelSplash()
-        : base(AAM.MODE_LEVEL_SPLASH, AGR.get().m_modeMgr)
+        : base(MODE_ID_LEVEL_SPLASH, AGR.get().m_modeMgr)
     {
         m_pList = null;
         m_pInstructionsString = null;
@@ -53,8 +53,8 @@ class AAModeLevelSplash : AAMode
     {
         m_pInstructionsString = AGR.get().m_pLevelsFileReader.GetInstructions(AGR.get().m_pScoreManager.Group(), AGR.get().m_pScoreManager.Level());
         AGR.get().m_pGameImageManager.LoadObjectImages(null);
-        AGR.get().LoadGameSplashBackground(BG.GAME_SPLASH, false, true);
-        m_pTitleString = AGR.get().m_pTxtMgr.Txt(Txt.SCORES_LEVEL) + " " + (AGR.get().m_pLevelsFileReader.GetGroupLevelNumberString(AGR.get().m_pScoreManager.Group(), AGR.get().m_pScoreManager.Level()));
+        AGR.get().LoadGameSplashBackground(404, false, true);
+        m_pTitleString = AGR.get().m_pTxtMgr.Txt(TextMgr.SZ_LEVEL) + " " + (AGR.get().m_pLevelsFileReader.GetGroupLevelNumberString(AGR.get().m_pScoreManager.Group(), AGR.get().m_pScoreManager.Level()));
     }
 
     void _UnloadResources()
@@ -64,9 +64,9 @@ class AAModeLevelSplash : AAMode
 
     void _AppendLevelNameItem()
     {
-        m_pList.AppendItem(BG.SEPARATOR);
+        m_pList.AppendItem(0);
         string str = AGR.get().m_pLevelsFileReader.GetName(AGR.get().m_pScoreManager.Group(), AGR.get().m_pScoreManager.Level());
-        m_pList.AppendBasicTextField(Z.MIDDLE, str, BG.TEXT_FIELD_BG, BG.LIST_EXIT_BUTTON, AGR.get().m_pFonts.Get("HUGE"), Dfn.WOOD_SPLASH_TEXT_COLORS, -1, -1);
+        m_pList.AppendBasicTextField(256, str, 0, -1, AGR.get().m_pFonts.Get("HUGE"), Dfn.WOOD_SPLASH_TEXT_COLORS, -1, -1);
     }
 
     void _AppendInstructionsItem()
@@ -97,8 +97,8 @@ class AAModeLevelSplash : AAMode
         m_pList.SetVectorReserveSizes(instructionsLines.Count,1,0);
 	    for(check = 0; check < instructionsLines.Count; ++check)
 	    {
-		    m_pList.AppendItem(BG.SEPARATOR);
-		    m_pList.AppendBasicTextField(Z.MIDDLE, instructionsLines[check], BG.TEXT_FIELD_BG, BG.LIST_EXIT_BUTTON, null, null, -1, -1);
+		    m_pList.AppendItem(0);
+		    m_pList.AppendBasicTextField(256, instructionsLines[check], 0, -1, null, null, -1, -1);
 	    }
         m_nNumInstructionLines = instructionsLines.Count;
     }
@@ -109,10 +109,10 @@ class AAModeLevelSplash : AAMode
         AGR.get().m_pProgressBar.Reset(0);
         AGR.get().m_pProgressBar.SetMeasurements(0, 13, 8, Dfn.PROGRESS_BAR_FOREGROUND_WIDTH, 8, 4, 4);
         AGR.get().m_pProgressBar.SetBRects();
-        AGR.get().m_pListHelper.AppendItem(m_pList, BG.PROGRESS_BAR, nTextColorsIndex, null);
-        m_pList.AppendChoiceListField(Z.MIDDLE);
-        m_pList.AppendTextFieldChoice(Z.MIDDLE_BACK, AGR.get().m_pTxtMgr.Txt(Txt.PLAY_LEVEL_UPPER), BG.TEXT_FIELD_BG, BG.LIST_EXIT_BUTTON, null, Dfn.LIGHT_HORZ_BOARD_NORMAL_TEXT_COLORS, -1, -1);
-        m_pList.AppendTextFieldChoice(Z.MIDDLE_BACK, AGR.get().m_pTxtMgr.Txt(1001), BG.TEXT_FIELD_BG, BG.LIST_EXIT_BUTTON, null, Dfn.DARK_HORZ_BOARD_TEXT_COLORS, -1, -1);
+        AGR.get().m_pListHelper.AppendItem(m_pList, 0, nTextColorsIndex, null);
+        m_pList.AppendChoiceListField(256);
+        m_pList.AppendTextFieldChoice(256, AGR.get().m_pTxtMgr.Txt(TextMgr.SZ_LOADING), 0, -1, null, Dfn.LIGHT_HORZ_BOARD_NORMAL_TEXT_COLORS, -1, -1);
+        m_pList.AppendTextFieldChoice(256, AGR.get().m_pTxtMgr.Txt(1001), 0, -1, null, Dfn.DARK_HORZ_BOARD_TEXT_COLORS, -1, -1);
         m_pList.SelectFieldChoice(0);
     }
 
@@ -121,20 +121,20 @@ class AAModeLevelSplash : AAMode
         int titleBgGroup = 0;
         int listBgGroup = 2;
         m_pList = AGR.get().m_pListHelper.CreateList(AGR.get().m_sWindowRect, AGR.get().m_pBgManager,
-                                                         LC.LEVEL_SPLASH, m_pTitleString, Z.FRONT,
-                                                         titleBgGroup, Z.BACK, listBgGroup, Z.BEHIND,
-                                                         IM.WOOD_BOARD_2, true, null, -1, null);
+                                                         JListLayout.NO_SELECTOR, m_pTitleString, JListHelper.NO_LS,
+                                                         titleBgGroup, JListHelper.NO_LS, listBgGroup, JListHelper.NO_LS,
+                                                         0, true, null, -1, null);
         m_pList.SetMargins(Dfn.DEF_LIST_MARGIN_LEFT_SPLASH, Dfn.DEF_LIST_MARGIN_RIGHT_SPLASH, Dfn.LIST_SEPARATOR_WIDTH, Dfn.DEF_LIST_MARGIN_TOP, Dfn.DEF_LIST_MARGIN_BOTTOM, Dfn.PULSE_EXTRA_WIDTH, Dfn.PULSE_EXTRA_HEIGHT);
 
         _AppendLevelNameItem();
 
-        m_pList.AppendItem(BG.SEPARATOR);
+        m_pList.AppendItem(0);
         m_pList.AppendBasicSeparatorField(0xff00ff, 60);
 
         _AppendInstructionsItem();
         AGR.get().m_pListHelper.AppendMultiItemBgObject(m_pList, INSTRUCTIONS_LEVEL_SPLASH_ITEM, INSTRUCTIONS_LEVEL_SPLASH_ITEM + m_nNumInstructionLines - 1);
 
-        m_pList.AppendItem(BG.SEPARATOR);
+        m_pList.AppendItem(0);
         m_pList.AppendBasicSeparatorField(0xff00ff, 68);
 
         _AppendProgressBarItem();
@@ -151,7 +151,7 @@ class AAModeLevelSplash : AAMode
     void _InternalsAllocInit()
     {
         m_bLoadObjects = true;
-        m_nNextMode = AAM.MODE_GAME;
+        m_nNextMode = MODE_ID_PLAY;
 
         _LoadResources();
         _BuildList();
@@ -171,9 +171,9 @@ class AAModeLevelSplash : AAMode
 
     void _StartAction()
     {
-        if (!AGR.get().m_bResizingScreen || AGR.get().m_saveValues[AAMult.SAVE_VALUE_ModeState] == AAMSSP.TRANSITIONING)
+        if (!AGR.get().m_bResizingScreen || AGR.get().m_saveValues[2] == STATE_TRANSITION_IN)
         {
-            AGR.get().m_pSoundManager.PlaySound(Sounds.SND_ADVANCE_AFTER_SCORE_COUNTING, Snd.PLAY_ONCE, true, null, null);
+            AGR.get().m_pSoundManager.PlaySound(JSoundManager.SND_ADVANCE_AFTER_SCORE_COUNTING, JSoundManager.PLAY_ONCE, true, null, null);
         }
 
         m_pList.StartAnimation();
@@ -199,12 +199,12 @@ class AAModeLevelSplash : AAMode
 
         if (AGR.get().m_bResizingScreen || AGR.get().m_disableTransitions)
         {
-            m_modeState = AAMSSP.STARTED;
+            m_modeState = STATE_ACTIVE;
             _StartAction();
         }
         else
         {
-            m_modeState = AAMSSP.TRANSITIONING;
+            m_modeState = STATE_TRANSITION_IN;
         }
 
         _ClickCallback();
@@ -230,8 +230,8 @@ class AAModeLevelSplash : AAMode
 
         if (AGR.get().m_bResizingScreen)
         {
-            AGR.get().m_saveValues[AAMult.SAVE_VALUE_Mode] = m_bLoadObjects ? m_id : AAM.MODE_GAME;
-            AGR.get().m_saveValues[AAMult.SAVE_VALUE_ModeState] = m_modeState;
+            AGR.get().m_saveValues[0] = m_bLoadObjects ? m_id : MODE_ID_PLAY;
+            AGR.get().m_saveValues[2] = m_modeState;
         }
     }
 
@@ -244,7 +244,7 @@ class AAModeLevelSplash : AAMode
 
     void _ResumePlay()
     {
-        if (m_modeState == AAMSSP.TRANSITIONING)	//If we are still transitioning the immediately skip to completion of transition
+        if (m_modeState == STATE_TRANSITION_IN)	//If we are still transitioning the immediately skip to completion of transition
         {
             m_transition.SkipTransition(this);
             _ClickCallback();
@@ -286,7 +286,7 @@ class AAModeLevelSplash : AAMode
 
     public override void Draw(AARect clipRect)
     {
-        AGR.get().m_pBgManager.Draw(clipRect, LI.BACK, 0, true);
+        AGR.get().m_pBgManager.Draw(clipRect, 0, 0, true);
         m_pList.Draw(true, clipRect);
     }
 
@@ -303,7 +303,7 @@ class AAModeLevelSplash : AAMode
 	    group = AGR.get().m_pScoreManager.Group();
 	    level = AGR.get().m_pScoreManager.Level();
 
-	    AGR.get().m_pGameImageManager.UnloadObjectImages(AAGI.GROUP_A);
+	    AGR.get().m_pGameImageManager.UnloadObjectImages(1);
 
 	    AGR.get().m_pLevelsFileReader.SetLoadObjectImageMask(group, level, AGR.get().m_pGameImageManager);
 	    numLoadObjectMg = AGR.get().m_pGameImageManager.GetNumLoadObjectImages();
@@ -339,17 +339,17 @@ class AAModeLevelSplash : AAMode
     {
 	    switch(eCode)
 	    {
-	    case AAOE.RESUME:
+	    case JUP_VIRTUAL_KEY_RESUME:
 		    _ResumePlay();
 		    break;
-	    case AAOE.ESCAPE: 
-		    wParam = AAOKE.BACK_UP;
-		    goto case AAOE.KB_KEYDOWN; //FALLTHROUGH
-	    case AAOE.KB_KEYDOWN:
+	    case JTP_BUTTONPRESSED: 
+		    wParam = KeyPad.AVK_SELECT;
+		    goto case JUP_KEYPRESSED; //FALLTHROUGH
+	    case JUP_KEYPRESSED:
 		    switch(wParam)
 		    {
-		    case AAOKE.NEXT:
-		    case AAOKE.PLAY:
+		    case KeyPad.AVK_CLR:
+		    case KeyPad.AVK_MENU:
 			    if(m_bLoadObjects)
 				    m_bLoadObjects = false;
 			    else
@@ -360,15 +360,15 @@ class AAModeLevelSplash : AAMode
                 m_advanceImmediately = true;
 			    _ModeChangeCallback();
 			    break;
-		    case AAOKE.LEFT:
-		    case AAOKE.BACK_UP:
+		    case KeyPad.AVK_5:
+		    case KeyPad.AVK_SELECT:
 			    _ModeChangeCallback();
 			    break;
 		    default:
 			    break;
 		    }
 		    break;
-	    case AAOE.SUSPEND:
+	    case JUP_VIRTUAL_KEY_SUSPEND:
 		    _SuspendPlay();
 		    break;
 	    default:
@@ -383,10 +383,10 @@ class AAModeLevelSplash : AAMode
         if (AGR.get().m_bIsAppletShuttingDown)
             return;
 
-	    if(m_modeState == AAMSSP.TRANSITIONING)
+	    if(m_modeState == STATE_TRANSITION_IN)
 		    m_transition.HandleClickCallback(this);
 
-	    if(m_modeState == AAMSSP.STARTED)
+	    if(m_modeState == STATE_ACTIVE)
 	    {
 		    bool bWasEnabled = m_pList.Enabled();
             if (m_pList != null)
@@ -409,7 +409,7 @@ class AAModeLevelSplash : AAMode
 
 		    if(!m_bLoadObjects && m_modeDuration == 0)
             {
-				m_mgr.switchMode(m_nNextMode,AAMT.FADE_IN,true);
+				m_mgr.switchMode(m_nNextMode,0,true);
             }
 	    }
     }
@@ -425,7 +425,7 @@ class AAModeLevelSplash : AAMode
         if (AGR.get().m_bIsAppletShuttingDown)
             return;
 
-	    if(m_modeState == AAMSSP.TRANSITIONING)
+	    if(m_modeState == STATE_TRANSITION_IN)
 		    m_transition.SkipTransition(this);
 
         if (m_pList != null)

@@ -14,8 +14,10 @@ public class JGraphicalObject
 	public const int BOUNCE_DOWN_GOF = 0x00000080;
 	public const int FADE_OUT_GOF = 0x00000100;
 	public const int KEEP_IN_WINDOW_GOF = 0x00000200;
+	public const int INVISIBLE_GOF = 0x00001000;	// one-shot request: hide the game object now
 	
 	// object properties
+	public const int PROP_NONE = 0;
 	private const int PROP_IMAGE_OBJECT = 0x00000004;
 	private const int PROP_BITMAP_OBJECT = 0x00000020;
 	private const int PROP_PROGRESS_BAR_OBJECT = 0x00000040;
@@ -27,7 +29,7 @@ public class JGraphicalObject
 	private const int PROP_QUERY_TEXT = 0x01000000;
 	private const int PROP_TILE_HORZ = 0x10000000;
 	private const int PROP_TILE_VERT = 0x20000000;
-	private const int PROP_WORLD_COORDS = 0x40000000;
+	public const int PROP_WORLD_COORDS = 0x40000000;
 	
 	// Unity layers
 	private const int DEFAULT_LAYER = 0;
@@ -45,8 +47,12 @@ public class JGraphicalObject
 	private const int ANIM_WAIT_UP_LOW = 4;
 	
 	// alignment
-	private const int ALIGN_CENTER = 1;
-	private const int ALIGN_MIDDLE = 1;
+	public const int ALIGN_LEFT = 0;
+	public const int ALIGN_CENTER = 1;
+	public const int ALIGN_RIGHT = 2;
+	public const int ALIGN_TOP = 0;
+	public const int ALIGN_MIDDLE = 1;
+	public const int ALIGN_BOTTOM = 2;
 	
 	private const float fBOUNCE_PIXELS = 12f;
 	

@@ -204,7 +204,7 @@ public class JListLayout
 		SetDrawTextAndTextColors(null, null, Dfn.DEFAULT_LIST_FIELD_TEXT_COLORS, 
 		                         Dfn.LIST_FIELD_TEXT_COLORS_2, Dfn.DEFAULT_LIST_SELECTED_FIELD_TEXT_COLORS, 
 		                         Dfn.DEFAULT_LIST_UNSELECTABLE_FIELD_TEXT_COLORS, Dfn.DEFAULT_LIST_FIELD_TEXT_COLORS);
-		SetAlignment(JGObject.CENTER_ALIGNMENT, JGObject.CENTER_ALIGNMENT, windowBRect);
+		SetAlignment(JGraphicalObject.ALIGN_CENTER, JGraphicalObject.ALIGN_MIDDLE, windowBRect);
 		
 		m_pMaxFieldWidths = null;
 		m_pBgMgr = null;
@@ -427,7 +427,7 @@ public class JListLayout
 
 	public void SetOutAlignRect( JGraphicalObject obj, AARect outAlignRect )
 	{
-		if ( ( m_nOptions & CLIP_MOTION_TO_BODY_B_RECT_OPTION ) != 0 && ( obj.m_nProperties & JGObject.EXTERNALLY_MOVED_OUT_ALIGN_RECT_OBJECT ) != 0 )
+		if ( ( m_nOptions & CLIP_MOTION_TO_BODY_B_RECT_OPTION ) != 0 && ( obj.m_nProperties & JGraphicalObject.PROP_WORLD_COORDS ) != 0 )
 		{
 			outAlignRect.RectSet( m_sVisibleBodyBRect );
 		}
@@ -435,7 +435,7 @@ public class JListLayout
 		{
 			outAlignRect.RectSet( m_sWindowBRect );
 
-			if ( ( obj.m_nProperties & JGObject.EXTERNALLY_MOVED_OUT_ALIGN_RECT_OBJECT ) != 0 )
+			if ( ( obj.m_nProperties & JGraphicalObject.PROP_WORLD_COORDS ) != 0 )
 			{
 				ConvertToWorldCoordinates( outAlignRect );
 			}
@@ -855,8 +855,8 @@ public class JListLayout
 		{
 			AARect rect_union_rect = new AARect( xLoc, yLoc, Math.Max( bgObject.m_sBRect.dx, rect.dx ), Math.Max( bgObject.m_sBRect.dy, rect.dy ) );
 
-			bgObject.SetBRectLocation( rect_union_rect, JGObject.CENTER_ALIGNMENT, JGObject.CENTER_ALIGNMENT, 0, 0 );
-			rect.RectAlignRect1InRect2( rect_union_rect, JGObject.CENTER_ALIGNMENT, JGObject.CENTER_ALIGNMENT, 0, 0 );
+			bgObject.SetBRectLocation( rect_union_rect, JGraphicalObject.ALIGN_CENTER, JGraphicalObject.ALIGN_MIDDLE, 0, 0 );
+			rect.RectAlignRect1InRect2( rect_union_rect, JGraphicalObject.ALIGN_CENTER, JGraphicalObject.ALIGN_MIDDLE, 0, 0 );
 		}
 		else
 		{
@@ -875,19 +875,19 @@ public class JListLayout
 		if ( m_pTitleDividerObject != null )
 		{
 			m_pTitleDividerObject.SetBRect( m_cTitleObject.m_sBRect.dx, m_pTitleDividerObject.m_sBRect.dy, title_rect, 
-			                               JGObject.CENTER_ALIGNMENT, JGObject.BOTTOM_ALIGNMENT, 0, -m_cTitleBaseBgObject.m_pMargins.m_nBottom );
+			                               JGraphicalObject.ALIGN_CENTER, JGraphicalObject.ALIGN_BOTTOM, 0, -m_cTitleBaseBgObject.m_pMargins.m_nBottom );
 		}
 		
 		if ( m_pTitleLeftObject != null )
 		{
 			m_pTitleLeftObject.SetBRect( m_nExtraTitleWidth / 2, m_pTitleLeftObject.m_sBRect.dy, title_rect, 
-			                            JGObject.LEFT_ALIGNMENT, JGObject.CENTER_ALIGNMENT, 0, 0 );
+			                            JGraphicalObject.ALIGN_LEFT, JGraphicalObject.ALIGN_MIDDLE, 0, 0 );
 		}
 			
 		if ( m_pTitleRightObject != null )
 		{
 			m_pTitleRightObject.SetBRect( m_nExtraTitleWidth / 2, m_pTitleRightObject.m_sBRect.dy, title_rect, 
-			                             JGObject.RIGHT_ALIGNMENT, JGObject.CENTER_ALIGNMENT, 0, 0 );
+			                             JGraphicalObject.ALIGN_RIGHT, JGraphicalObject.ALIGN_MIDDLE, 0, 0 );
 		}
 	}
 	
@@ -899,9 +899,9 @@ public class JListLayout
 		int yLoc = m_cScrollBarBaseBgObject.m_sBRect.y + m_cBodyBaseBgObject.m_pMargins.m_nTop + m_nExtraBodyTopMargin;
 		SetRectAndBgObjectRectLocations( m_sScrollBarBRect, m_pScrollBarBgObject, xLoc, yLoc );
 		
-		m_cScrollUpArrowObject.SetBRectLocation( m_sScrollBarBRect, JGObject.CENTER_ALIGNMENT, JGObject.TOP_ALIGNMENT, 0, 0 );
-		m_cScrollTrackObject.SetBRectLocation( m_sScrollBarBRect, JGObject.CENTER_ALIGNMENT, JGObject.CENTER_ALIGNMENT, 0, 0 );
-		m_cScrollDownArrowObject.SetBRectLocation( m_sScrollBarBRect, JGObject.CENTER_ALIGNMENT, JGObject.BOTTOM_ALIGNMENT, 0, 0 );
+		m_cScrollUpArrowObject.SetBRectLocation( m_sScrollBarBRect, JGraphicalObject.ALIGN_CENTER, JGraphicalObject.ALIGN_TOP, 0, 0 );
+		m_cScrollTrackObject.SetBRectLocation( m_sScrollBarBRect, JGraphicalObject.ALIGN_CENTER, JGraphicalObject.ALIGN_MIDDLE, 0, 0 );
+		m_cScrollDownArrowObject.SetBRectLocation( m_sScrollBarBRect, JGraphicalObject.ALIGN_CENTER, JGraphicalObject.ALIGN_BOTTOM, 0, 0 );
 		SetScrollTabBRectLocations();
 	}
 	
@@ -982,35 +982,35 @@ public class JListLayout
 				
 			case SET_FLAGS_POF:
 				obj.m_nFlags |= intParm1;
-				if ( ( intParm1 & JGObject.INVISIBLE_OBJECT ) != 0 )
+				if ( ( intParm1 & JGraphicalObject.INVISIBLE_GOF ) != 0 )
 				{
 					obj.CheckSetGameObjectActive( false );
-					obj.m_nFlags &= ~JGObject.INVISIBLE_OBJECT;
+					obj.m_nFlags &= ~JGraphicalObject.INVISIBLE_GOF;
 				}
 				break;
 			
 			case CLEAR_FLAGS_POF:
 				obj.m_nFlags &= ~intParm1;
-				if ( ( intParm1 & JGObject.MAKE_GAME_OBJECT_INVISIBLE ) != 0 )
+				if ( ( intParm1 & JGraphicalObject.VISIBLE_GOF ) != 0 )
 				{
 					obj.CheckSetGameObjectActive( false );
 				}
 				break;
 			
 			case CHECK_DRAW_POF:
-				if ( boolParm1 || ( obj.m_nFlags & JGObject.FORCE_DRAW_GRAPHICAL_OBJECT ) != 0 )
+				if ( boolParm1 || ( obj.m_nFlags & JGraphicalObject.REDRAW_GOF ) != 0 )
 				{
 					int [] wCToSCXAndY = new int[] { 0, 0 };
 					AARect clipRect = new AARect();
 
-					if ( ( obj.m_nProperties & JGObject.EXTERNALLY_MOVED_OUT_ALIGN_RECT_OBJECT ) != 0 )
+					if ( ( obj.m_nProperties & JGraphicalObject.PROP_WORLD_COORDS ) != 0 )
 					{
 						GetWCToSCXY( wCToSCXAndY );
 					}
 
 					AARect containerRect = (AARect)objParm2;
 
-					if ( ( obj.m_nProperties & JGObject.EXTERNALLY_MOVED_OUT_ALIGN_RECT_OBJECT ) != 0 ) 
+					if ( ( obj.m_nProperties & JGraphicalObject.PROP_WORLD_COORDS ) != 0 ) 
 					{
 						GetBodyClipRectSC( obj, clipRect );
 						if ( containerRect != null )
@@ -1070,7 +1070,7 @@ public class JListLayout
 				break;
 
 			case IS_PULSING_POF:
-				if ( ( obj.m_nFlags & JGObject.PULSING_GRAPHICAL_OBJECT ) != 0 )
+				if ( ( obj.m_nFlags & JGraphicalObject.PULSE_GOF ) != 0 )
 				{
 					m_bProcObjOutputParm = true;
 				}
@@ -1173,11 +1173,11 @@ public class JListLayout
 			switch ( m_eSelectorType )
 			{
 			case LEFT_SELECTOR:
-				m_cSelectorObject1.SetBRectLocation( selectionBRect, JGObject.LEFT_ALIGNMENT, JGObject.CENTER_ALIGNMENT, -m_nLeftSelectorSeparation, 0 );
+				m_cSelectorObject1.SetBRectLocation( selectionBRect, JGraphicalObject.ALIGN_LEFT, JGraphicalObject.ALIGN_MIDDLE, -m_nLeftSelectorSeparation, 0 );
 				break;
 			case LEFT_RIGHT_SELECTOR:
-				m_cSelectorObject1.SetBRectLocation( selectionBRect, JGObject.LEFT_ALIGNMENT, JGObject.CENTER_ALIGNMENT, -m_nLeftSelectorSeparation, 0 );
-				m_cSelectorObject2.SetBRectLocation( selectionBRect, JGObject.RIGHT_ALIGNMENT, JGObject.CENTER_ALIGNMENT, -m_nRightSelectorSeparation, 0 );
+				m_cSelectorObject1.SetBRectLocation( selectionBRect, JGraphicalObject.ALIGN_LEFT, JGraphicalObject.ALIGN_MIDDLE, -m_nLeftSelectorSeparation, 0 );
+				m_cSelectorObject2.SetBRectLocation( selectionBRect, JGraphicalObject.ALIGN_RIGHT, JGraphicalObject.ALIGN_MIDDLE, -m_nRightSelectorSeparation, 0 );
 				break;
 			}
 		}
@@ -1198,7 +1198,7 @@ public class JListLayout
 
 			AARect obj_bRect = new AARect( obj.m_sBRect );
 			obj_bRect.RectMove( wCToSCX, wCToSCY );
-			m_cLockObject.SetBRectLocation( obj_bRect, JGObject.CENTER_ALIGNMENT, JGObject.CENTER_ALIGNMENT, 0, 0 );
+			m_cLockObject.SetBRectLocation( obj_bRect, JGraphicalObject.ALIGN_CENTER, JGraphicalObject.ALIGN_MIDDLE, 0, 0 );
 
 			obj.SetGameObjectColor( UnityEngine.Color.gray );
 			m_cLockObject.Draw( clipRect, 0, 0, null );
@@ -1211,8 +1211,8 @@ public class JListLayout
 			obj.SetGameObjectColor( UnityEngine.Color.white );
 			AARect obj_bRect = obj.GetScaledBRect(false,true);
 			obj_bRect.RectMove(wCToSCX, wCToSCY);
-			m_selectBgObject.SetBRectLocation(obj_bRect, JGObject.CENTER_ALIGNMENT, JGObject.BOTTOM_ALIGNMENT, 0, -12);
-			m_selectObject.SetBRectLocation(m_selectBgObject.m_sBRect, JGObject.CENTER_ALIGNMENT, JGObject.BOTTOM_ALIGNMENT, 0, 20);
+			m_selectBgObject.SetBRectLocation(obj_bRect, JGraphicalObject.ALIGN_CENTER, JGraphicalObject.ALIGN_BOTTOM, 0, -12);
+			m_selectObject.SetBRectLocation(m_selectBgObject.m_sBRect, JGraphicalObject.ALIGN_CENTER, JGraphicalObject.ALIGN_BOTTOM, 0, 20);
 			UnityEngine.Vector3 scale;
 			
 			scale = obj.m_gameObject.transform.localScale;

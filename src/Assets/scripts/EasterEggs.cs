@@ -82,15 +82,15 @@ public class EasterEggsKeyStack
 			char ch = s[i];
             char chL = char.ToLower(ch);
 			if (chL == 'l') 
-				nThisKey = Dfn.EASTEREGGS_KEY_LEFT;
+				nThisKey = KeyPad.AVK_LEFT;
 			else if (chL == 'r') 
-				nThisKey = Dfn.EASTEREGGS_KEY_RIGHT;
+				nThisKey = KeyPad.AVK_RIGHT;
 			else if (chL == 'u') 
-				nThisKey = Dfn.EASTEREGGS_KEY_UP;
+				nThisKey = KeyPad.AVK_UP;
 			else if (chL == 'd') 
-				nThisKey = Dfn.EASTEREGGS_KEY_DOWN;
+				nThisKey = KeyPad.AVK_DOWN;
 			else  
-				nThisKey = ch - '0' + Dfn.EASTEREGGS_KEY_NUM_0;
+				nThisKey = ch - '0' + KeyPad.AVK_0;
 
 			if (nThisKey != _keystack[i])  {
 				return false;

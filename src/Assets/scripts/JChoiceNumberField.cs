@@ -4,7 +4,7 @@ internal class JChoiceNumberField : JField
 {
         public const int MAX_NUM_CNF_CHARS = 100;
 
-        private const int FIELD_STARS_TEXT_MASK = 167772160;
+        private const int FIELD_STARS_TEXT_MASK = 134217728; // without FIELD_SHOW_BEST_SCORE_STARS
 
         private TextInfo m_sTextInfo;
         private TextInfo m_starsTextInfo = null;
@@ -38,7 +38,7 @@ internal class JChoiceNumberField : JField
 		        Util.AppendStarsToString(str, Dfn.LEADING_AND_TRAILING_SPACE_AND_PADDING);
 
 	        m_sTextInfo = new TextInfo( str, 
-							        Dfn.TextDim.JUSTIFY_CENTER, 
+							        0, 
 							        -1, 
 							        drawText, 
 							        colors, 
@@ -56,7 +56,7 @@ internal class JChoiceNumberField : JField
             char[] starsStr = new char[MAX_NUM_CNF_CHARS+1];
             Util.StrCpy(starsStr, Util.GetStarsString(0));
             m_starsTextInfo = new TextInfo( starsStr, 
-							                Dfn.TextDim.JUSTIFY_CENTER, 
+							                0, 
 							                -1, 
 							                drawText, 
 							                colors, 

@@ -4,7 +4,7 @@ public abstract class JField
         public const int CHOICE_LIST_FIELD = 1;
         public const int CHOICE_NUMBER_FIELD = 2;
 
-        private const int GROBJ_VISIBLE_BIT = 2;
+        private const int GROBJ_VISIBLE_BIT = JGraphicalObject.VISIBLE_GOF;
 
         public int m_eType;
         public int m_nProperties;

@@ -42,7 +42,7 @@ public partial class JObjectManager
 				JObject	belowGroundStagnantObject = GetStagnantObjectAt(obj.m_sBRect, 0);
 
 				CreateExplodingObjects(obj, 3);
-				if(((ShooterInfo)obj.m_pCI).m_eProjectileType == ProjectileType.LASER)
+				if(((ShooterInfo)obj.m_pCI).m_eProjectileType == JObject.BULLET_PT)
 				{
 					CreateFloatyObject(obj, 50, Dfn.LASER_SHOOTER_FLOATY_TEXT_COLORS, 300, 2000);
 					SetExplodingLaserShooterParticleSystem(obj);

@@ -664,7 +664,7 @@ public partial class JObjectManager
 
 	    m_pPlayerObject.m_shadowObject.SetActive(false);
 	    m_pPlayerObject.SetGameObjectSortingInfo(false, "BG Special Normal Layer", 0);
-	    m_pPlayerObject.SetHealthState(HEALTH_STATE.DYING_IN_HOLE_OR_LAVA, HEALTH_STATE.POST_HOLE_OR_LAVA_DEATH_INVULNERABLE, m_pTimer.Time(), -1);
+	    m_pPlayerObject.SetHealthState(JObject.PLUNGED_STATE, JObject.PLUNGED_STATE, m_pTimer.Time(), -1);
 	    m_pScoreMgr.SetUpdateTime(false);
 	    SetButtonsDisabled(m_pTimer.Time(), -1);
 	    if (IsWaterOrLavaObject(collideObject.m_eObjectType))

@@ -86,9 +86,9 @@ class AAModePlay : AAMode, IDrawable
     protected void _SetPeekModeItemText() {
         m_bPeekModeActiveTextLoaded = m_bPeekModeActive;
         if (m_bPeekModeActive)
-            Util.StrCpy(m_pPeekModeItemText, AGR.get().m_pTxtMgr.Txt(TextMgr.PEEK_MODE_BUTTON_DEACTIVATE));
+            Util.StrCpy(m_pPeekModeItemText, AGR.get().m_pTxtMgr.Txt(TextMgr.SZ_PLAY_MODE));
         else
-            Util.StrCpy(m_pPeekModeItemText, AGR.get().m_pTxtMgr.Txt(TextMgr.PEEK_MODE_BUTTON_ACTIVATE));
+            Util.StrCpy(m_pPeekModeItemText, AGR.get().m_pTxtMgr.Txt(TextMgr.SZ_PEEK_MODE));
     }
 
     protected void _InternalsAllocInit(){
@@ -100,17 +100,17 @@ class AAModePlay : AAMode, IDrawable
         if (!AGR.get().m_bResizingScreen && AGR.get().m_ePreviousModeID == MODE_ID_PAUSE_MENU) {
             // clear window
             AAImage.DrawCenteredImage(
-                AGR.IMAGE_BACKDROP, AGR.get().m_sWindowRect, true);
+                ResDefs.IDB_HOURGLASS, AGR.get().m_sWindowRect, true);
         }
 
         //load images
         _LoadResources();
         
         // build pause menu
-        m_pauseMenuTitleString = AGR.get().m_pLevelsFileReader.GetGroupLevelNumberString(AGR.get().m_pScoreManager.Group(), AGR.get().m_pScoreManager.Level()) + " " + AGR.get().m_pTxtMgr.Txt(TextMgr.PLAY_MODE_PAUSE_MENU_TITLE);
-        m_pPauseMenu = AGR.get().m_pListHelper.CreateList(AGR.get().m_sWindowRect, this, AAMode.ID_PAUSE_MENU, m_pauseMenuTitleString, 
-         showTitle, hideTitle, FF_HA_INHERITED_FROM_PARENT, 
-         FF_HA_INHERITED_FROM_PARENT, FF_HA_INHERITED_FROM_PARENT, 
+        m_pauseMenuTitleString = AGR.get().m_pLevelsFileReader.GetGroupLevelNumberString(AGR.get().m_pScoreManager.Group(), AGR.get().m_pScoreManager.Level()) + " " + AGR.get().m_pTxtMgr.Txt(TextMgr.SZ_PAUSED);
+        m_pPauseMenu = AGR.get().m_pListHelper.CreateList(AGR.get().m_sWindowRect, this, JListLayout.NO_SELECTOR, m_pauseMenuTitleString, 
+         showTitle, hideTitle, JListHelper.NO_LS, 
+         JListHelper.NO_LS, JListHelper.NO_LS, 
          PAUSE_MENU_RIGHT_FIELD_HA | popupScreen, true, null, -1, 
          null);
         
@@ -118,13 +118,13 @@ class AAModePlay : AAMode, IDrawable
         m_pPauseMenu.SetMargins(16, 32, 16, 16);
         m_pPauseMenu.SetSeparations(16, 44, 24);
         m_pPauseMenu.AppendItem(JList.FF_ITEM_NORMAL);
-        m_pPauseMenu.AppendBasicTextField(FF_STR, 
-                AGR.get().m_pTxtMgr.Txt(TextMgr.PLAY_MODE_PAUSE_MENU_RESUME), 
+        m_pPauseMenu.AppendBasicTextField(PAUSE_MENU_HA, 
+                AGR.get().m_pTxtMgr.Txt(TextMgr.SZ_RESUME), 
                 JList.FF_PROPERTY_NORMAL, -1, null,
                 null, -1, -1);
         m_pPauseMenu.AppendItem(JList.FF_ITEM_NORMAL);
-        m_pPauseMenu.AppendBasicTextField(FF_STR, 
-                AGR.get().m_pTxtMgr.Txt(TextMgr.PLAY_MODE_PAUSE_MENU_RESTART), 
+        m_pPauseMenu.AppendBasicTextField(PAUSE_MENU_HA, 
+                AGR.get().m_pTxtMgr.Txt(TextMgr.SZ_RESTART), 
                 JList.FF_PROPERTY_NORMAL, -1, null,
                 null, -1, -1);
         _SetRestartItemProperties();
@@ -143,23 +143,23 @@ class AAModePlay : AAMode, IDrawable
 
         _SetPeekModeItemText();
         m_pPauseMenu.AppendItem(JList.FF_ITEM_NORMAL);
-        m_pPauseMenu.AppendBasicTextField(FF_STR, m_pPeekModeItemText,
+        m_pPauseMenu.AppendBasicTextField(PAUSE_MENU_HA, m_pPeekModeItemText,
                 JList.FF_PROPERTY_NORMAL, -1, null,
                 null, -1, -1);
         _SetPeekModeItemProperties();
 
-        AGR.get().AppendVolumeMenuItem(m_pPauseMenu, FF_ITEM_NORMAL, FF_PROPERTY_NORMAL, PAUSE_MENU_RIGHT_FIELD_HA, PAUSE_MENU_RIGHT_FIELD_HA);
-        AGR.get().AppendTipsMenuItem(m_pPauseMenu, FF_ITEM_NORMAL, FF_PROPERTY_NORMAL, PAUSE_MENU_RIGHT_FIELD_HA, PAUSE_MENU_RIGHT_FIELD_HA);
+        AGR.get().AppendVolumeMenuItem(m_pPauseMenu, JList.FF_ITEM_NORMAL, JList.FF_PROPERTY_NORMAL, PAUSE_MENU_RIGHT_FIELD_HA, PAUSE_MENU_RIGHT_FIELD_HA);
+        AGR.get().AppendTipsMenuItem(m_pPauseMenu, JList.FF_ITEM_NORMAL, JList.FF_PROPERTY_NORMAL, PAUSE_MENU_RIGHT_FIELD_HA, PAUSE_MENU_RIGHT_FIELD_HA);
         m_pPauseMenu.AppendItem(JList.FF_ITEM_NORMAL);
-        m_pPauseMenu.AppendBasicTextField(FF_STR, 
-                AGR.get().m_pTxtMgr.Txt(TextMgr.MAIN_MENU_HELP), 
+        m_pPauseMenu.AppendBasicTextField(PAUSE_MENU_HA, 
+                AGR.get().m_pTxtMgr.Txt(TextMgr.SZ_HELP), 
                 JList.FF_PROPERTY_NORMAL, -1, null,
                 null, -1, -1);
 
-        m_pPauseMenu.AppendItem(FF_ITEM_NORMAL);
+        m_pPauseMenu.AppendItem(JList.FF_ITEM_NORMAL);
 
-        m_pPauseMenu.AppendBasicTextField(FF_STR, 
-                AGR.get().m_bFileSystemFull ? AGR.get().m_pTxtMgr.Txt(TextMgr.MAIN_MENU_FILE_ERROR) : AGR.get().m_pTxtMgr.Txt(TextMgr.MAIN_MENU_EXIT), 
+        m_pPauseMenu.AppendBasicTextField(PAUSE_MENU_HA, 
+                AGR.get().m_bFileSystemFull ? AGR.get().m_pTxtMgr.Txt(TextMgr.SZ_EXIT) : AGR.get().m_pTxtMgr.Txt(TextMgr.SZ_EXIT_AND_SAVE), 
                 JList.FF_PROPERTY_NORMAL, -1, null,
                 null, -1, -1);
 
@@ -376,7 +376,7 @@ class AAModePlay : AAMode, IDrawable
         //check network ad
         if (AGR.get().IsNetworkAdShowing()){
             //show network ad notication
-            AGR.get().m_pObjectManager.ActivateTip(TextMgr.NETWORK_AD_SHOWING, 0, 250, -1);
+            AGR.get().m_pObjectManager.ActivateTip(JTipManager.REMOVE_ADS_TIP, 0, 250, -1);
         }
         else if (AGR.get().IsShowLocalAdSet()){
             //clear flag
@@ -401,7 +401,7 @@ class AAModePlay : AAMode, IDrawable
         bool playerCanMove = AGR.get().m_pObjectManager.PlayerCanMove();
         _CheckCreatePlayerArrows(playerCanMove);
         
-        AGR.get().m_pObjectManager.ActivateTip(TextMgr.LEVEL_INTRO, 0, 250, -1);
+        AGR.get().m_pObjectManager.ActivateTip(JTipManager.START_LEVEL_TIP, 0, 250, -1);
 
         //start animation of menu
         if (m_localAdDialogActive)
@@ -412,7 +412,7 @@ class AAModePlay : AAMode, IDrawable
         //start music
         if (!AGR.get().m_bResizingScreen || AGR.get().m_saveValues[2] == AAMode.STATE_TRANSITION_IN){
             if (!m_bPauseMenuActive && playerCanMove)
-                AGR.get().m_pSoundManager.PlaySound(SoundManager.SND_MOVE_LOOP, 1);
+                AGR.get().m_pSoundManager.PlaySound(JSoundManager.SND_MOVE_LOOP, 1);
         }
 
         //start timers
@@ -483,7 +483,7 @@ class AAModePlay : AAMode, IDrawable
 
         if (nextMode != AAMode.MODE_ID_WON){
             if (!AGR.get().m_bResizingScreen)
-                AAImage.DrawCenteredImage(AGR.IMAGE_BACKDROP, AGR.get().m_sWindowRect, true);
+                AAImage.DrawCenteredImage(ResDefs.IDB_HOURGLASS, AGR.get().m_sWindowRect, true);
 
             if (AGR.get().m_pTimer.Started() && !AGR.get().m_pObjectManager.WillBeDead())
                 saveFileMgr.SaveGame();
@@ -524,7 +524,7 @@ class AAModePlay : AAMode, IDrawable
     private void _RestartPlay()
     {
         //clear window
-        AAImage.DrawCenteredImage(AGR.IMAGE_BACKDROP, AGR.get().m_sWindowRect, true);
+        AAImage.DrawCenteredImage(ResDefs.IDB_HOURGLASS, AGR.get().m_sWindowRect, true);
 
         //deactivate menu
         m_bActivatePauseMenu = false;
@@ -563,7 +563,7 @@ class AAModePlay : AAMode, IDrawable
         Draw(null);
 
         //start music
-        AGR.get().m_pSoundManager.PlaySound(SoundManager.SND_MOVE_LOOP, 1);
+        AGR.get().m_pSoundManager.PlaySound(JSoundManager.SND_MOVE_LOOP, 1);
 
         //start timers
         _StartOrUnpauseTimers(true);
@@ -788,7 +788,7 @@ class AAModePlay : AAMode, IDrawable
         int selectedFieldChoice = m_pPauseMenu.GetSelectedFieldChoice(VOLUME_PAUSE_MENU_ITEM, 1);
 
         AGR.get().m_pSoundManager.SetVolume(selectedFieldChoice);
-        AGR.get().m_pSoundManager.PlaySound(SoundManager.SND_PLAYER_MOVE, 1);
+        AGR.get().m_pSoundManager.PlaySound(JSoundManager.SND_PLAYER_MOVE, 1);
 
         m_saveOnMenuClose = true;
     }
@@ -826,29 +826,29 @@ class AAModePlay : AAMode, IDrawable
     {
         switch(key)
         {
-            case Event.JUP_KEY_UP_DOWN:
-            case Event.JUP_KEY_UP:
+            case KeyPad.AVK_2:
+            case KeyPad.AVK_UP:
                 _HandleEvent(eCode, key, 0, -1);
                 break;
 
-            case Event.JUP_KEY_DOWN_DOWN:
-            case Event.JUP_KEY_DOWN:
+            case KeyPad.AVK_8:
+            case KeyPad.AVK_DOWN:
                 _HandleEvent(eCode, key, 0, 1);
                 break;
 
-            case Event.JUP_KEY_LEFT_DOWN:
-            case Event.JUP_KEY_LEFT:
+            case KeyPad.AVK_4:
+            case KeyPad.AVK_LEFT:
                 _HandleEvent(eCode, key, -1, 0);
                 break;
 
-            case Event.JUP_KEY_RIGHT_DOWN:
-            case Event.JUP_KEY_RIGHT:
+            case KeyPad.AVK_6:
+            case KeyPad.AVK_RIGHT:
                 _HandleEvent(eCode, key, 1, 0);
                 break;
 
-            case Event.JUP_KEY_SELECT_DOWN:
-            case Event.JUP_KEY_SELECT:
-                _HandleEvent(eCode, Event.JUP_KEY_SELECT, 0, 0);
+            case KeyPad.AVK_5:
+            case KeyPad.AVK_SELECT:
+                _HandleEvent(eCode, KeyPad.AVK_SELECT, 0, 0);
                 break;
         }
     }
@@ -856,7 +856,7 @@ class AAModePlay : AAMode, IDrawable
     private void _HandleMenuEvent(JList menu, int eCode, int key, int xVal, int yVal)
     {
         //buttons
-        if (eCode == JMenuNavigation.JTP_BUTTONDRAGGED && 
+        if (eCode == JTP_BUTTONDRAGGED && 
             !m_movedOnDrag && AGR.get().CalculatePointerDragDist(xVal, yVal) >= 40){
 
             key = AGR.get().CalculatePointerDragKey(xVal, yVal);
@@ -866,8 +866,8 @@ class AAModePlay : AAMode, IDrawable
         {
             if (menu == m_pPauseMenu)
             {
-                if (eCode == Event.JUP_KEYPRESSED || key != 0) {
-                    if(key == Event.JUP_KEY_UP || key == Event.JUP_KEY_DOWN || key == Event.JUP_KEY_LEFT || key == Event.JUP_KEY_RIGHT) {
+                if (eCode == JUP_KEYPRESSED || key != 0) {
+                    if(key == KeyPad.AVK_UP || key == KeyPad.AVK_DOWN || key == KeyPad.AVK_LEFT || key == KeyPad.AVK_RIGHT) {
                             if(_eastereggs.SendKey(key))
                                 m_bActivatePauseMenu = false;
                     } else
@@ -875,7 +875,7 @@ class AAModePlay : AAMode, IDrawable
                 }
             }
             //button press
-            if (eCode == AAObjectManager.JTP_BUTTONPRESSED || eCode == JMenuNavigation.JTP_BUTTONDRAGGED){
+            if (eCode == JTP_BUTTONPRESSED || eCode == JTP_BUTTONDRAGGED){
                 int[] pressedOutputValue = new int[1];
             
                 int pe = menu.GetPointerEvent(xVal, yVal, true, false, pressedOutputValue);
@@ -904,7 +904,7 @@ class AAModePlay : AAMode, IDrawable
             }
 
             //button release
-            else if (eCode == AAObjectManager.JTP_BUTTONRELEASED) {
+            else if (eCode == JTP_BUTTONRELEASED) {
                 int[] pressedOutputValue = new int[1];
                 int pe = menu.GetPointerEvent(xVal, yVal, true, false, pressedOutputValue);
                 switch(pe)
@@ -927,7 +927,7 @@ class AAModePlay : AAMode, IDrawable
                 _HandleMenuButton(menu, xVal, yVal);
             }
         }
-        else if (eCode != AAObjectManager.JTP_BUTTONRELEASED)
+        else if (eCode != JTP_BUTTONRELEASED)
         {
             menu.Enable();
             menu.Animate();
@@ -936,19 +936,19 @@ class AAModePlay : AAMode, IDrawable
 
     private void _HandleEvent(int eCode, int key, int xVal, int yVal)
     {
-        if (eCode == AAObjectManager.JTP_BUTTONPRESSED){
+        if (eCode == JTP_BUTTONPRESSED){
             m_sendSelectKey = false;
             m_movedOnDrag = false;
         }
 
-        if (eCode == AAObjectManager.JTP_KEYPRESSED){
+        if (eCode == JTP_KEYPRESSED){
             if (m_bPeekModeActive) {
                 if (key != m_nPeekModeKeyPressed) {
                     AGR.get().m_pObjectManager.SetWindowMotion(xVal, yVal, null, 232, false);
                     m_nPeekModeKeyPressed = key;
                 }
             }
-        } else if (eCode == AAObjectManager.JTP_KEYRELEASED) {
+        } else if (eCode == JTP_KEYRELEASED) {
             if (m_bPeekModeActive) {
                 if (key == m_nPeekModeKeyPressed) {
                     AGR.get().m_pObjectManager.StopWindowMotion();
@@ -967,27 +967,27 @@ class AAModePlay : AAMode, IDrawable
             _eastereggs.RestartKeys();
 
             if(m_bPeekModeActive){
-                if (eCode == AAObjectManager.JTP_BUTTONDRAGGED) {
+                if (eCode == JTP_BUTTONDRAGGED) {
 
                     float z = Camera.main.orthographicSize / (AGR.get().GetGraphics().m_pixelScreenHeight / 2f);
                     AGR.get().m_pObjectManager.SetWindowMotion(
                         (int)(-AGR.get().GetPointerDragDx(xVal) * z),
                         (int)(-AGR.get().GetPointerDragDy(yVal) * z));
-                } else if (eCode == AAObjectManager.JTP_BUTTONPRESSED){
+                } else if (eCode == JTP_BUTTONPRESSED){
                     m_sendSelectKey = true;
-                } else if (eCode == AAObjectManager.JTP_BUTTONRELEASED) {
+                } else if (eCode == JTP_BUTTONRELEASED) {
                     //a tap without dragging drops out of peek mode
                     if (m_sendSelectKey && !AGR.get().PointerWasDragged())
                         _ActivatePeekMode(false);
-                }else if(key == Event.JUP_KEY_SELECT)
+                }else if(key == KeyPad.AVK_SELECT)
                     _ActivatePeekMode(false);
             }else if (AGR.get().m_pTimer.Paused()){
-                if (eCode == JMenuNavigation.JTP_BUTTONDRAGGED ||
-                    eCode == AAObjectManager.JTP_BUTTONRELEASED)
+                if (eCode == JTP_BUTTONDRAGGED ||
+                    eCode == JTP_BUTTONRELEASED)
                     return;
-                if (eCode == AAObjectManager.JTP_BUTTONPRESSED)
-                    key = Event.JUP_KEY_SELECT;
-                if(key == Event.JUP_KEY_SELECT){
+                if (eCode == JTP_BUTTONPRESSED)
+                    key = KeyPad.AVK_SELECT;
+                if(key == KeyPad.AVK_SELECT){
                     if(AGR.get().m_pTipManager.TipActive()){
                         if(AGR.get().m_pTipManager.CanDeactivateTip()){
                             _StartOrUnpauseMainTimer();
@@ -1016,28 +1016,28 @@ class AAModePlay : AAMode, IDrawable
                     }
                 }
             }else if(AGR.get().m_pObjectManager.Died(false)){
-                if (eCode == JMenuNavigation.JTP_BUTTONDRAGGED || 
-                    eCode == AAObjectManager.JTP_BUTTONRELEASED)
+                if (eCode == JTP_BUTTONDRAGGED || 
+                    eCode == JTP_BUTTONRELEASED)
                     return;
                     
                 _RestartPlay();
             
             }else if(AGR.get().m_pObjectManager.GotLastCoin()){ //level over
-                if (eCode == JMenuNavigation.JTP_BUTTONDRAGGED ||
-                    eCode == AAObjectManager.JTP_BUTTONRELEASED) 
+                if (eCode == JTP_BUTTONDRAGGED ||
+                    eCode == JTP_BUTTONRELEASED) 
                     return;
 
-                if (eCode == AAObjectManager.JTP_BUTTONPRESSED || key == Event.JUP_KEY_SELECT)
+                if (eCode == JTP_BUTTONPRESSED || key == KeyPad.AVK_SELECT)
                     m_mgr.switchMode(AAMode.MODE_ID_WON);
             }else{
-                if (eCode == AAObjectManager.JTP_BUTTONPRESSED || eCode == AAObjectManager.JTP_BUTTONRELEASED)
+                if (eCode == JTP_BUTTONPRESSED || eCode == JTP_BUTTONRELEASED)
                     return;
-                if (eCode == JMenuNavigation.JTP_BUTTONDRAGGED) {
+                if (eCode == JTP_BUTTONDRAGGED) {
                     if (m_movedOnDrag || AGR.get().CalculatePointerDragDist(xVal, yVal) < 40)
                         return;
                 }
 
-                if (eCode == JMenuNavigation.JTP_BUTTONDRAGGED) {
+                if (eCode == JTP_BUTTONDRAGGED) {
                     int[] dirOutputValue = new int[2];
                     AGR.get().CalculatePointerDragDir(xVal, yVal, dirOutputValue);
                     xVal = dirOutputValue[0];
@@ -1107,30 +1107,30 @@ class AAModePlay : AAMode, IDrawable
     {
         switch(eCode)
         {
-            case Event.JUP_VIRTUAL_KEY_RESUME:
+            case JUP_VIRTUAL_KEY_RESUME:
                 _ResumePlay();
                 break;
 
-            case AAObjectManager.JTP_BUTTONPRESSED:
-            case AAObjectManager.JTP_BUTTONRELEASED:
-            case JMenuNavigation.JTP_BUTTONDRAGGED:
+            case JTP_BUTTONPRESSED:
+            case JTP_BUTTONRELEASED:
+            case JTP_BUTTONDRAGGED:
                 if(m_modeState == STATE_TRANSITION_IN)
                     m_transition.SkipTransition(this); // redraw since transition uses the bitmap
 
                 _HandleEvent(eCode, 0, wParam, dwParam);
                 break;
 
-            case AAObjectManager.JTP_KEYPRESSED:
-            case AAObjectManager.JTP_KEYRELEASED:
+            case JTP_KEYPRESSED:
+            case JTP_KEYRELEASED:
                 switch (wParam) {
-                    case Event.JUP_KEY_LEFT_DOWN:
-                    case Event.JUP_KEY_LEFT:
-                    case Event.JUP_KEY_RIGHT_DOWN:
-                    case Event.JUP_KEY_RIGHT:
-                    case Event.JUP_KEY_UP_DOWN:
-                    case Event.JUP_KEY_UP:
-                    case Event.JUP_KEY_DOWN_DOWN:
-                    case Event.JUP_KEY_DOWN:
+                    case KeyPad.AVK_4:
+                    case KeyPad.AVK_LEFT:
+                    case KeyPad.AVK_6:
+                    case KeyPad.AVK_RIGHT:
+                    case KeyPad.AVK_2:
+                    case KeyPad.AVK_UP:
+                    case KeyPad.AVK_8:
+                    case KeyPad.AVK_DOWN:
                         // send direction press event
                         if (m_modeState == STATE_ACTIVE)
                             _HandleEvent(eCode, wParam);
@@ -1138,33 +1138,33 @@ class AAModePlay : AAMode, IDrawable
                 }
                 break;
 
-            case Event.JUP_KEYPRESSED:
+            case JUP_KEYPRESSED:
                 if(m_modeState == STATE_TRANSITION_IN)
                     m_transition.SkipTransition(this); // must redraw since transition uses the bitmap
 
                 switch(wParam)
                 {
-                    case Event.JUP_KEY_LEFT_DOWN:
-                    case Event.JUP_KEY_LEFT:
-                    case Event.JUP_KEY_RIGHT_DOWN:
-                    case Event.JUP_KEY_RIGHT:
-                    case Event.JUP_KEY_UP_DOWN:
-                    case Event.JUP_KEY_UP:
-                    case Event.JUP_KEY_DOWN_DOWN:
-                    case Event.JUP_KEY_DOWN:
-                    case Event.JUP_KEY_SELECT:
-                    case Event.JUP_KEY_SELECT_DOWN:
+                    case KeyPad.AVK_4:
+                    case KeyPad.AVK_LEFT:
+                    case KeyPad.AVK_6:
+                    case KeyPad.AVK_RIGHT:
+                    case KeyPad.AVK_2:
+                    case KeyPad.AVK_UP:
+                    case KeyPad.AVK_8:
+                    case KeyPad.AVK_DOWN:
+                    case KeyPad.AVK_SELECT:
+                    case KeyPad.AVK_5:
                         _HandleEvent(eCode, wParam);            // only send key press if there was a direction pressed
                         break;
 
-                    case Event.JUP_KEY_OTHER_1:
-                    case Event.JUP_KEY_OTHER_2:
+                    case KeyPad.AVK_1:
+                    case KeyPad.AVK_3:
                         if (AGR.get().m_pObjectManager.AllowPeekMode())
                             _ActivatePeekMode(!m_bPeekModeActive);
                         break;
 
-                    case Event.JUP_KEY_SOFT_1:
-                    case Event.JUP_KEY_SOFT_2:
+                    case KeyPad.AVK_SOFT1:
+                    case KeyPad.AVK_SOFT2:
                         if(m_bPauseMenuActive)
                         {
                             if(_eastereggs.SendKey(wParam))
@@ -1172,9 +1172,9 @@ class AAModePlay : AAMode, IDrawable
                         }
                         break;
 
-                    case Event.JUP_KEY_ASTERISK:
-                    case Event.JUP_KEY_SOFT_3:
-                    case Event.JUP_KEY_SOFT_4:
+                    case KeyPad.AVK_STAR:
+                    case KeyPad.AVK_CLR:
+                    case KeyPad.AVK_MENU:
                         if(m_localAdDialogActive){
                             m_localAdDialogActive = false;
                             m_localAdDialog.CheckSetGameObjectsActive(false);
@@ -1182,7 +1182,7 @@ class AAModePlay : AAMode, IDrawable
                             m_bActivatePauseMenu = !m_bActivatePauseMenu;
                         break;
                  
-                    case Event.JUP_KEY_POUND:
+                    case KeyPad.AVK_POUND:
                         _eastereggs.RestartKeys();
                         if(!AGR.get().m_pObjectManager.GotLastCoin())
                             _RestartPlay();
@@ -1192,7 +1192,7 @@ class AAModePlay : AAMode, IDrawable
                         break;
                 }
                 break;
-            case Event.JUP_VIRTUAL_KEY_SUSPEND:
+            case JUP_VIRTUAL_KEY_SUSPEND:
                 _SuspendPlay();
                 break;
         }

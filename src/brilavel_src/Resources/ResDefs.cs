@@ -277,15 +277,15 @@ class ResDefs
         int lang = AGR.get().m_language;
 
         string extension = System.String.Empty;
-        if (lang == (int)AGR.Language.english)
+        if (lang == TextMgr.AALANG_ENGLISH)
             extension = "eng";
-        else if (lang == (int)AGR.Language.spanish)
+        else if (lang == TextMgr.AALANG_SPANISH)
             extension = "spa";
-        else if (lang == (int)AGR.Language.french)
+        else if (lang == TextMgr.AALANG_FRENCH)
             extension = "fre";
-        else if (lang == (int)AGR.Language.italian)
+        else if (lang == TextMgr.AALANG_ITALIAN)
             extension = "ita";
-        else if (lang == (int)AGR.Language.german)
+        else if (lang == TextMgr.AALANG_GERMAN)
             extension = "ger";
 
         if (extension.Length > 0 && capitalizeFirstLetter)

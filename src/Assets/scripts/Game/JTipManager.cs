@@ -153,17 +153,17 @@ public class JTipManager
 
 	public void SetObjectData( )
 	{
-		m_bgObject.SetImageData( 6901, 1, 9, 805306368, "Tip Layer", IObjAnim.LY_ZERO, 0, 0, null );
-		m_notchObject.SetImageData( 6900, 4, 1, 0, "Tip Layer", IObjAnim.LY_ONE, 0, 0, null );
+		m_bgObject.SetImageData( 6901, 1, 9, 805306368, "Tip Layer", Dfn.TIP_BG_ORDER, 0, 0, null );
+		m_notchObject.SetImageData( 6900, 4, 1, 0, "Tip Layer", Dfn.TIP_NOTCH_ORDER, 0, 0, null );
 		if( m_bTipActive )
 		{
 			m_textObject.SetTextData( m_pTips[ m_nActiveTip ], 0, m_pTips[ m_nActiveTip ].Length, 
-								m_pDrawText, Dfn.TIP_TEXT_COLORS, 0, "Tip Layer", IObjAnim.LY_TWO, null, true, 500, -1 );
+								m_pDrawText, Dfn.TIP_TEXT_COLORS, 0, "Tip Layer", Dfn.TIP_TEXT_ORDER, null, true, 500, -1 );
 		}
 		else
 		{
 			m_textObject.SetTextData( string.Empty, 0, -1, m_pDrawText, Dfn.TIP_TEXT_COLORS, 0, "Tip Layer", 
-										IObjAnim.LY_TWO, null, true, -1, -1 );
+										Dfn.TIP_TEXT_ORDER, null, true, -1, -1 );
 		}
 	}
 	
@@ -397,7 +397,7 @@ public class JTipManager
 	{
 		// initialize the tip and its dimensions first
 		m_textObject.SetTextData( m_pTips[ m_nActiveTip ], 0, m_pTips[ m_nActiveTip ].Length, 
-									m_pDrawText, Dfn.TIP_TEXT_COLORS, 0, "Tip Layer", IObjAnim.LY_TWO, null, true, 500, -1 );
+									m_pDrawText, Dfn.TIP_TEXT_COLORS, 0, "Tip Layer", Dfn.TIP_TEXT_ORDER, null, true, 500, -1 );
 		SetTipBRectDimensions( );
 		
 		// calculate whether the tip should be placed above or below the coord

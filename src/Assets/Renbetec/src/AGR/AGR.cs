@@ -38,6 +38,12 @@ public class AGR
     public const int TRANSITION_COIN_MOTION_X_DIR = -1;
     public const int TRANSITION_COIN_MOTION_Y_DIR = 0;
 
+    //Overlay button frames (OB) and the keys they send (OM), for SetOverlayButtonInfo
+    public const int OB_NULL = 0;
+    public const int OB_PAUSE = 1;
+    public const int OM_NULL = 5;
+    public const int OM_PAUSE = 6;
+
     public AARect m_sScreenRect = new AARect();
     public AARect m_sWindowAndScoreboardRect = new AARect();
     public AARect m_sWindowRect = new AARect();

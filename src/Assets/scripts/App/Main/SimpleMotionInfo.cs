@@ -153,7 +153,7 @@ public class SimpleMotionInfo {
 			m_nDelay = maxDelay - m_nDelay;
 		}
 
-		if (m_easeFunction != Dfn.EF_NONE) {
+		if (m_easeFunction != Dfn.NO_EASE_FUNCTION) {
 			m_nLastXMoveTime = 2 * time - m_nLastXMoveTime - m_duration;
 
 			if (m_nLastXMoveTime < 0) {
@@ -161,7 +161,7 @@ public class SimpleMotionInfo {
 			}
 		}
 
-		if (m_easeFunction != Dfn.EF_NONE && m_easeFunction != Dfn.EF_LINEAR) {
+		if (m_easeFunction != Dfn.NO_EASE_FUNCTION && m_easeFunction != Dfn.LINEAR_FUNCTION) {
 			if (m_easeFunction % 2 == 1) {
 				m_easeFunction--;
 			} else {
@@ -189,7 +189,7 @@ public class SimpleMotionInfo {
 		bool movedGraphics = false;
 
 		if ((m_nFlags & IN_MOTION_SMF) != 0) {
-			if (m_easeFunction == Dfn.EF_NONE) {
+			if (m_easeFunction == Dfn.NO_EASE_FUNCTION) {
 				int[] xAndYDelta = new int[2];
 
 				GetDistDeltas (time, xAndYDelta);
@@ -217,12 +217,12 @@ public class SimpleMotionInfo {
 
 	public bool XMotionComplete (PeldaVioTimer animTimer, AARect rect)
 	{
-		return (m_easeFunction == Dfn.EF_NONE && Util.ThresholdCrossed (rect.x, m_nXSpeed, m_nEndXLoc)) || (m_easeFunction != Dfn.EF_NONE && !(animTimer.Time () - m_nLastXMoveTime < m_duration));
+		return (m_easeFunction == Dfn.NO_EASE_FUNCTION && Util.ThresholdCrossed (rect.x, m_nXSpeed, m_nEndXLoc)) || (m_easeFunction != Dfn.NO_EASE_FUNCTION && !(animTimer.Time () - m_nLastXMoveTime < m_duration));
 	}
 
 	public bool YMotionComplete (PeldaVioTimer animTimer, AARect rect)
 	{
-		return (m_easeFunction == Dfn.EF_NONE && Util.ThresholdCrossed (rect.y, m_nYSpeed, m_nEndYLoc)) || (m_easeFunction != Dfn.EF_NONE && !(animTimer.Time () - m_nLastXMoveTime < m_duration));
+		return (m_easeFunction == Dfn.NO_EASE_FUNCTION && Util.ThresholdCrossed (rect.y, m_nYSpeed, m_nEndYLoc)) || (m_easeFunction != Dfn.NO_EASE_FUNCTION && !(animTimer.Time () - m_nLastXMoveTime < m_duration));
 	}
 
 	public bool UpdateMotionData (PeldaVioTimer animTimer, AARect rect)

@@ -24,8 +24,8 @@ public partial class JObjectManager
         if ((int)movingObject.m_eObjectType == (int)ObjType.PLAYER_OBJECT &&
             collideObject != null &&
             collideObject.m_eObjectType == ObjType.MOVABLE_BLOCK_OBJECT &&
-            collisionType == (int)ECollisionType.ECT_NONE &&
-            !collideObject.IsM2FlagSet(JObject.STOPPED_ON_MOVING_STICKY_PLATFORM))
+            collisionType == PARKED_CT &&
+            !collideObject.IsM2FlagSet(JObject.STOPPED_ON_PLATFORM_OF))
         {
             if (iteration == 1)
             {
@@ -45,12 +45,12 @@ public partial class JObjectManager
         // .......
         // MSP 
         // .......
-        if (collisionType == (int)ECollisionType.ECT_HEAD_ON && 
+        if (collisionType == HEAD_ON_CT && 
             (movingObject.m_sBRect.RectsAreEqual(preCollisionMovingObjectRect) || collideRect.RectsAreEqual(preCollisionCollideRect)) )
         {
             if (iteration == 1)
             {
-                if (movingObject.IsM2FlagSet(JObject.STOPPED_ON_MOVING_STICKY_PLATFORM))
+                if (movingObject.IsM2FlagSet(JObject.STOPPED_ON_PLATFORM_OF))
                 {
                     SyncObjectWithMSP(movingObject, GetMSP(movingObject.m_pM2I.m_nOnPlatformId), false);
                 }
@@ -59,7 +59,7 @@ public partial class JObjectManager
                     SyncObjectWithMSP(GetObjectStoppedOnMSP((int)movingObject.Id()), movingObject, true);
                 }
 
-                if (collideObject.IsM2FlagSet(JObject.STOPPED_ON_MOVING_STICKY_PLATFORM))
+                if (collideObject.IsM2FlagSet(JObject.STOPPED_ON_PLATFORM_OF))
                 {
                     SyncObjectWithMSP(collideObject, GetMSP(collideObject.m_pM2I.m_nOnPlatformId), false);
                 }
@@ -89,7 +89,7 @@ public partial class JObjectManager
                 if (AvoidCollision(movingObject, collideObject, collisionType))
                 {
                     movingObject.SetM2Flag(BELOW_GROUND_TUNNEL_OBJECT_CM);
-                    if (collisionType == (int)ECollisionType.ECT_HEAD_ON)
+                    if (collisionType == HEAD_ON_CT)
                     {
                         collideObject.SetM2Flag(BELOW_GROUND_TUNNEL_OBJECT_CM);
                     }
@@ -98,7 +98,7 @@ public partial class JObjectManager
                 {
                     SetStopMotionFlag(movingObject, collideObject);
                 }            
-                else if (collisionType == (int)ECollisionType.ECT_HEAD_ON)
+                else if (collisionType == HEAD_ON_CT)
                 {
                     StopAndGridAlignHeadOnCollision(movingObject, collideObject);
                 }                          
@@ -112,7 +112,7 @@ public partial class JObjectManager
                 if (AvoidCollision(movingObject, collideObject, collisionType))
                 {
                     movingObject.SetM2Flag(BELOW_GROUND_TUNNEL_OBJECT_CM);
-                    if (collisionType == (int)ECollisionType.ECT_HEAD_ON)
+                    if (collisionType == HEAD_ON_CT)
                     {
                         collideObject.SetM2Flag(BELOW_GROUND_TUNNEL_OBJECT_CM);
                     }
@@ -123,14 +123,14 @@ public partial class JObjectManager
                 }                                         
                 else if (collideObject != null && collideObject.m_eObjectType == ObjType.PLAYER_OBJECT)
                 {
-                    if (GetPlayerHealthState() == JPlayerHealthAndPowerUps.PLAYER_ACTIVE)
+                    if (GetPlayerHealthState() == JObject.HEALTHY_STATE)
                     {
                         HandlePlayerCollision(movingObject, false, true, false, true, true);
                     }
                     movingObject.SetSpeedFactor(0);
                     ActivateTip(9);
                 }
-                else if (collisionType == (int)ECollisionType.ECT_HEAD_ON)
+                else if (collisionType == HEAD_ON_CT)
                 {
                     if (collideObject.m_eObjectType == ObjType.BOMB_OBJECT && ObjectExplodesBomb(movingObject.m_eObjectType))
                     {
@@ -158,7 +158,7 @@ public partial class JObjectManager
                 if (AvoidCollision(movingObject, collideObject, collisionType))
                 {
                     movingObject.SetM2Flag(BELOW_GROUND_TUNNEL_OBJECT_CM);
-                    if (collisionType == (int)ECollisionType.ECT_HEAD_ON)
+                    if (collisionType == HEAD_ON_CT)
                     {
                         collideObject.SetM2Flag(BELOW_GROUND_TUNNEL_OBJECT_CM);
                     }
@@ -167,13 +167,13 @@ public partial class JObjectManager
                 {
                     SetStopMotionFlag(movingObject, collideObject);
                 }                                         
-                else if (collisionType == (int)ECollisionType.ECT_HEAD_ON)
+                else if (collisionType == HEAD_ON_CT)
                 {
                     StopAndGridAlignHeadOnCollision(movingObject, collideObject);
                 }
                  
                 SyncObjectWithMSP(GetObjectStoppedOnMSP((int)movingObject.Id()), movingObject, true);               
-                if (collisionType == (int)ECollisionType.ECT_HEAD_ON)
+                if (collisionType == HEAD_ON_CT)
                 {
                     SyncObjectWithMSP(GetObjectStoppedOnMSP((int)collideObject.Id()), collideObject, true);
                 }
@@ -190,14 +190,14 @@ public partial class JObjectManager
                 }
                 else if (collideObject.m_eObjectType == ObjType.SPIKE_OBJECT)
                 {
-                    if (GetPlayerHealthState() == JPlayerHealthAndPowerUps.PLAYER_ACTIVE)
+                    if (GetPlayerHealthState() == JObject.HEALTHY_STATE)
                     {
                         HandlePlayerCollision(collideObject, false, true, false, true, false);
                     }
                     collideObject.SetSpeedFactor(0);
                     ActivateTip(9);
                 }
-                else if (collideObject.m_pM3I != null && collisionType == (int)ECollisionType.ECT_HEAD_ON)
+                else if (collideObject.m_pM3I != null && collisionType == HEAD_ON_CT)
                 {
                     StopAndGridAlignHeadOnCollision(collideObject, movingObject);
                     PlayCollisionSound(collideObject);
@@ -218,7 +218,7 @@ public partial class JObjectManager
                 {
                     HandlePlayerHitBlock(collideObject, collisionType, iteration);
                 }                
-                else if (collisionType != (int)ECollisionType.ECT_SLIDING ||
+                else if (collisionType != REAR_END_CT ||
                          (collideObject.m_pM3I != null && ObjectIsGridAligned(movingObject)))
                 {
                     movingObject.SetSpeedFactor(0);
@@ -239,7 +239,7 @@ public partial class JObjectManager
                 {
                     SetStopMotionFlag(movingObject, null);               
                 }
-                else if (collideObject.m_pM3I != null && collisionType == (int)ECollisionType.ECT_HEAD_ON)
+                else if (collideObject.m_pM3I != null && collisionType == HEAD_ON_CT)
                 {
                     StopAndGridAlignHeadOnCollision(collideObject, movingObject);
                 }
@@ -249,7 +249,7 @@ public partial class JObjectManager
                     HandleMovingObjectHitSpring(movingObject, collideObject);
                 }
                 else if (collideObject.m_eObjectType == ObjType.PLAYER_OBJECT &&
-                         collisionType == (int)ECollisionType.ECT_HEAD_ON)
+                         collisionType == HEAD_ON_CT)
                 {
                     HandlePlayerHitBlock(movingObject, collisionType, iteration);
                 }
@@ -263,7 +263,7 @@ public partial class JObjectManager
                 {
                     HandleBlockHitBlock(movingObject, collideObject, collisionType);
                 }
-                else if (collisionType != (int)ECollisionType.ECT_SLIDING ||
+                else if (collisionType != REAR_END_CT ||
                          (collideObject.m_pM3I != null && ObjectIsGridAligned(movingObject)))
                 {
                     if ((collideObject.m_nCollisionMask & STAGNANT_OBJECT_AND_RECTS_CM) != 0)
@@ -285,7 +285,7 @@ public partial class JObjectManager
                 {
                     SetStopMotionFlag(movingObject, null);
                 }
-                else if (collideObject.m_pM3I != null && collisionType == (int)ECollisionType.ECT_HEAD_ON)
+                else if (collideObject.m_pM3I != null && collisionType == HEAD_ON_CT)
                 {
                     StopAndGridAlignHeadOnCollision(collideObject, movingObject);
                 }
@@ -304,7 +304,7 @@ public partial class JObjectManager
                 {
                     HandleBallHitBlock(movingObject, nCollideRectIndex, collideObject, collisionType, rootMovingObjectIndex);
                 }
-                else if (collisionType != (int)ECollisionType.ECT_SLIDING ||
+                else if (collisionType != REAR_END_CT ||
                          (collideObject.m_pM3I != null && ObjectIsGridAligned(movingObject)))
                 {
                     if ((collideObject.m_nCollisionMask & STAGNANT_OBJECT_AND_RECTS_CM) != 0)
@@ -336,7 +336,7 @@ public partial class JObjectManager
                 {
                     SetStopMotionFlag(movingObject, null);
                 }
-                else if (collideObject.m_pM3I != null && collisionType == (int)ECollisionType.ECT_HEAD_ON)
+                else if (collideObject.m_pM3I != null && collisionType == HEAD_ON_CT)
                 {
                     if (ObjectExplodesBomb(collideObject.m_eObjectType))
                     {
@@ -362,7 +362,7 @@ public partial class JObjectManager
                 {
                     HandleBallHitBlock(movingObject, nCollideRectIndex, collideObject, collisionType, rootMovingObjectIndex);
                 }
-                else if (collisionType != (int)ECollisionType.ECT_SLIDING ||
+                else if (collisionType != REAR_END_CT ||
                          (collideObject.m_pM3I != null && ObjectIsGridAligned(movingObject)))
                 {
                     if (ObjectExplodesBomb(collideObject.m_eObjectType))
@@ -392,7 +392,7 @@ public partial class JObjectManager
         // ...........................
         if (iteration == 1 && 
             movingObject.m_pM3I == null && 
-            !movingObject.IsM2FlagSet(JObject.STOPPED_ON_MOVING_STICKY_PLATFORM) && 
+            !movingObject.IsM2FlagSet(JObject.STOPPED_ON_PLATFORM_OF) && 
             collideObject != null && 
             collideObject.m_pM3I == null)
         {
@@ -541,7 +541,7 @@ public partial class JObjectManager
         {
             if ((obj.m_pM2I.m_nTurnCM & 2) == 0 && Util.Rect2IsInFrontOfRect1(obj.m_sBRect, nXObjectDir, nYObjectDir, psFanInfo.m_sPathRect))
             {
-                if (obj.IsM2FlagSet(JObject.STOPPED_ON_MOVING_STICKY_PLATFORM))
+                if (obj.IsM2FlagSet(JObject.STOPPED_ON_PLATFORM_OF))
                 {
                     SetObjectSpeedMag(obj);
                 }
@@ -554,7 +554,7 @@ public partial class JObjectManager
         // ......................................................
         else if (nXObjectDir == -xAndYFanDir[0] && nYObjectDir == -xAndYFanDir[1])
         {
-            if (obj.IsM2FlagSet(JObject.STOPPED_ON_MOVING_STICKY_PLATFORM))
+            if (obj.IsM2FlagSet(JObject.STOPPED_ON_PLATFORM_OF))
             {
                 SetObjectSpeedDirMag(obj,xAndYFanDir[0], xAndYFanDir[1]);
             }
@@ -569,7 +569,7 @@ public partial class JObjectManager
         //  OTHERWISE, RESUME OBJECTS
         //  SPEED IF ON MSP
         // ..............................
-        else if (obj.IsM2FlagSet(JObject.STOPPED_ON_MOVING_STICKY_PLATFORM))
+        else if (obj.IsM2FlagSet(JObject.STOPPED_ON_PLATFORM_OF))
         {
             SetObjectSpeedMag(obj);
             nPlayerSound = 22;
@@ -765,7 +765,7 @@ public partial class JObjectManager
         for (int i = 0; i < m_pOnPlatformObjectList.Count; i++)
         {
             if (m_pOnPlatformObjectList.ObjectAt(i).m_pM2I.m_nOnPlatformId == mspId && 
-                m_pOnPlatformObjectList.ObjectAt(i).IsM2FlagSet(JObject.STOPPED_ON_MOVING_STICKY_PLATFORM))
+                m_pOnPlatformObjectList.ObjectAt(i).IsM2FlagSet(JObject.STOPPED_ON_PLATFORM_OF))
             {
                 obj = m_pOnPlatformObjectList.ObjectAt(i);
                 break;
@@ -777,7 +777,7 @@ public partial class JObjectManager
     
     private bool ObjectIsCollapsedPlayer(JObject obj)
     {      
-        return obj == m_pPlayerObject && GetPlayerHealthState() == JPlayerHealthAndPowerUps.PLAYER_COLLAPSED;
+        return obj == m_pPlayerObject && GetPlayerHealthState() == JObject.COLLAPSED_STATE;
     }
 
     private bool TimeToSyncObjectWithMSP(JObject obj, JObject msp)
@@ -905,7 +905,7 @@ public partial class JObjectManager
 
     private void HandleObjectExitedMSP(JObject obj, JObject msp, int objectIndex)
     {
-        if (obj.IsM2FlagSet(JObject.STOPPED_ON_MOVING_STICKY_PLATFORM))
+        if (obj.IsM2FlagSet(JObject.STOPPED_ON_PLATFORM_OF))
         {
             DeSyncObjectWithMSP(obj);
         }

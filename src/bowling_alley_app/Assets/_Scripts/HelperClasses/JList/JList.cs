@@ -189,7 +189,7 @@ public class JListHelper
 			selectBgObject.SetBRectDimensions(list_inst.m_cLayout.m_selectObject.m_sBRect.dx,
 											  list_inst.m_cLayout.m_selectObject.m_sBRect.dy);
 			
-			selectBgObject.TriggerScale(0, 0.65f);
+			selectBgObject.TriggerScale(0, 0.65f, 0);
 			selectBgObject.m_nDataParm3 = m_pHorzBoardImage.GetNumFrames() - 1;
 		}
 		
