@@ -19,8 +19,9 @@ public class dfAtlas : MonoBehaviour
 		public Rect region;		// the sprite's rect in the texture, in UV coordinates (0..1)
 	}
 
-	public Texture2D Texture { get; set; }
-	public List<ItemInfo> Items = new List<ItemInfo>();
+	// the placeholder art: a blank 64 px board cell and its one sprite, "blank", that every missing sprite copies
+	public Texture2D Texture { get; set; } = new Texture2D(64, 64);
+	public List<ItemInfo> Items = new List<ItemInfo> { new ItemInfo { name = "blank", region = new Rect(0, 0, 1, 1) } };
 
 	// null when the atlas has no sprite of that name
 	public ItemInfo this[string name]
@@ -131,7 +132,6 @@ public class dfLabel : dfControl
 {
 	public string Text { get; set; } = "";
 	public dfFont Font { get; set; }
-	public float TextScale { get; set; } = 1f;
 	public bool AutoSize { get; set; }
 	public bool WordWrap { get; set; }
 	public bool Outline { get; set; }
