@@ -97,6 +97,12 @@ public class AAModeMgr
         AGR app = AGR.get();
         if (app.SizeIsSame(width, height))
             return;
+        // Make the switch that waits for the coins first, as AGR.tickDispatch does: a splash would start its next mode too
+        if (!app.m_coinTransitionComplete && app.m_coinTransitionMoveIn)
+        {
+            switchMode(m_nextMode, m_nextModeParm, false);
+            app.SetTransitionCoinMotion(false);
+        }
         AAMode mode = m_currentMode;
         app.m_bResizingScreen = true;
         mode.EndMode(mode.m_id);

@@ -72,7 +72,8 @@ public class S3Get : MonoBehaviour
 
 public class S3 
 {
-    private static string baseurl = "https://s3.amazonaws.com/";
+    // AGR_S3_URL points the game at another S3 server (e.g. one on this machine)
+    private static string baseurl { get { return Environment.GetEnvironmentVariable("AGR_S3_URL") ?? "https://s3.amazonaws.com/"; } }
     private static string bucket = "sample-content-bucket";
 
     public static void Fetch(string endpoint, S3Callback callback, string newer_than_date="")

@@ -1,0 +1,23 @@
+using Xunit;
+
+public class StartTests
+{
+	[Fact]
+	public void StartsFromTheCompanySplashToTheMainMenu()
+	{
+		using (GameRun run = new GameRun())
+		{
+			Assert.Equal(0, run.Mode);
+			run.WaitForMode(1);
+			string screen = run.WaitForText("Help");
+			Assert.Equal(2, run.Mode);
+			foreach (string item in new[] { "\"Play\"", "\"Store\"", "\"Options\"", "\"Stats\"" })
+			{
+				Assert.Contains(item, screen);
+			}
+			run.WaitForInput();
+			run.Do("escape", "wait 1");
+			Assert.True(UnityEngine.Host.QuitRequested);
+		}
+	}
+}
