@@ -1,4 +1,4 @@
-// Stand-in for Unity's Social API (UnityEngine.SocialPlatforms): offline, sign-in and reports call back false.
+// Stand-in for Unity's Social API (UnityEngine.SocialPlatforms): offline, sign-in and reports call back false; reports are logged to stderr.
 using System;
 
 namespace UnityEngine.SocialPlatforms
@@ -42,13 +42,13 @@ namespace UnityEngine
 
 		public static void ReportScore(long score, string board, Action<bool> callback)
 		{
-			Console.WriteLine("Social.ReportScore: " + board + " " + score);
+			Debug.Log("Social.ReportScore: " + board + " " + score);
 			callback(false);
 		}
 
 		public static void ReportProgress(string achievementId, double progress, Action<bool> callback)
 		{
-			Console.WriteLine("Social.ReportProgress: " + achievementId + " " + progress);
+			Debug.Log("Social.ReportProgress: " + achievementId + " " + progress);
 			callback(false);
 		}
 

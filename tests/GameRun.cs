@@ -9,12 +9,20 @@ using Xunit;
 // Starts the program as example/ does, with its own save folder, and drives it with the example's commands.
 public sealed class GameRun : IDisposable
 {
-	public readonly string m_saveDir;
+	// the game fixes its save file names once a process (Dfn), so the tests share one save folder
+	static readonly string s_saveDir = Path.Combine(Path.GetTempPath(), "agr-test-" + Guid.NewGuid().ToString("N"));
 
+	public readonly string m_saveDir = s_saveDir;
+
+	// a first start on an empty save folder; given the folder of an earlier run, a start that keeps its saves
 	public GameRun(string saveDir = null)
 	{
-		m_saveDir = saveDir ?? Path.Combine(Path.GetTempPath(), "agr-test-" + Guid.NewGuid().ToString("N"));
-		Environment.SetEnvironmentVariable("AGR_SAVE_DIR", m_saveDir);
+		Environment.SetEnvironmentVariable("AGR_SAVE_DIR", s_saveDir);
+		if (saveDir == null && Directory.Exists(s_saveDir))
+		{
+			Directory.Delete(s_saveDir, true);
+			Directory.CreateDirectory(s_saveDir);
+		}
 		if (Environment.GetEnvironmentVariable("AGR_S3_URL") == null)
 		{
 			Environment.SetEnvironmentVariable("AGR_S3_URL", "http://127.0.0.1:9/");	// no S3 server: the game plays without bonus levels

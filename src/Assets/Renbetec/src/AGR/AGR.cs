@@ -1773,7 +1773,8 @@ public class AGR
         m_pFonts.UpdateFontSizes();
         m_pBgManager.SetBRect(m_sScreenRect);
 
-        if (m_pScoreManager != null) { m_pScoreManager.ReloadBkg(); }
+        // the rebuilt status bar shows only when play draws it, as after the score manager's constructor
+        if (m_pScoreManager != null) { m_pScoreManager.ReloadBkg(); m_pScoreManager.CheckSetGameObjectsActive(false); }
         m_pTipManager.HandleScreenResize();
         if (m_pObjectManager != null)
         {
@@ -1851,6 +1852,7 @@ public class AGR
         m_pGameData.UpdateBonusLevelStats(m_pBonusLevelsFileReader);
         m_pLevelsFileReader.RemoveBonusLevels();
         m_pLevelsFileReader.AppendBonusLevelsFile(m_pBonusLevelsFileReader);
+        SetWidestTextInfo(m_language);
         m_saveFileMgr.SaveOptionsAndStats();
 
         File.WriteAllText(Dfn.BONUS_LEVELS_FILE_NAME, m_bonusLevelsText);
