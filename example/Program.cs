@@ -7,11 +7,14 @@
 // Settings: AGR_SAVE_DIR (the save folder, default ./save), AGR_SCREEN (the screen size, e.g. 800x1024).
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Globalization;
+using System.Linq;
 using System.Text;
 using System.Threading;
 using UnityEngine;
+using Object = UnityEngine.Object;
 
 public static class Player
 {
@@ -113,7 +116,20 @@ public static class Player
 		StringBuilder sb = new StringBuilder();
 		AAModeMgr mgr = AGR.get().m_modeMgr;
 		sb.AppendLine("mode " + mgr.GetCurrentModeId() + " " + mgr.m_currentMode?.GetType().Name);
-		foreach (dfControl c in GameObject.Find("DF UI Root").GetComponent<dfGUIManager>().Controls)
+		IList<dfControl> layers = GameObject.Find("DF UI Root").GetComponent<dfGUIManager>().Controls;
+		// the board first: the world sprites the main camera draws, by sorting layer and order
+		List<string> layerNames = layers.Select(c => c.name).ToList();
+		foreach (MeshRenderer r in Object.FindObjectsOfType<MeshRenderer>()
+			.Where(r => r.gameObject.activeInHierarchy && (r.sharedMaterial == null || r.sharedMaterial.color.a > 0))
+			.OrderBy(r => layerNames.IndexOf(r.sortingLayerName)).ThenBy(r => r.sortingOrder))
+		{
+			Vector3 p = Camera.main.WorldToScreenPoint(r.transform.position);
+			if (p.x >= 0 && p.x < Screen.width && p.y > 0 && p.y <= Screen.height)
+			{
+				sb.AppendLine("  <" + r.gameObject.name + "> at " + (int)p.x + "," + (int)(Screen.height - p.y));
+			}
+		}
+		foreach (dfControl c in layers)
 		{
 			Show(c, 0, 0, sb);
 		}
@@ -122,12 +138,14 @@ public static class Player
 
 	static void Show(dfControl c, float x, float y, StringBuilder sb)
 	{
-		if (!c.IsVisible)
+		x += c.RelativePosition.x;
+		y += c.RelativePosition.y;
+		// hidden, see-through, of no size or wholly off the screen: not shown
+		if (!c.IsVisible || c.Opacity <= 0 || c.Width <= 0 || c.Height <= 0
+			|| x + c.Width <= 0 || y + c.Height <= 0 || x >= Screen.width || y >= Screen.height)
 		{
 			return;
 		}
-		x += c.RelativePosition.x;
-		y += c.RelativePosition.y;
 		string at = " at " + (int)x + "," + (int)y;
 		if (c is dfLabel label && label.Text.Length > 0)
 		{

@@ -16,6 +16,17 @@ namespace UnityEngine
 			set { m_name = value; }
 		}
 
+		// the components of a type on every object in the scene (the example reads the board through it)
+		public static T[] FindObjectsOfType<T>() where T : Component
+		{
+			List<T> found = new List<T>();
+			foreach (GameObject go in Host.s_objects)
+			{
+				found.AddRange(go.m_components.FindAll(c => c is T).ConvertAll(c => (T)c));
+			}
+			return found.ToArray();
+		}
+
 		public static void Destroy(Object obj)
 		{
 			if (obj == null || obj.m_destroyed)
@@ -98,7 +109,7 @@ namespace UnityEngine
 			}
 		}
 
-		internal bool activeInHierarchy
+		public bool activeInHierarchy
 		{
 			get { return m_active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
 		}

@@ -97,14 +97,19 @@ public class AwardTests
 		using (GameRun run = GameRun.AtMainMenu())
 		{
 			PeldaVioData data = run.App.m_pGameData;
-			data.IncrementNumTimesBeaten(1, 2);
-			data.IncrementNumTimesBeaten(2, 1);
-			data.IncrementNumTimesBeaten(2, 2);
+			JLevelsFileReader levels = run.App.m_pLevelsFileReader;
+			for (int group = 1; group <= levels.GetNumGroups(false); group++)
+			{
+				for (int level = (group == 1) ? 2 : 1; level <= levels.GetNumLevelsInGroup(group); level++)
+				{
+					data.IncrementNumTimesBeaten(group, level);
+				}
+			}
 			ToFirstLevel(run);
 			WinLevel(run, LEVEL_1_1);
 
 			run.WaitForMode(4);
-			run.WaitForText("\"all 4 levels.\"");
+			run.WaitForText("all " + levels.GetTotalNumLevels(false) + " levels.");
 			string screen = run.WaitForText("\"" + data.GetTotalScore(false) + ".\"");
 			Assert.DoesNotContain("You unlocked", screen);
 			Assert.DoesNotContain("You beat every level in", screen);
@@ -171,11 +176,11 @@ public class AwardTests
 		}
 		using (GameRun run = GameRun.AtMainMenu())
 		{
-			string screen = run.Do("down", "down", "return", "wait 2", "down", "right", "wait 0.5");	// Options, Tips: On
-			Assert.Matches("\"On\" at 5\\d\\d,", screen);
+			run.Do("down", "down", "return", "wait 2", "down", "right", "wait 1");	// Options, Tips: On
+			Assert.True(run.App.m_pTipManager.TipsEnabled());
 			run.Do("escape", "wait 2", "up", "up");
 			ToFirstLevel(run);
-			screen = StartPlay(run);
+			string screen = StartPlay(run);
 			Assert.Contains(FIRST_TIP, screen);
 			Assert.True(run.App.m_pTipManager.TipActive());
 

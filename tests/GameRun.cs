@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -26,6 +27,14 @@ public sealed class GameRun : IDisposable
 		if (Environment.GetEnvironmentVariable("AGR_S3_URL") == null)
 		{
 			Environment.SetEnvironmentVariable("AGR_S3_URL", "http://127.0.0.1:9/");	// no S3 server: the game plays without bonus levels
+		}
+		// a new process starts with the game's object pools empty
+		JList.m_textPool.Clear();
+		JObjectManager.m_floatyPool.Clear();
+		JObjectManager.m_subFloatyPool.Clear();
+		foreach (string pool in new[] { "m_horzBoardPool", "m_vertBoardPool", "m_woodFramePool", "m_paperFramePool" })
+		{
+			((System.Collections.IList)typeof(JListHelper).GetField(pool, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
 		}
 		Player.Start();
 	}

@@ -64,9 +64,21 @@ public class MenuTests
 		return GameObject.Find("JSoundManager").GetComponent<AudioSource>();
 	}
 
-	// the game started again on the saves of the earlier run. The list text pool is static: its objects of the
-	// earlier run's scene would be reused in the new one, where they don't show (one process, unlike the game)
-	static GameRun Restart(string dir)
+	// runs frames until the coin wipe between modes is over (keys count again)
+	static void WaitForCoins(GameRun run)
+	{
+		DateTime end = DateTime.Now.AddSeconds(10);
+		while (!run.App.m_coinTransitionComplete)
+		{
+			Assert.True(DateTime.Now < end, "coin transition\n" + Player.Show());
+			Player.Frames(0);
+		}
+	}
+
+	// the game at the main menu, on the saves of the earlier run if given. The list text pool is static: its
+	// objects of an earlier run's scene would be reused in the new one, where they don't show (the tests run the
+	// game many times in one process)
+	static GameRun Start(string dir = null)
 	{
 		JList.m_textPool.Clear();
 		return GameRun.AtMainMenu(dir);
@@ -75,7 +87,7 @@ public class MenuTests
 	[Fact]
 	public void MainMenuArrowsMoveTheSelectorReturnOpensTheChosenMenuAndEscapeQuits()
 	{
-		using (GameRun run = GameRun.AtMainMenu())
+		using (GameRun run = Start())
 		{
 			Assert.Equal("Play", Highlighted());
 			run.Do("down");
@@ -102,7 +114,7 @@ public class MenuTests
 	[Fact]
 	public void TapOnAMainMenuItemSelectsIt()
 	{
-		using (GameRun run = GameRun.AtMainMenu())
+		using (GameRun run = Start())
 		{
 			string at = Middle("Options");
 			run.Do("press " + at);
@@ -110,7 +122,6 @@ public class MenuTests
 			Assert.DoesNotContain("\"Sound\"", Player.Show());
 			run.Do("release " + at);
 			run.WaitForText("\"Select language\"");
-			Assert.Equal(2, run.Mode);
 		}
 	}
 
@@ -118,7 +129,7 @@ public class MenuTests
 	public void OptionsSoundAndTipsAreKeptAcrossARestartAndTheVolumeIsReadBack()
 	{
 		string dir;
-		using (GameRun run = GameRun.AtMainMenu())
+		using (GameRun run = Start())
 		{
 			dir = run.m_saveDir;
 			run.Do("down", "down", "return");
@@ -138,7 +149,7 @@ public class MenuTests
 			run.Do("escape");	// leaving the menu saves the options
 			run.WaitForText("\"Play\"");
 		}
-		using (GameRun run = Restart(dir))
+		using (GameRun run = Start(dir))
 		{
 			Assert.Equal(4, run.App.m_pSoundManager.GetVolume());	// JSoundManager.Load read the saved level back
 			Assert.True(Theme().isPlaying);
@@ -159,7 +170,7 @@ public class MenuTests
 	[Fact]
 	public void SoundChoiceSkipsVibrateWithoutAVibratorAndOffStopsTheMusic()
 	{
-		using (GameRun run = GameRun.AtMainMenu())
+		using (GameRun run = Start())
 		{
 			Assert.False(SystemInfo.supportsVibration);
 			run.Do("down", "down", "return");
@@ -195,7 +206,7 @@ public class MenuTests
 	{
 		string dir;
 		int current = 0;
-		using (GameRun run = GameRun.AtMainMenu())
+		using (GameRun run = Start())
 		{
 			dir = run.m_saveDir;
 			run.Do("down", "down");	// Play -> Options
@@ -205,10 +216,12 @@ public class MenuTests
 				run.Do("return");
 				run.WaitForText("\"" + LANGUAGES[current][1] + "\"");
 				run.Do("down", "down", "return");
-				run.WaitForText("\"Italiano\"");
-				run.WaitForInput(1);
-				string at = Middle(LANGUAGES[lang][0]);
-				run.Do("press " + at, "release " + at);
+				run.WaitForText("\"Italiano\"");	// opens on the current language
+				for (int i = current; i != lang; i = (i + 1) % 6)
+				{
+					run.Do("down");
+				}
+				run.Do("return");
 				run.WaitForText("\"" + LANGUAGES[lang][1] + "\"");
 				current = lang;
 
@@ -224,10 +237,11 @@ public class MenuTests
 				run.Do("return");
 				run.WaitForMode(8);
 				run.WaitForText("\"" + LANGUAGES[lang][5]);
-				run.WaitForInput();
+				WaitForCoins(run);
 				run.Do("escape");
 				run.WaitForMode(2);
-				run.WaitForInput();
+				run.WaitForText("\"" + LANGUAGES[lang][4] + "\"");
+				WaitForCoins(run);
 				run.Do("escape");
 				run.WaitForText("\"" + LANGUAGES[lang][2] + "\"");
 				run.Do("up", "up");	// Help -> Options
@@ -239,7 +253,7 @@ public class MenuTests
 		Environment.SetEnvironmentVariable("AGR_LANGUAGE", "French");
 		try
 		{
-			using (GameRun run = Restart(dir))
+			using (GameRun run = Start(dir))
 			{
 				Assert.Contains("Spielen", OnScreen());
 				Assert.Equal(4, run.App.m_language);

@@ -62,7 +62,11 @@ public class PauseTests
 			screen = run.Do("return", "wait 1");	// Resume
 			Assert.DoesNotContain("Paused", screen);
 
-			screen = run.Do("escape", "wait 1", "down", "return", "wait 1");	// Restart
+			// the left overlay button opens it too
+			AARect button = run.App.m_leftOverlayButton.m_sBRect;
+			string at = (button.x + button.dx / 2) + " " + (button.y + button.dy / 2);
+			Assert.Contains("\"1-1 Paused\"", run.Do("press " + at, "release " + at, "wait 1"));
+			screen = run.Do("down", "return", "wait 1");	// Restart
 			Assert.DoesNotContain("Paused", screen);
 			Assert.Equal(0, run.App.m_pScoreManager.GetNumMoves());
 			Assert.Equal(0, run.App.m_pScoreManager.Score());

@@ -23,12 +23,11 @@ public class StatsHelpTests
 	}
 
 	// from the main menu to the Stats (4th item) or Help (5th item) menu
-	static string OpenMenu(GameRun run, string title)
+	static void OpenMenu(GameRun run, string title)
 	{
 		run.Do(title == "Stats" ? new[] { "up", "up", "return" } : new[] { "up", "return" });
-		string screen = run.WaitForText("\"" + title + "\"");
+		run.WaitForText("\"" + title + "\"");
 		run.WaitForInput();
-		return screen;
 	}
 
 	// chooses the item (counted from the first) and waits for the mode it leads to

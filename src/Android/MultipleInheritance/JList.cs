@@ -41,8 +41,6 @@ public class JList
 	public JList( AARect windowBRect, IDrawable pDrawable, int selectorType )
 	{
 		m_cLayout = new JListLayout( windowBRect, pDrawable, selectorType );
-		// a list taller than its window scrolls
-		m_cLayout.SetOptions( JListLayout.ALLOW_SCROLLING_OPTION );
 		m_pItems = new List<JItem>();
 		m_nSelectedItem = -1;
 		m_bEnabled = true;
