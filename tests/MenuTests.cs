@@ -75,12 +75,9 @@ public class MenuTests
 		}
 	}
 
-	// the game at the main menu, on the saves of the earlier run if given. The list text pool is static: its
-	// objects of an earlier run's scene would be reused in the new one, where they don't show (the tests run the
-	// game many times in one process)
+	// the game at the main menu, on the saves of the earlier run if given
 	static GameRun Start(string dir = null)
 	{
-		JList.m_textPool.Clear();
 		return GameRun.AtMainMenu(dir);
 	}
 

@@ -116,9 +116,10 @@ public class PlayTests
 			Assert.Contains("\"1-2. The Stopper\"", screen);
 			screen = run.Do("left", "wait 2");
 			Assert.Contains("\"1-1. First Roll\"", screen);
-			Assert.Contains("\"" + score + "\"", screen);
-			Assert.Contains("\"3\"", screen);
+			Assert.Contains("\"" + (time / 600) + ":" + (time / 10 % 60).ToString("00") + "." + (time % 10) + "\"", screen);	// best time
 			Assert.Equal(time, run.App.m_pGameData.GetBestTime(1, 1));
+			Assert.Equal(3, run.App.m_pGameData.GetMinMoves(1, 1));
+			Assert.Equal(score, run.App.m_pGameData.GetHiScore(1, 1));
 		}
 	}
 
@@ -146,10 +147,15 @@ public class PlayTests
 			Assert.Equal(0, run.App.m_pScoreManager.GetNumMoves());
 			Assert.Equal(start, PlayerPlace(run));
 
-			// again, and a tap restarts it at once
-			run.Do("down", "wait 2");
-			Assert.True(run.App.m_pObjectManager.WillBeDead());
-			run.Do("press 400 600", "release 400 600");
+			// again, and a tap half a second after the ghost rises restarts it at once
+			run.Do("down");
+			end = DateTime.Now.AddSeconds(5);
+			while (run.App.m_pObjectManager.m_pPlayerGhostObject == null)
+			{
+				Assert.True(DateTime.Now < end, "no ghost");
+				run.Do("wait 0");
+			}
+			run.Do("wait 0.7", "press 400 600", "release 400 600");
 			Assert.False(run.App.m_pObjectManager.WillBeDead());
 			Assert.Equal(0, run.App.m_pScoreManager.GetNumMoves());
 			Assert.Equal(start, PlayerPlace(run));
