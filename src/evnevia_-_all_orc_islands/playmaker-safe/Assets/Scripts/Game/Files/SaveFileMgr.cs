@@ -129,7 +129,8 @@ public class SaveFileMgr
         uint crc_ = (uint)m_memFiles[index].readInt();
         if (crc != crc_)
         {
-            throw (new System.ArgumentException());
+            m_memFiles[index] = null;    // refused, as if there were no file
+            return;
         }            
 
         m_crcs[index] = crc;
