@@ -117,13 +117,15 @@ public static class Player
 		AAModeMgr mgr = AGR.get().m_modeMgr;
 		sb.AppendLine("mode " + mgr.GetCurrentModeId() + " " + mgr.m_currentMode?.GetType().Name);
 		IList<dfControl> layers = GameObject.Find("DF UI Root").GetComponent<dfGUIManager>().Controls;
-		// the board first: the world sprites the main camera draws, by sorting layer and order
+		// the board first: the world sprites the main camera draws (the UI camera those on its layer), by sorting layer and order
 		List<string> layerNames = layers.Select(c => c.name).ToList();
+		Camera uiCamera = GameObject.Find("UI Camera").GetComponent<Camera>();
 		foreach (MeshRenderer r in Object.FindObjectsOfType<MeshRenderer>()
 			.Where(r => r.gameObject.activeInHierarchy && (r.sharedMaterial == null || r.sharedMaterial.color.a > 0))
 			.OrderBy(r => layerNames.IndexOf(r.sortingLayerName)).ThenBy(r => r.sortingOrder))
 		{
-			Vector3 p = Camera.main.WorldToScreenPoint(r.transform.position);
+			Camera camera = r.gameObject.layer == Dfn.UI_CAMERA_LAYER ? uiCamera : Camera.main;
+			Vector3 p = camera.WorldToScreenPoint(r.transform.position);
 			if (p.x >= 0 && p.x < Screen.width && p.y > 0 && p.y <= Screen.height)
 			{
 				sb.AppendLine("  <" + r.gameObject.name + "> at " + (int)p.x + "," + (int)(Screen.height - p.y));
@@ -154,6 +156,10 @@ public static class Player
 		else if (c is dfSprite sprite && !string.IsNullOrEmpty(sprite.SpriteName))
 		{
 			sb.AppendLine("  [" + sprite.SpriteName + "]" + at);
+		}
+		else if (c is dfTextureSprite)
+		{
+			sb.AppendLine("  [" + c.name + "]" + at);
 		}
 		foreach (dfControl child in c.Controls)
 		{

@@ -75,11 +75,11 @@ public class AwardTests
 			WinLevel(run, LEVEL_1_2);
 
 			run.WaitForMode(4);
-			string total = "\"" + run.App.m_pGameData.GetTotalScore(false) + ".\"";
-			run.WaitForText("\"You unlocked a new\"");	// group 2 opens at 2 levels beaten
+			string total = "\"Your total score is " + run.App.m_pGameData.GetTotalScore(false) + ".\"";
+			run.WaitForText("\"You unlocked a new group of\"");	// group 2 opens at 2 levels beaten
 			run.WaitForText(total);
 			run.Do("wait 1", "return");
-			run.WaitForText("\"You beat every level in\"");
+			run.WaitForText("\"You beat every level in this\"");
 			string screen = run.WaitForText(total);
 			Assert.Equal(4, run.Mode);
 			Assert.Contains("\"Congratulations!\"", screen);
@@ -109,8 +109,8 @@ public class AwardTests
 			WinLevel(run, LEVEL_1_1);
 
 			run.WaitForMode(4);
-			run.WaitForText("all " + levels.GetTotalNumLevels(false) + " levels.");
-			string screen = run.WaitForText("\"" + data.GetTotalScore(false) + ".\"");
+			run.WaitForText("beat all " + levels.GetTotalNumLevels(false) + "\"");	// "You did it! You beat all XX" / "levels."
+			string screen = run.WaitForText("\"Your total score is " + data.GetTotalScore(false) + ".\"");
 			Assert.DoesNotContain("You unlocked", screen);
 			Assert.DoesNotContain("You beat every level in", screen);
 			run.Do("wait 1", "return");

@@ -52,7 +52,7 @@ public class PlayTests
 			run.Do("return");
 			run.WaitForMode(5);
 			screen = run.WaitForText("Tap the screen");
-			foreach (string s in new[] { "\"Level 1-1\"", "\"First Roll\"", "\"Swipe to roll.\"", "\"the water.\"" })
+			foreach (string s in new[] { "\"Level 1-1\"", "\"First Roll\"", "\"Swipe to roll. Grab every\"", "\"water.\"" })
 			{
 				Assert.Contains(s, screen);
 			}

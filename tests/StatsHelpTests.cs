@@ -86,7 +86,7 @@ public class StatsHelpTests
 			Assert.Contains("\"1-2\"", screen);
 			run.Do("escape");
 			run.WaitForMode(2);
-			Assert.Contains("\"Level stats\"", run.WaitForText("\"Leaderboards\""));
+			Assert.Contains("\"Leaderboards\"", run.WaitForText("\"Level stats\""));
 		}
 	}
 
@@ -128,19 +128,23 @@ public class StatsHelpTests
 			OpenMenu(run, "Help");
 			string[][] pages =
 			{
-				new[] { "How to play", "Swipe across the screen,", "or press an arrow key," },
-				new[] { "Obstacles", "Walls and hedges stop", "you in your tracks." },
-				new[] { "Dangers", "Water, lava and holes:", "roll into one and the" },
-				new[] { "Specials", "Sticky platforms stop", "you as soon as you roll" },
+				new[] { "How to play", "Swipe across the screen, or press an", "arrow key, to roll the armadillo." },
+				new[] { "Obstacles", "Walls and hedges stop you in your", "tracks. Rocks, bushes and cacti do" },
+				new[] { "Dangers", "Water, lava and holes: roll into one", "and the armadillo falls in. The" },
+				new[] { "Specials", "Sticky platforms stop you as soon as", "you roll onto them." },
 			};
 			for (int i = 0; i < pages.Length; i++)
 			{
 				string screen = Choose(run, i == 0 ? 0 : 1, 8);
 				Assert.Contains("\"" + pages[i][0] + "\"", screen);
 				string top = Place(screen, pages[i][1]);
-				screen = run.Do("down", "wait 1");		// one line on: the second line takes the first one's place
-				Assert.DoesNotContain("\"" + pages[i][1] + "\"", screen);
-				Assert.Equal(top, Place(screen, pages[i][2]));
+				Place(screen, pages[i][2]);
+				if (i == 0)		// How to play is the page longer than the screen
+				{
+					screen = run.Do("down", "wait 1");		// one line on: the second line takes the first one's place
+					Assert.DoesNotContain("\"" + pages[i][1] + "\"", screen);
+					Assert.Equal(top, Place(screen, pages[i][2]));
+				}
 				run.Do("escape");
 				run.WaitForMode(2);
 				run.WaitForInput();
@@ -151,7 +155,7 @@ public class StatsHelpTests
 			Assert.DoesNotContain("%s", about);
 			run.Do("return");
 			run.WaitForMode(2);
-			Assert.Contains("\"Report an issue\"", run.WaitForText("\"How to play\""));
+			Assert.Contains("\"How to play\"", run.WaitForText("\"Report an issue\""));
 		}
 	}
 

@@ -4,7 +4,7 @@ using UnityEngine;
 
 // One font at one size, drawing text as Daikon Forge labels. The size is kept in canvas pixels; _fontsize and
 // _outlinesize are the screen pixel sizes of the labels. A line is the font size high and each character
-// half of it wide.
+// a third of it wide (see MeasureTextWidth).
 public class AADrawText
 {
 	public int _fontsize;
@@ -34,9 +34,13 @@ public class AADrawText
 		return m_size;
 	}
 
+	// The font is missing, so every character gets the same width: a third of the size. The lists' fixed widths
+	// ask for about that: the group stats table (SMALLER_1, 16-px margins, wood frame, 20-px field separations)
+	// must hold "Grp", "Unlock", "Played", "Beaten", "Stars" in 800 px, i.e. at most 0.41 of the size a character,
+	// and its titles were broken as "Unlock\nafter", "Best\ntime"... because one line did not fit (over 0.33).
 	public int MeasureTextWidth(string s)
 	{
-		return s.Length * m_size / 2;
+		return s.Length * m_size / 3;
 	}
 
 	// the lines of s broken at its newlines and, when maxWidth > 0, between words to fit in maxWidth
