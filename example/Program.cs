@@ -74,13 +74,25 @@ public static class Player
 			case "press":
 			case "drag":
 			case "release":
+				if (!Numbers(w, 2))
+				{
+					break;
+				}
 				Input.SetMouse(w[0] != "release", Number(w[1]), Screen.height - 1 - Number(w[2]));
 				Frames(0);
 				break;
 			case "wait":
+				if (!Numbers(w, 1))
+				{
+					break;
+				}
 				Frames(Number(w[1]));
 				break;
 			case "size":
+				if (!Numbers(w, 2))
+				{
+					break;
+				}
 				Screen.SetSize((int)Number(w[1]), (int)Number(w[2]));
 				Frames(0);
 				break;
@@ -108,6 +120,24 @@ public static class Player
 	static float Number(string s)
 	{
 		return float.Parse(s, CultureInfo.InvariantCulture);
+	}
+
+	// whether the command has at least count arguments after its name, each a number
+	static bool Numbers(string[] w, int count)
+	{
+		if (w.Length <= count)
+		{
+			return false;
+		}
+		for (int i = 1; i <= count; i++)
+		{
+			float f;
+			if (!float.TryParse(w[i], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out f))
+			{
+				return false;
+			}
+		}
+		return true;
 	}
 
 	// the current mode, then each visible label's text and each visible sprite's name with its place, in drawing order

@@ -16,6 +16,8 @@ public class StartTests
 				Assert.Contains(item, screen);
 			}
 			run.WaitForInput();
+			Assert.True(Player.Command("wait"));		// a command without its numbers is passed over
+			Assert.True(Player.Command("press x 10"));
 			run.Do("escape", "wait 1");
 			Assert.True(UnityEngine.Host.QuitRequested);
 		}
