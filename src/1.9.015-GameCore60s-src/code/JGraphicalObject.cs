@@ -944,7 +944,7 @@ public class JGraphicalObject
             m_nFlags |= REDRAW_GOF;
         }
         // handle fading
-        if ((m_nFlags & FADE_OUT_GOF) != 0)
+        if ((m_nFlags & FADE_OUT_GOF) != 0 && m_pSMI != null)
         {
             float opacity;
             float percentageAMT = (float) (animTimer.Time() - m_pSMI.m_nLastXMoveTime) / (float) m_pSMI.m_duration;
