@@ -811,6 +811,10 @@ public class JList
 		{
 			m_pItems[itemIndex].ScrollFieldChoice( fieldIndex, scroll );
 			RedrawItem( m_pItems[itemIndex] );
+			if ( itemIndex == m_nSelectedItem )
+			{
+				SetFieldChoiceArrowBRects();
+			}
 		}
 	}
 
