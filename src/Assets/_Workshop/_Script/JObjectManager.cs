@@ -96,7 +96,7 @@ public partial class JObjectManager
 					jObject.SetFlag(INVISIBLE_PU_OBSTACLE_OBJECT_CM);
 				else if (pCOList[j].m_eObjectType != ObjType.BALL_OBJECT && pCOList[j].m_eObjectType != ObjType.BOMB_OBJECT && fanInfo.m_sPathRect.RectIntersect(pCOList[j].m_sBRect))
 				{
-					switch (jObject.m_nFrameSetIndex)
+					switch (jObject.m_nFrameSetIndex % 4)
 					{
 					case 0:
 						{
