@@ -87,6 +87,8 @@ internal class JChoiceListField : JField
 	        int dir = Dfn.DIR(scroll);
 	        int j = m_nSelectedChoice + dir;
 	        int k = 0;
+	        bool found = false;
+	        int n = 0;
 	        do {
 		        j %= m_pObjects.Count;
 		        if (j < 0)
@@ -97,9 +99,12 @@ internal class JChoiceListField : JField
 				     & Dfn.FIELD_UNAVAILABLE_BIT) == 0)
 		        {
 			        i = j;
+			        found = true;
 			        if (k == scroll)
 				        break;
 		        }
+		        if (!found && ++n >= m_pObjects.Count)
+			        break;
 		        j += dir;
 	           } while (true);
 
