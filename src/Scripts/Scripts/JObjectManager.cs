@@ -16,42 +16,42 @@ public partial class JObjectManager
 			return 0;
 		
 		if ((collisionMask & 1) != 0 && !rect.RectIsRect1InsideRect2(m_cView.m_sWorldBRectWC))
-			if ((numCollisions += SetCollision(xDir, yDir, null, m_cView.m_sWorldBRectWC, collideObjects, collideRects, numCollisions)) == maxNumCollisions)
+			if ((numCollisions += SetCollision(xDir, yDir, null, m_cView.m_sWorldBRectWC, collideObjects, collideRects, startIndex + numCollisions)) == maxNumCollisions)
 				return numCollisions;
 		
 		if ((collisionMask & BELOW_GROUND_MOVING_OBJECT_CM) != 0)
 			if ((numCollisions += CollideWithObjects(obj, rect, xDir, yDir, m_pBelowGroundMovingObjectList, 0,
-													 collideObjects, collideRects, numCollisions, maxNumCollisions - numCollisions, collisionMask)) == maxNumCollisions)
+													 collideObjects, collideRects, startIndex + numCollisions, maxNumCollisions - numCollisions, collisionMask)) == maxNumCollisions)
 				return numCollisions;
 		
 		if ((collisionMask & PROJECTILE_OBJECT_CM) != 0)
 			if ((numCollisions += CollideWithObjects(obj, rect, xDir, yDir, m_pProjectileObjectList, 0,
-													 collideObjects, collideRects, numCollisions, maxNumCollisions - numCollisions, collisionMask)) == maxNumCollisions)
+													 collideObjects, collideRects, startIndex + numCollisions, maxNumCollisions - numCollisions, collisionMask)) == maxNumCollisions)
 				return numCollisions;
 		
 		if ((collisionMask & STAGNANT_OBJECT_CM) != 0)
 			if ((numCollisions += CollideWithStagnantObjects(obj, rect, oldRect, xDir, yDir,
-															 collideObjects, collideRects, numCollisions, maxNumCollisions - numCollisions, collisionMask, false)) == maxNumCollisions)
+															 collideObjects, collideRects, startIndex + numCollisions, maxNumCollisions - numCollisions, collisionMask, false)) == maxNumCollisions)
 				return numCollisions;
 		
 		if ((collisionMask & MOVING_GOAL_OBJECT_CM) != 0)
 			if ((numCollisions += CollideWithObjects(obj, rect, xDir, yDir, m_pMovingGoalObjectList, 0,
-													 collideObjects, collideRects, numCollisions, maxNumCollisions - numCollisions, collisionMask)) == maxNumCollisions)
+													 collideObjects, collideRects, startIndex + numCollisions, maxNumCollisions - numCollisions, collisionMask)) == maxNumCollisions)
 				return numCollisions;
 		
 		if ((collisionMask & ABOVE_GROUND_MOVING_OBJECT_CM) != 0)
 			if ((numCollisions += CollideWithObjects(obj, rect, xDir, yDir, m_pAboveGroundMovingObjectList, 0,
-													 collideObjects, collideRects, numCollisions, maxNumCollisions - numCollisions, collisionMask)) == maxNumCollisions)
+													 collideObjects, collideRects, startIndex + numCollisions, maxNumCollisions - numCollisions, collisionMask)) == maxNumCollisions)
 				return numCollisions;
 		
 		if ((collisionMask & MONSTER_OBJECT_CM) != 0)
 			if ((numCollisions += CollideWithObjects(obj, rect, xDir, yDir, m_pMonsterObjectList, 0,
-													 collideObjects, collideRects, numCollisions, maxNumCollisions - numCollisions, collisionMask)) == maxNumCollisions)
+													 collideObjects, collideRects, startIndex + numCollisions, maxNumCollisions - numCollisions, collisionMask)) == maxNumCollisions)
 				return numCollisions;
 		
 		if ((collisionMask & PLAYER_OBJECT_CM) != 0)
 			if (obj != m_pPlayerObject && ((collisionMask & m_pPlayerObject.m_nCollisionMask) != 0) && rect.RectIntersect(m_pPlayerObject.m_sBRect))
-				if ((numCollisions += SetCollision(xDir, yDir, m_pPlayerObject, m_pPlayerObject.m_sBRect, collideObjects, collideRects, numCollisions)) == maxNumCollisions)
+				if ((numCollisions += SetCollision(xDir, yDir, m_pPlayerObject, m_pPlayerObject.m_sBRect, collideObjects, collideRects, startIndex + numCollisions)) == maxNumCollisions)
 					return numCollisions;
 		
 		if ((collisionMask & 2) != 0)
@@ -61,7 +61,7 @@ public partial class JObjectManager
 				FanInfo pFanInfo = (FanInfo)pFanObject.m_pCI;
 				
 				if (!pFanObject.IsFlagSet(HOLE_AND_WATER_OBJECT_CM) && (rect.RectIntersect(pFanInfo.m_sPathRect)))
-					if ((numCollisions += SetCollision(xDir, yDir, pFanObject, pFanInfo.m_sPathRect, collideObjects, collideRects, numCollisions)) == maxNumCollisions)
+					if ((numCollisions += SetCollision(xDir, yDir, pFanObject, pFanInfo.m_sPathRect, collideObjects, collideRects, startIndex + numCollisions)) == maxNumCollisions)
 						return numCollisions;
 			}
 		
@@ -81,7 +81,7 @@ public partial class JObjectManager
 					
 					if ((xDir == -dir[0]) && (yDir == -dir[1]))
 					{
-						if ((numCollisions += SetCollision(xDir, yDir, null, fanInfo.m_sPathRect, collideObjects, collideRects, numCollisions)) == maxNumCollisions)
+						if ((numCollisions += SetCollision(xDir, yDir, null, fanInfo.m_sPathRect, collideObjects, collideRects, startIndex + numCollisions)) == maxNumCollisions)
 							return numCollisions;
 						
 						break;
@@ -91,7 +91,7 @@ public partial class JObjectManager
 		
 		if ((collisionMask & JObjectManager.POWER_UP_OBJECT_CM) != 0)
 			if ((numCollisions += CollideWithObjects(obj, rect, xDir, yDir, m_pPowerUpObjectList, 0,
-													 collideObjects, collideRects, numCollisions, maxNumCollisions - numCollisions, collisionMask)) == maxNumCollisions)
+													 collideObjects, collideRects, startIndex + numCollisions, maxNumCollisions - numCollisions, collisionMask)) == maxNumCollisions)
 				return numCollisions;
 		
 		return numCollisions;
