@@ -87,9 +87,16 @@ public class MemFile
         MemFile file = new MemFile(true);
 
         Stream fileStream = File.OpenRead(resourcename);
-        file.data_ = new byte[size];
-        file.pos_ = 0;
-        file.count_ = fileStream.Read(file.data_, 0, size);
+        try
+        {
+            file.data_ = new byte[size];
+            file.pos_ = 0;
+            file.count_ = fileStream.Read(file.data_, 0, size);
+        }
+        finally
+        {
+            fileStream.Dispose();
+        }
         fileStream = null; 
 
         return file;
