@@ -479,7 +479,7 @@ public class SaveFileMgr
             {
                 ReadFile(OPTIONS_FILE);
             }
-            else
+            if(m_memFiles[OPTIONS_FILE] == null)
             {
                 m_memFiles[OPTIONS_FILE] = MemFile.CreateEmpty(21);
             }
