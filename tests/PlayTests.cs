@@ -105,6 +105,10 @@ public class PlayTests
 			Assert.Equal(3, run.App.m_pGameData.GetMinMoves(1, 1));
 			Assert.Equal(score, run.App.m_pGameData.GetHiScore(1, 1));
 			Assert.Equal(time, run.App.m_pGameData.GetBestTime(1, 1));
+			int total = run.App.m_pGameData.GetTotalScore(false);
+			run.Do("size 1024 800", "wait 1");		// the rebuilt screen counts the score into the total no more
+			Assert.Equal(3, run.Mode);
+			Assert.Equal(total, run.App.m_pGameData.GetTotalScore(false));
 			run.Do("return");
 			run.WaitForMode(2);
 		}

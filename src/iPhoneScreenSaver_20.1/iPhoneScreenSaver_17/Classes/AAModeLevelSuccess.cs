@@ -374,6 +374,7 @@ internal class AAModeLevelSuccess : AAMode
         {
             m_modeState = 3;
             _StartAction();
+            m_rollsCompleted = AFTER_ROLLS_FINISHED; // counted before the resize
             _JumpEndAnimation();
         }
         else if (AGR.get().m_disableTransitions)
@@ -522,7 +523,10 @@ internal class AAModeLevelSuccess : AAMode
         if (roller == 2)
         {
             PeldaVioData g = AGR.get().m_pGameData;
-            g.AddToTotalScore(group, newValue - oldValue);
+            if (m_rollsCompleted != AFTER_ROLLS_FINISHED)
+            {
+                g.AddToTotalScore(group, newValue - oldValue);
+            }
             if (!m_isBonusGroup && newValue == m_pNumRollers[roller].endValue)
             {
                 g.ReportTotalScore();
