@@ -124,6 +124,9 @@ public class PlayTests
 			Assert.Equal(time, run.App.m_pGameData.GetBestTime(1, 1));
 			Assert.Equal(3, run.App.m_pGameData.GetMinMoves(1, 1));
 			Assert.Equal(score, run.App.m_pGameData.GetHiScore(1, 1));
+			int last = run.App.m_pLevelsFileReader.GetNumGroups(false);
+			screen = run.Do("left", "wait 2");		// wraps from the first level to the last
+			Assert.Contains("\"" + last + "-" + run.App.m_pLevelsFileReader.GetNumLevelsInGroup(last) + ". ", screen);
 		}
 	}
 

@@ -177,7 +177,8 @@ public class PeldaVioData
 
 		for (int i = 0; i < m_unmatchedLevelStats.Count; )
 		{
-			for (int j = 0; j < m_pNumLevels[bonusGroupIndex]; ++j)
+			int j;
+			for (j = 0; j < m_pNumLevels[bonusGroupIndex]; ++j)
 			{
 				if (m_pLevelStats[bonusGroupIndex][j].m_crc == m_unmatchedLevelStats[i].m_crc)
 				{
@@ -186,7 +187,14 @@ public class PeldaVioData
 				}
 			}
 
-			m_unmatchedLevelStats.RemoveAt(i);
+			if (j < m_pNumLevels[bonusGroupIndex])
+			{
+				m_unmatchedLevelStats.RemoveAt(i);
+			}
+			else
+			{
+				++i;
+			}
 		}
 	}
 
@@ -1484,7 +1492,7 @@ public class PeldaVioData
 				GetUnlockInfo(null, numLevelsUnlocked, null);
 			}
 
-			storageIndex = Util.ScrollValue(storageIndex, scroll, 0, numLevelsUnlocked[0], wrapAround);
+			storageIndex = Util.ScrollValue(storageIndex, scroll, 0, numLevelsUnlocked[0] - 1, wrapAround);
 		    m_pLevelsFileReader.GetGroupLevelFromStorageIndex(storageIndex, groupLevel);
 
 		    m_nSelectedGroup = groupLevel[0];
