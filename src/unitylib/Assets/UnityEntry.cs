@@ -108,6 +108,11 @@ public class UnityEntry : MonoBehaviour
 			{
 				HandleKeyPressed( joystickKeyCode, true );
 			}
+			else if ( joystickKeyCode != KeyCode.None && joystickKeyCode != m_joystickKeyCode )
+			{
+				HandleKeyReleased( m_joystickKeyCode, true );
+				HandleKeyPressed( joystickKeyCode, true );
+			}
 
 			foreach(KeyPair pair in _keypairs)
 			{
