@@ -65,7 +65,7 @@ public partial class JObjectManager
             {
                 JObject pObject = m_pShooterObjectList.ObjectAt(i);
 
-                if (pObject.IsFlagSet(HOLE_AND_WATER_OBJECT_CM))
+                if (pObject.IsFlagSet(JObject.STOPPED_OR_ROTATED_BY_SWITCH_OF))
                 {
                     continue;
                 }
@@ -254,7 +254,7 @@ public partial class JObjectManager
                 int[] xy = new int[2];
                 int filter = 47071208;
 
-                if (FindValidRandomLocation(HOLE_AND_WATER_OBJECT_CM, HOLE_AND_WATER_OBJECT_CM,
+                if (FindValidRandomLocation(Dfn.SQUARE_SIZE, Dfn.SQUARE_SIZE,
                     50, filter, xy))
                 {
                     CreatePowerUpObjectXY(m_pPowerUpChoices[i].m_eType, xy[0], xy[1], false);
@@ -407,7 +407,7 @@ public partial class JObjectManager
                         pObject.m_sBRect.x : pObject.m_sBRect.y;
 
                     distRatio = Math.Abs((pObject.m_pM2I.m_pTurns[0].loc - initAxisPos) /
-                        (float)HOLE_AND_WATER_OBJECT_CM);
+                        (float)Dfn.SQUARE_SIZE);
                 }
 
                 // Detach the trail once the object is within half a tile of its first turn.
@@ -643,7 +643,7 @@ public partial class JObjectManager
         int firstObjectDim = belowGroundDim;
         int lastObjectDim = aboveGroundDim;
 
-        firstCol = rect.x / HOLE_AND_WATER_OBJECT_CM;
+        firstCol = rect.x / Dfn.SQUARE_SIZE;
         if (firstCol >= m_nNumColsAndRows[0])
         {
             return 0;
@@ -653,7 +653,7 @@ public partial class JObjectManager
             firstCol = 0;
         }
 
-        lastCol = (rect.x + rect.dx - 1) / HOLE_AND_WATER_OBJECT_CM;
+        lastCol = (rect.x + rect.dx - 1) / Dfn.SQUARE_SIZE;
         if (lastCol < 0)
         {
             return 0;
@@ -663,7 +663,7 @@ public partial class JObjectManager
             lastCol = m_nNumColsAndRows[0] - 1;
         }
 
-        firstRow = rect.y / HOLE_AND_WATER_OBJECT_CM;
+        firstRow = rect.y / Dfn.SQUARE_SIZE;
         if (firstRow >= m_nNumColsAndRows[1])
         {
             return 0;
@@ -673,7 +673,7 @@ public partial class JObjectManager
             firstRow = 0;
         }
 
-        lastRow = (rect.y + rect.dy - 1) / HOLE_AND_WATER_OBJECT_CM;
+        lastRow = (rect.y + rect.dy - 1) / Dfn.SQUARE_SIZE;
         if (lastRow < 0)
         {
             return 0;

@@ -342,9 +342,9 @@ public partial class JObjectManager
     {
 	if (ObjectIsGridAligned(object1))
 	{
-	    if (object1.m_pM3I == null || object1.IsFlagSet(HOLE_AND_WATER_OBJECT_CM))
+	    if (object1.m_pM3I == null || object1.IsFlagSet(JObject.STOPPED_OR_ROTATED_BY_SWITCH_OF))
 		object1.SetSpeedFactor(0);
-	    if (object2.m_pM3I == null || object2.IsFlagSet(HOLE_AND_WATER_OBJECT_CM))
+	    if (object2.m_pM3I == null || object2.IsFlagSet(JObject.STOPPED_OR_ROTATED_BY_SWITCH_OF))
 		object2.SetSpeedFactor(0);
 	}
 	else

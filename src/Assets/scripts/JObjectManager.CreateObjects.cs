@@ -156,8 +156,8 @@ public void CreateMonsterObjectCR(
     {
     CreateMonsterObjectXY(
         objectType, 
-        col * HOLE_AND_WATER_OBJECT_CM,
-        row * HOLE_AND_WATER_OBJECT_CM,
+        col * Dfn.SQUARE_SIZE,
+        row * Dfn.SQUARE_SIZE,
         xSpeed, 
         ySpeed);
     }
@@ -224,8 +224,8 @@ public void CreateBelowGroundMovingObjectCR(
     CreateBelowGroundMovingObjectXY(
         objectType, 
         frameSetIndex,
-        col * HOLE_AND_WATER_OBJECT_CM,
-        row * HOLE_AND_WATER_OBJECT_CM,
+        col * Dfn.SQUARE_SIZE,
+        row * Dfn.SQUARE_SIZE,
         xSpeed, 
         ySpeed,
         collisionStopDuration,
@@ -299,8 +299,8 @@ public void CreateAboveGroundMovingObjectCR(
     CreateAboveGroundMovingObjectXY(
         objectType, 
         frameSetIndex,
-        col * HOLE_AND_WATER_OBJECT_CM,
-        row * HOLE_AND_WATER_OBJECT_CM,
+        col * Dfn.SQUARE_SIZE,
+        row * Dfn.SQUARE_SIZE,
         xSpeed, 
         ySpeed,
         groupId,
@@ -376,8 +376,8 @@ public void CreateMovingGoalObjectCR(
     CreateMovingGoalObjectXY(
         objectType,
         frameSetIndex,
-        col * HOLE_AND_WATER_OBJECT_CM,
-        row * HOLE_AND_WATER_OBJECT_CM,
+        col * Dfn.SQUARE_SIZE,
+        row * Dfn.SQUARE_SIZE,
         xSpeed, 
         ySpeed,
         collisionStopDuration,
@@ -444,8 +444,8 @@ public void CreatePlayerObjectCR(
     {
     CreatePlayerObjectXY(
         objectType, 
-        col * HOLE_AND_WATER_OBJECT_CM,
-        row * HOLE_AND_WATER_OBJECT_CM,
+        col * Dfn.SQUARE_SIZE,
+        row * Dfn.SQUARE_SIZE,
         xSpeed, 
         ySpeed);
     }
@@ -695,11 +695,11 @@ public void SetFanParticleSystem(int fanIndex)
         particleSystem = m_fanParticleSystems[m_fanParticleSystemGameObjects.Count - 1];
         }
         
-    if (!particleSystem.isPlaying && !fan.IsFlagSet(HOLE_AND_WATER_OBJECT_CM))
+    if (!particleSystem.isPlaying && !fan.IsFlagSet(JObject.STOPPED_OR_ROTATED_BY_SWITCH_OF))
         {
         particleSystem.Play();
         }
-    else if (particleSystem.isPlaying && fan.IsFlagSet(HOLE_AND_WATER_OBJECT_CM))
+    else if (particleSystem.isPlaying && fan.IsFlagSet(JObject.STOPPED_OR_ROTATED_BY_SWITCH_OF))
         {
         particleSystem.Stop();
         particleSystem.Clear();
@@ -819,8 +819,8 @@ public void AddParticleSystem(
     int dx = 0,
     int dy = 0)
     {
-    float x = rect.RectGetCXF() + alignment * xDir * HOLE_AND_WATER_OBJECT_CM / 2.0f + dx;
-    float y = rect.RectGetCYF() + alignment * yDir * HOLE_AND_WATER_OBJECT_CM / 2.0f + dy;
+    float x = rect.RectGetCXF() + alignment * xDir * Dfn.SQUARE_SIZE / 2.0f + dx;
+    float y = rect.RectGetCYF() + alignment * yDir * Dfn.SQUARE_SIZE / 2.0f + dy;
 
     AddParticleSystem(prefabString, isFanObject, x, y, xDir, yDir);
     }
@@ -1755,8 +1755,8 @@ public void CreatePowerUpObjectCR(
     {
     CreatePowerUpObjectXY(
         objectType, 
-        col * HOLE_AND_WATER_OBJECT_CM,
-        row * HOLE_AND_WATER_OBJECT_CM,
+        col * Dfn.SQUARE_SIZE,
+        row * Dfn.SQUARE_SIZE,
         immortal);
     }
 
@@ -1893,8 +1893,8 @@ private void CreateBelowGroundSpecialObjectCR(
     CreateBelowGroundSpecialObjectXY(
         objectType,
         frameSetIndex,
-        col * HOLE_AND_WATER_OBJECT_CM,
-        row * HOLE_AND_WATER_OBJECT_CM,
+        col * Dfn.SQUARE_SIZE,
+        row * Dfn.SQUARE_SIZE,
         xSpeed,
         ySpeed,
         parm1); 
@@ -1955,8 +1955,8 @@ private void CreateMidLevelSpecialObjectCR(
     CreateMidLevelSpecialObjectXY(
         objectType,
         frameSetIndex,
-        col * HOLE_AND_WATER_OBJECT_CM,
-        row * HOLE_AND_WATER_OBJECT_CM,
+        col * Dfn.SQUARE_SIZE,
+        row * Dfn.SQUARE_SIZE,
         xSpeed,
         ySpeed); 
     }

@@ -210,7 +210,7 @@ public partial class JObjectManager
 
 	public bool LocIsGridAligned(int loc)
 	{
-		return loc % 64 == 0;
+		return loc % Dfn.SQUARE_SIZE == 0;
 	}
 
 	public void GetNextTileLoc(JObject obj, int xDir, int yDir, int distance, out int xLoc, out int yLoc)

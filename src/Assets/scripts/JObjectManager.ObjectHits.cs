@@ -32,7 +32,7 @@ public partial class JObjectManager
                 return;
             }
 
-            int nHalfGridLen = HOLE_AND_WATER_OBJECT_CM - Util.GetMagnitudeSum(movingObject.m_sBRect.x - collideRect.x, movingObject.m_sBRect.y - collideRect.y);
+            int nHalfGridLen = Dfn.SQUARE_SIZE - Util.GetMagnitudeSum(movingObject.m_sBRect.x - collideRect.x, movingObject.m_sBRect.y - collideRect.y);
             movingObject.MoveBackward(-Dfn.DIR((int)movingObject.m_pM1I.m_nXSpeed) * nHalfGridLen, -Dfn.DIR((int)movingObject.m_pM1I.m_nYSpeed) * nHalfGridLen);
 
         }

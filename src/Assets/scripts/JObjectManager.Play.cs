@@ -398,7 +398,7 @@ public partial class JObjectManager
 			// move the its scaled center up one unit.
 			AARect		movedByOnePathBRect	= new AARect();
 
-			m_pPlayerObject.m_sBRect.RectSetPathRect(HOLE_AND_WATER_OBJECT_CM, curXDir, curYDir, movedByOnePathBRect);
+			m_pPlayerObject.m_sBRect.RectSetPathRect(Dfn.SQUARE_SIZE, curXDir, curYDir, movedByOnePathBRect);
 
 			if(CollideWithStagnantObjects(movedByOnePathBRect, collidedStagnantObjects, null, 0, 10, ABOVE_GROUND_STAGNANT_OBSTACLE_OBJECT_CM, false) == 0 ||
 				(collidedStagnantObjects[0].m_eObjectType == ObjType.WEDGE_OBJECT && WedgeStopsObject(collidedStagnantObjects[0], curXDir, curYDir, true) == false))

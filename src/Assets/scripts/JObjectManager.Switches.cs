@@ -60,7 +60,7 @@ public partial class JObjectManager
 				JObject pFanObject = m_pFanObjectList.ObjectAt(i);
 				FanInfo pFanInfo = (FanInfo)pFanObject.m_pCI;
 				
-				if (!pFanObject.IsFlagSet(HOLE_AND_WATER_OBJECT_CM) && (rect.RectIntersect(pFanInfo.m_sPathRect)))
+				if (!pFanObject.IsFlagSet(JObject.STOPPED_OR_ROTATED_BY_SWITCH_OF) && (rect.RectIntersect(pFanInfo.m_sPathRect)))
 					if ((numCollisions += SetCollision(xDir, yDir, pFanObject, pFanInfo.m_sPathRect, collideObjects, collideRects, startIndex + numCollisions)) == maxNumCollisions)
 						return numCollisions;
 			}
@@ -71,7 +71,7 @@ public partial class JObjectManager
 				JObject fanObject = m_pFanObjectList.ObjectAt(i);
 				FanInfo fanInfo = (FanInfo)fanObject.m_pCI;
 				
-				if (!fanObject.IsFlagSet(BELOW_GROUND_TUNNEL_OBJECT_CM) && !fanObject.IsFlagSet(HOLE_AND_WATER_OBJECT_CM) &&
+				if (!fanObject.IsFlagSet(BELOW_GROUND_TUNNEL_OBJECT_CM) && !fanObject.IsFlagSet(JObject.STOPPED_OR_ROTATED_BY_SWITCH_OF) &&
 					rect.RectIntersect(fanInfo.m_sPathRect)
 					&& (oldRect == null || !oldRect.RectIntersect(fanInfo.m_sPathRect)))
 				{
@@ -161,7 +161,7 @@ public partial class JObjectManager
 
 		JObject[] collideObjects = new JObject[1];
 		AARect replacement = new AARect();
-		AARect current = new AARect(0, 0, HOLE_AND_WATER_OBJECT_CM, HOLE_AND_WATER_OBJECT_CM);
+		AARect current = new AARect(0, 0, Dfn.SQUARE_SIZE, Dfn.SQUARE_SIZE);
 
 		GetNextTileLoc(m_pPlayerObject, xDir, yDir, 0, out current.x, out current.y);
 
@@ -403,15 +403,15 @@ public partial class JObjectManager
 			
 			if (wedge.GroupId() == groupId)
 			{
-				if (wedge.IsFlagSet(JObjectManager.HOLE_AND_WATER_OBJECT_CM))
+				if (wedge.IsFlagSet(JObject.STOPPED_OR_ROTATED_BY_SWITCH_OF))
 				{
 					frameSetIndex += rotateDir * -1;
-					wedge.ClearFlag(JObjectManager.HOLE_AND_WATER_OBJECT_CM);
+					wedge.ClearFlag(JObject.STOPPED_OR_ROTATED_BY_SWITCH_OF);
 				}
 				else
 				{
 					frameSetIndex += rotateDir;
-					wedge.SetFlag(JObjectManager.HOLE_AND_WATER_OBJECT_CM);
+					wedge.SetFlag(JObject.STOPPED_OR_ROTATED_BY_SWITCH_OF);
 				}
 				
 				frameSetIndex = (frameSetIndex + 4) % 4;
@@ -481,15 +481,15 @@ public partial class JObjectManager
 			{
 				JObject stagnantObj = GetStagnantObjectAt(obj.m_sBRect, 0);
 
-				if (obj.IsFlagSet(JObjectManager.HOLE_AND_WATER_OBJECT_CM))
+				if (obj.IsFlagSet(JObject.STOPPED_OR_ROTATED_BY_SWITCH_OF))
 				{
-					obj.ClearFlag(JObjectManager.HOLE_AND_WATER_OBJECT_CM);
+					obj.ClearFlag(JObject.STOPPED_OR_ROTATED_BY_SWITCH_OF);
 					obj.TriggerDarkenOrLighten(false, 250);
 					turnedOff = true;
 				}
 				else
 				{
-					obj.SetFlag(JObjectManager.HOLE_AND_WATER_OBJECT_CM);
+					obj.SetFlag(JObject.STOPPED_OR_ROTATED_BY_SWITCH_OF);
 					obj.TriggerDarkenOrLighten(true, 250);
 				}
 				
@@ -522,15 +522,15 @@ public partial class JObjectManager
 
 			if (obj.m_pM3I != null && obj.GroupId() == groupId)
 			{
-				if (obj.IsFlagSet(JObjectManager.HOLE_AND_WATER_OBJECT_CM))
+				if (obj.IsFlagSet(JObject.STOPPED_OR_ROTATED_BY_SWITCH_OF))
 				{
-					obj.ClearFlag(JObjectManager.HOLE_AND_WATER_OBJECT_CM);
+					obj.ClearFlag(JObject.STOPPED_OR_ROTATED_BY_SWITCH_OF);
 					ResumeMotion3Object(obj);
 					turnedOn = true;
 				}
 				else
 				{
-					obj.SetFlag(JObjectManager.HOLE_AND_WATER_OBJECT_CM);
+					obj.SetFlag(JObject.STOPPED_OR_ROTATED_BY_SWITCH_OF);
 					SuspendMotion3Object(obj, false, JObjectManager.SWITCH_OBJECT_CM);
 				}
 
@@ -553,16 +553,16 @@ public partial class JObjectManager
 
 			if (obj.GroupId() == groupId)
 			{
-				if (obj.IsFlagSet(JObjectManager.HOLE_AND_WATER_OBJECT_CM))
+				if (obj.IsFlagSet(JObject.STOPPED_OR_ROTATED_BY_SWITCH_OF))
 				{
-					obj.ClearFlag(JObjectManager.HOLE_AND_WATER_OBJECT_CM);
+					obj.ClearFlag(JObject.STOPPED_OR_ROTATED_BY_SWITCH_OF);
 					obj.m_pAI.m_eAnimType = 0;
 					obj.TriggerDarkenOrLighten(false, 250);
 					turnedOff = true;
 				}
 				else
 				{
-					obj.SetFlag(JObjectManager.HOLE_AND_WATER_OBJECT_CM);
+					obj.SetFlag(JObject.STOPPED_OR_ROTATED_BY_SWITCH_OF);
 					obj.m_pAI.m_eAnimType = 4;
 					obj.TriggerDarkenOrLighten(true, 250);
 				}

@@ -497,10 +497,10 @@ public partial class JObjectManager
     {
         int i, j, manCol, objCol, objRow, row;
         int zPlane = ((obj.m_nCollisionMask & BELOW_GROUND_STAGNANT_OBJECT_CM) != 0 ? 0 : 1);
-        manCol = obj.m_sBRect.x / HOLE_AND_WATER_OBJECT_CM;
-        objRow = obj.m_sBRect.y / HOLE_AND_WATER_OBJECT_CM;
-        objCol = obj.m_sBRect.dx / HOLE_AND_WATER_OBJECT_CM;
-        row = obj.m_sBRect.dy / HOLE_AND_WATER_OBJECT_CM;
+        manCol = obj.m_sBRect.x / Dfn.SQUARE_SIZE;
+        objRow = obj.m_sBRect.y / Dfn.SQUARE_SIZE;
+        objCol = obj.m_sBRect.dx / Dfn.SQUARE_SIZE;
+        row = obj.m_sBRect.dy / Dfn.SQUARE_SIZE;
         for (i = 0; i < row; i++)
         {
             for (j = 0; j < objCol; j++)
@@ -528,14 +528,14 @@ public partial class JObjectManager
 
     public JObject GetStagnantObjectAt(int x, int y, int zPlane)
     {
-        return m_pStagnantObjectMap[y / HOLE_AND_WATER_OBJECT_CM][x / HOLE_AND_WATER_OBJECT_CM][zPlane];
+        return m_pStagnantObjectMap[y / Dfn.SQUARE_SIZE][x / Dfn.SQUARE_SIZE][zPlane];
     }
 
     public void CreateSwitchObjectCR(ObjType objectType, int frameSetIndex, int col,
         int row, int groupId, int type, int linkObject, int toggleDuration)
     {
-        CreateSwitchObjectXY(objectType, frameSetIndex, col * HOLE_AND_WATER_OBJECT_CM,
-            row * HOLE_AND_WATER_OBJECT_CM, groupId, type, linkObject, toggleDuration);
+        CreateSwitchObjectXY(objectType, frameSetIndex, col * Dfn.SQUARE_SIZE,
+            row * Dfn.SQUARE_SIZE, groupId, type, linkObject, toggleDuration);
     }
 
     public void CreateSwitchObjectXY(ObjType objectType, int frameSetIndex, int x,
@@ -550,8 +550,8 @@ public partial class JObjectManager
     public void CreateBelowGroundStagnantObjectCR(ObjType objectType, int frameSetIndex,
         int col, int row, int xSpeed, int ySpeed, int id, int groupId, int flags)
     {
-        CreateBelowGroundStagnantObjectXY(objectType, frameSetIndex, col * HOLE_AND_WATER_OBJECT_CM,
-            row * HOLE_AND_WATER_OBJECT_CM, xSpeed, ySpeed, id, groupId, flags);
+        CreateBelowGroundStagnantObjectXY(objectType, frameSetIndex, col * Dfn.SQUARE_SIZE,
+            row * Dfn.SQUARE_SIZE, xSpeed, ySpeed, id, groupId, flags);
     }
 
     public void CreateBelowGroundStagnantObjectXY(ObjType objectType, int frameSetIndex,
@@ -583,8 +583,8 @@ public partial class JObjectManager
         int flags, int firstShotDelay, int longShotInterval, int shortShotInterval,
         int numRapidFireShots, int projectileType)
     {
-        CreateShooterObjectXY(frameSetIndex, col * HOLE_AND_WATER_OBJECT_CM,
-            row * HOLE_AND_WATER_OBJECT_CM, groupId, flags, firstShotDelay, longShotInterval,
+        CreateShooterObjectXY(frameSetIndex, col * Dfn.SQUARE_SIZE,
+            row * Dfn.SQUARE_SIZE, groupId, flags, firstShotDelay, longShotInterval,
             shortShotInterval, numRapidFireShots, projectileType);
     }
 
@@ -602,8 +602,8 @@ public partial class JObjectManager
     public void CreateRetractingSpikesObjectCR(int frameSetIndex, int col, int row,
         int groupId, int flags, int initialDelay, int raisedInterval, int loweredInterval)
     {
-        CreateRetractingSpikesObjectXY(frameSetIndex, col * HOLE_AND_WATER_OBJECT_CM,
-            row * HOLE_AND_WATER_OBJECT_CM, groupId, flags, initialDelay,
+        CreateRetractingSpikesObjectXY(frameSetIndex, col * Dfn.SQUARE_SIZE,
+            row * Dfn.SQUARE_SIZE, groupId, flags, initialDelay,
             raisedInterval, loweredInterval);
     }
 
@@ -620,7 +620,7 @@ public partial class JObjectManager
     public void CreateAboveGroundStagnantObjectCR(ObjType objectType, int frameSetIndex, int col,
         int row, int xSpeed, int ySpeed, int id, int groupId, int flags)
     {
-        CreateAboveGroundStagnantObjectXY(objectType, frameSetIndex, col * HOLE_AND_WATER_OBJECT_CM,
-            row * HOLE_AND_WATER_OBJECT_CM, xSpeed, ySpeed, id, groupId, flags);
+        CreateAboveGroundStagnantObjectXY(objectType, frameSetIndex, col * Dfn.SQUARE_SIZE,
+            row * Dfn.SQUARE_SIZE, xSpeed, ySpeed, id, groupId, flags);
     }
 }
