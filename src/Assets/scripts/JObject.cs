@@ -1,4 +1,3 @@
-using dfScriptLite;
 using System;
 using System.IO;
 using UnityEngine;

@@ -1,14 +1,9 @@
 using UnityEngine;
-using dfECS;
 
 
 #pragma warning disable 0219
 
-#if !UNITY_EDITOR
-using Debug = dfDebug;
-#else
 using Debug = UnityEngine.Debug;
-#endif
 
 public partial class JObjectManager
 {    

@@ -1,4 +1,3 @@
-using ralverix.dragonfly;
 
 public class PeldaVioImageManager
 {
