@@ -15,7 +15,7 @@ public partial class JObjectManager
 		if (rect.RectIsEmpty())
 			return 0;
 		
-		if ((collisionMask & 1) != 0 && !rect.RectIsRect1InsideRect2(m_cView.m_sWorldBRectWC))
+		if ((collisionMask & WORLD_RECT_CM) != 0 && !rect.RectIsRect1InsideRect2(m_cView.m_sWorldBRectWC))
 			if ((numCollisions += SetCollision(xDir, yDir, null, m_cView.m_sWorldBRectWC, collideObjects, collideRects, startIndex + numCollisions)) == maxNumCollisions)
 				return numCollisions;
 		
@@ -54,7 +54,7 @@ public partial class JObjectManager
 				if ((numCollisions += SetCollision(xDir, yDir, m_pPlayerObject, m_pPlayerObject.m_sBRect, collideObjects, collideRects, startIndex + numCollisions)) == maxNumCollisions)
 					return numCollisions;
 		
-		if ((collisionMask & 2) != 0)
+		if ((collisionMask & FAN_PATH_RECT_CM) != 0)
 			for (i = 0; i < m_pFanObjectList.Count; ++i)
 			{
 				JObject pFanObject = m_pFanObjectList.ObjectAt(i);
@@ -65,7 +65,7 @@ public partial class JObjectManager
 						return numCollisions;
 			}
 		
-		if ((collisionMask & 4) != 0)
+		if ((collisionMask & AGAINST_FAN_WIND_CM) != 0)
 			for (i = 0; i < m_pFanObjectList.Count; ++i)
 			{
 				JObject fanObject = m_pFanObjectList.ObjectAt(i);
