@@ -54,30 +54,30 @@ internal class AAModeMainMenu : AAMode
         Util.StrCpy(this.m_pValueStrings[1], pGameData.GetNumLevelsPlayed(selectedGroup) + "/" + numLevelsInGroup);
         Util.StrCpy(this.m_pValueStrings[2], pGameData.GetNumLevelsBeaten(selectedGroup) + "/" + numLevelsInGroup);
         Util.StrCpy(this.m_pValueStrings[5], string.Concat((object)pGameData.GetNumStarsEarnedOnGroup(selectedGroup), (object)"/", (object)(numLevelsInGroup * 3 * 3)));
-        string text = " ";
+        string lockedMsg = " ";
         if (numLevelsToUnlock == 1)
         {
-            text = AGR.get().m_pTxtMgr.Txt(0x3d);
+            lockedMsg = AGR.get().m_pTxtMgr.Txt(0x3d);
         }
         else if (numLevelsToUnlock > 1)
         {
-            text = AGR.get().m_pTxtMgr.Txt(0x3e);
+            lockedMsg = AGR.get().m_pTxtMgr.Txt(0x3e);
         }
-        text = Util.StrReplace(text, "%d", numLevelsToUnlock.ToString());
-        Util.StrCpy(this.m_pLockedMsgBuf, text);
+        lockedMsg = Util.StrReplace(lockedMsg, "%d", numLevelsToUnlock.ToString());
+        Util.StrCpy(this.m_pLockedMsgBuf, lockedMsg);
         return result;
     }
 
     private void _SetSelectedGroupMaxStrings()
     {
-        int num = AGR.get().m_nWidestGroupNameGroups[AGR.get().m_language];
-        Util.StrCpy(this.m_pNameString, AGR.get().m_pLevelsFileReader.GetGroupNumberAndNameString(num, AGR.get().m_pLevelsFileReader.GetGroupName(num)));
+        int widestGroup = AGR.get().m_nWidestGroupNameGroups[AGR.get().m_language];
+        Util.StrCpy(this.m_pNameString, AGR.get().m_pLevelsFileReader.GetGroupNumberAndNameString(widestGroup, AGR.get().m_pLevelsFileReader.GetGroupName(widestGroup)));
         Util.StrCpy(this.m_pValueStrings[0], AGR.get().m_pTxtMgr.Txt(AGR.get().m_nWidestDifficultyIds[AGR.get().m_language]));
         Util.StrCpy(this.m_pValueStrings[1], "0/0");
         Util.StrCpy(this.m_pValueStrings[2], "0/0");
         Util.StrCpy(this.m_pValueStrings[5], "00/00");
-        string text = Util.StrReplace(AGR.get().m_pTxtMgr.Txt(0x3e), "%d", AGR.get().m_pGameData.GetNumLevelsToUnlock(AGR.get().m_pLevelsFileReader.GetNumGroups(false)).ToString());
-        Util.StrCpy(this.m_pLockedMsgBuf, text);
+        string lockedMsg = Util.StrReplace(AGR.get().m_pTxtMgr.Txt(0x3e), "%d", AGR.get().m_pGameData.GetNumLevelsToUnlock(AGR.get().m_pLevelsFileReader.GetNumGroups(false)).ToString());
+        Util.StrCpy(this.m_pLockedMsgBuf, lockedMsg);
     }
 
     private void _SetSelectedGroupBitmap(int selectedGroup)
@@ -209,8 +209,8 @@ internal class AAModeMainMenu : AAMode
         int numLevelsToUnlock = pGameData.GetNumLevelsToUnlock(selectedGroup);
         string levelName;
         bool result = false;
-        bool flag = AGR.get().m_pLevelsFileReader.LevelIsUnlockedToday(selectedGroup, selectedLevel);
-        if (numLevelsToUnlock == 0 && flag)
+        bool unlockedToday = AGR.get().m_pLevelsFileReader.LevelIsUnlockedToday(selectedGroup, selectedLevel);
+        if (numLevelsToUnlock == 0 && unlockedToday)
         {
             if (prefetchname != null)
             {
@@ -235,27 +235,27 @@ internal class AAModeMainMenu : AAMode
         Util.StrCpy(this.m_pValueStrings[5], pGameData.GetBestTimeStarsString(selectedGroup, selectedLevel));
         Util.StrCpy(this.m_pValueStrings[6], pGameData.GetMinMovesStarsString(selectedGroup, selectedLevel));
         Util.StrCpy(this.m_pValueStrings[7], pGameData.GetHiScoreStarsString(selectedGroup, selectedLevel));
-        Util.StrCpy(this.m_clueString, this.GetClueString(flag, selectedGroup, selectedLevel));
-        if (!flag)
+        Util.StrCpy(this.m_clueString, this.GetClueString(unlockedToday, selectedGroup, selectedLevel));
+        if (!unlockedToday)
         {
             Util.StrCpy(this.m_pLockedMsgBuf, AGR.get().m_pTxtMgr.Txt(130));
-            string c = AGR.get().m_pTxtMgr.Txt(0x83);
-            c = Util.StrReplace(c, "%s", AGR.get().m_pLevelsFileReader.GetUnlockedDayOfWeekString(selectedGroup, selectedLevel));
-            Util.StrCpy(this.m_pLockedMsgBuf2, c);
+            string unlockDayMsg = AGR.get().m_pTxtMgr.Txt(0x83);
+            unlockDayMsg = Util.StrReplace(unlockDayMsg, "%s", AGR.get().m_pLevelsFileReader.GetUnlockedDayOfWeekString(selectedGroup, selectedLevel));
+            Util.StrCpy(this.m_pLockedMsgBuf2, unlockDayMsg);
         }
         else if (numLevelsToUnlock > 0)
         {
-            string text;
+            string lockedMsg;
             if (numLevelsToUnlock == 1)
             {
-                text = AGR.get().m_pTxtMgr.Txt(0x40);
+                lockedMsg = AGR.get().m_pTxtMgr.Txt(0x40);
             }
             else
             {
-                text = AGR.get().m_pTxtMgr.Txt(0x41);
+                lockedMsg = AGR.get().m_pTxtMgr.Txt(0x41);
             }
-            text = Util.StrReplace(text, "%d", numLevelsToUnlock.ToString());
-            Util.StrCpy(this.m_pLockedMsgBuf, text);
+            lockedMsg = Util.StrReplace(lockedMsg, "%d", numLevelsToUnlock.ToString());
+            Util.StrCpy(this.m_pLockedMsgBuf, lockedMsg);
             Util.StrCpy(this.m_pLockedMsgBuf2, AGR.get().m_pTxtMgr.Txt(0x42));
         }
         else
@@ -268,27 +268,27 @@ internal class AAModeMainMenu : AAMode
 
     private void _SetSelectedLevelMaxStrings()
     {
-        int item;
-        int item2;
+        int group;
+        int level;
         if (AGR.get().m_eLastMainMenuItem == 2)
         {
-            item = AGR.get().m_pLevelsFileReader.GetNumGroups(true);
-            item2 = AGR.get().m_nWidestBonusLevelNameLevels[AGR.get().m_language];
+            group = AGR.get().m_pLevelsFileReader.GetNumGroups(true);
+            level = AGR.get().m_nWidestBonusLevelNameLevels[AGR.get().m_language];
         }
         else
         {
-            item = AGR.get().m_nWidestLevelNameGroups[AGR.get().m_language];
-            item2 = AGR.get().m_nWidestLevelNameLevels[AGR.get().m_language];
+            group = AGR.get().m_nWidestLevelNameGroups[AGR.get().m_language];
+            level = AGR.get().m_nWidestLevelNameLevels[AGR.get().m_language];
         }
-        string name = AGR.get().m_pLevelsFileReader.FetchName(item, item2);
-        Util.StrCpy(this.m_pNameString, AGR.get().m_pLevelsFileReader.GetGroupLevelNumberAndNameString(item, item2, name));
+        string name = AGR.get().m_pLevelsFileReader.FetchName(group, level);
+        Util.StrCpy(this.m_pNameString, AGR.get().m_pLevelsFileReader.GetGroupLevelNumberAndNameString(group, level, name));
         Util.FormatTimeString(0, false, 1, this.m_pValueStrings[0]);
         Util.StrCpy(this.m_pValueStrings[1], 999.ToString());
         Util.StrCpy(this.m_pValueStrings[2], 999999.ToString());
         Util.StrCpy(this.m_pValueStrings[3], 999.ToString());
         Util.FormatTimeString(35999, false, 0, this.m_pValueStrings[4]);
-        string text = Util.StrReplace(AGR.get().m_pTxtMgr.Txt(0x41), "%d", AGR.get().m_pGameData.GetNumLevelsToUnlock(AGR.get().m_pLevelsFileReader.GetNumGroups(false)).ToString());
-        Util.StrCpy(this.m_pLockedMsgBuf, text);
+        string lockedMsg = Util.StrReplace(AGR.get().m_pTxtMgr.Txt(0x41), "%d", AGR.get().m_pGameData.GetNumLevelsToUnlock(AGR.get().m_pLevelsFileReader.GetNumGroups(false)).ToString());
+        Util.StrCpy(this.m_pLockedMsgBuf, lockedMsg);
         Util.StrCpy(this.m_pLockedMsgBuf2, AGR.get().m_pTxtMgr.Txt(0x42));
         Util.StrCpy(this.m_pValueStrings[5], Util.GetStarsString(3));
         Util.StrCpy(this.m_pValueStrings[6], Util.GetStarsString(3));
@@ -298,9 +298,9 @@ internal class AAModeMainMenu : AAMode
 
     private void _SetSelectedLevelBitmap(int selectedGroup, int selectedLevel)
     {
-        int[] array = new int[2];
-        AGR.get().m_pLevelsFileReader.GetNumColsAndRows(selectedGroup, selectedLevel, array);
-        this.m_sSelectedLevelBitmap.SetSize(array[0], array[1]);
+        int[] colsAndRows = new int[2];
+        AGR.get().m_pLevelsFileReader.GetNumColsAndRows(selectedGroup, selectedLevel, colsAndRows);
+        this.m_sSelectedLevelBitmap.SetSize(colsAndRows[0], colsAndRows[1]);
         this.m_sSelectedLevelBitmap.SetBitmapBgInfo(this.m_pBgImages[AGR.get().m_pLevelsFileReader.GetBackgroundId(selectedGroup, selectedLevel)], 4);
         AGR.get().m_pLevelsFileReader.LoadObjectColors(selectedGroup, selectedLevel, this.m_sSelectedLevelBitmap);
         this.m_sSelectedLevelBitmap.m_prerenderBitmap = true;
@@ -402,25 +402,25 @@ internal class AAModeMainMenu : AAMode
             {
                 this.m_pBgImages[i] = AAImage.LoadImage(1000 + i, 1, 1);
             }
-            int[] array = new int[2];
-            AGR.get().m_pLevelsFileReader.GetNumColsAndRows(-1, -1, array);
+            int[] colsAndRows = new int[2];
+            AGR.get().m_pLevelsFileReader.GetNumColsAndRows(-1, -1, colsAndRows);
             this.m_pMapFrameImage = AAImage.LoadImage(118, 1, 9);
-            this.m_sSelectedLevelBitmap.Init(array[0], array[1], 48, 16, 12, this.m_pMapFrameImage, 4, null, 0, 16, 16);
+            this.m_sSelectedLevelBitmap.Init(colsAndRows[0], colsAndRows[1], 48, 16, 12, this.m_pMapFrameImage, 4, null, 0, 16, 16);
             int numGroups = AGR.get().m_pLevelsFileReader.GetNumGroups(false);
             this.m_selectGroupImages = new AAImage[numGroups];
             this.m_maxSelectGroupImageWidth = (this.m_maxSelectGroupImageHeight = 0);
             for (int i = 0; i < numGroups; i++)
             {
                 this.m_selectGroupImages[i] = AAImage.LoadImage(97 + i, 1, 1);
-                int num = (int)this.m_selectGroupImages[i].GetFrameWidth(0);
-                int num2 = (int)this.m_selectGroupImages[i].GetFrameHeight(0);
-                if (num > this.m_maxSelectGroupImageWidth)
+                int width = (int)this.m_selectGroupImages[i].GetFrameWidth(0);
+                int height = (int)this.m_selectGroupImages[i].GetFrameHeight(0);
+                if (width > this.m_maxSelectGroupImageWidth)
                 {
-                    this.m_maxSelectGroupImageWidth = num;
+                    this.m_maxSelectGroupImageWidth = width;
                 }
-                if (num2 > this.m_maxSelectGroupImageHeight)
+                if (height > this.m_maxSelectGroupImageHeight)
                 {
-                    this.m_maxSelectGroupImageHeight = num2;
+                    this.m_maxSelectGroupImageHeight = height;
                 }
             }
             this.m_sSelectedGroupBitmap.Init(this.m_maxSelectGroupImageWidth, this.m_maxSelectGroupImageHeight, 48, 8, 1, this.m_pMapFrameImage, 4, null, 0, this.m_maxSelectGroupImageWidth, this.m_maxSelectGroupImageHeight);
@@ -486,8 +486,8 @@ internal class AAModeMainMenu : AAMode
 
     private void _BuildMainMenu(int itemIndex, bool animateItems, bool animateSelectedItemBgObject)
     {
-        bool flag = true;
-        int[] array = new int[]
+        bool fitsScreen = true;
+        int[] textIds = new int[]
         {
             57,
             120,
@@ -499,23 +499,23 @@ internal class AAModeMainMenu : AAMode
         };
         this.m_pActiveMenu = AGR.get().m_pListHelper.CreateList(AGR.get().m_sWindowRect, AGR.get().m_pBgManager, this.MENU_SELECTOR_TYPE, 126, 3, 3, 3, 3, 0, 0, true, null, -1, null);
         this.m_pActiveMenu.SetMargins(32, 32, 16, 0, 32, 32, 0);
-        for (int i = 0; i < array.Length; i++)
+        for (int i = 0; i < textIds.Length; i++)
         {
             AGR.get().m_pListHelper.AppendItem(this.m_pActiveMenu, 0, 3, null);
-            if (array[i] != 120 || SaveFileMgr.GetInstance().ValidSavedGameFileExists(false))
+            if (textIds[i] != 120 || SaveFileMgr.GetInstance().ValidSavedGameFileExists(false))
             {
-                if (array[i] != 139 || AGR.get().m_pLevelsFileReader.HasBonusLevels())
+                if (textIds[i] != 139 || AGR.get().m_pLevelsFileReader.HasBonusLevels())
                 {
-                    string text;
-                    if (array[i] == 139)
+                    string itemText;
+                    if (textIds[i] == 139)
                     {
-                        text = AGR.get().m_pLevelsFileReader.GetGroupName(AGR.get().m_pLevelsFileReader.GetNumGroups(true));
+                        itemText = AGR.get().m_pLevelsFileReader.GetGroupName(AGR.get().m_pLevelsFileReader.GetNumGroups(true));
                     }
                     else
                     {
-                        text = AGR.get().m_pTxtMgr.Txt(array[i]);
+                        itemText = AGR.get().m_pTxtMgr.Txt(textIds[i]);
                     }
-                    this.m_pActiveMenu.AppendBasicTextField(256, text, 0, -1, null, null, -1, -1);
+                    this.m_pActiveMenu.AppendBasicTextField(256, itemText, 0, -1, null, null, -1, -1);
                 }
             }
         }
@@ -526,11 +526,11 @@ internal class AAModeMainMenu : AAMode
         this.m_pActiveMenu.SetBRects();
         if (this.m_pActiveMenu.GetBRect().dy > AGR.get().m_sScreenRect.dy)
         {
-            flag = false;
+            fitsScreen = false;
             AGR.get().m_pListHelper.SetTitleData(this.m_pActiveMenu, AGR.get().m_pTxtMgr.Txt(101), 0, 0, true, null, null, -1);
         }
-        this._EndActiveMenu_TwoWayMotion(itemIndex, animateItems, animateSelectedItemBgObject, true, !flag);
-        if (flag && this.m_isFirstMainMenuActivation && AGR.get().m_ePreviousModeID == 1)
+        this._EndActiveMenu_TwoWayMotion(itemIndex, animateItems, animateSelectedItemBgObject, true, !fitsScreen);
+        if (fitsScreen && this.m_isFirstMainMenuActivation && AGR.get().m_ePreviousModeID == 1)
         {
             this.m_pActiveMenu.m_cLayout.m_cTitleObject.m_pSMI.m_nStartYLoc = 16;
         }
@@ -550,7 +550,7 @@ internal class AAModeMainMenu : AAMode
         JLevelsFileReader pLevelsFileReader = AGR.get().m_pLevelsFileReader;
         int selectedGroup = AGR.get().m_pGameData.GetSelectedGroup(false);
         int numGroups = pLevelsFileReader.GetNumGroups(false);
-        int[] array = new int[]
+        int[] choiceItems = new int[]
         {
             0,
             2,
@@ -600,15 +600,15 @@ internal class AAModeMainMenu : AAMode
             }
             else
             {
-                for (int j = 0; j < array.Length; j++)
+                for (int j = 0; j < choiceItems.Length; j++)
                 {
-                    this.m_pActiveMenu.AppendSameFieldChoice(array[j]);
+                    this.m_pActiveMenu.AppendSameFieldChoice(choiceItems[j]);
                 }
             }
         }
-        bool flag = this._SetSelectedGroupInfo(selectedGroup);
+        bool isLocked = this._SetSelectedGroupInfo(selectedGroup);
         this.m_pActiveMenu.SelectFieldChoice(0, selectedGroup - 1);
-        if (flag)
+        if (isLocked)
         {
             this.m_pActiveMenu.SetSelectedFieldChoiceProperties(0, 65536);
             this.m_pActiveMenu.ClearSelectedFieldChoiceProperties(0, 2097152);
@@ -618,9 +618,9 @@ internal class AAModeMainMenu : AAMode
             this.m_pActiveMenu.SetSelectedFieldChoiceProperties(0, 2097152);
             this.m_pActiveMenu.ClearSelectedFieldChoiceProperties(0, 65536);
         }
-        for (int j = 1; j < array.Length; j++)
+        for (int j = 1; j < choiceItems.Length; j++)
         {
-            this.m_pActiveMenu.SelectFieldChoice(array[j], selectedGroup - 1);
+            this.m_pActiveMenu.SelectFieldChoice(choiceItems[j], selectedGroup - 1);
         }
         this._AppendTotalScoreItem(33025, 0, 512);
         AGR.get().m_pListHelper.AppendItemWithBasicTextField(this.m_pActiveMenu, 0xA101, 3, 256, AGR.get().m_pTxtMgr.Txt(158), Dfn.LIGHT_BROWN_SPLASH_SELECTED_TEXT_COLORS, AGR.get().m_graphics.m_pixelScreenWidth, AGR.get().m_pFonts.Get("SMALL").getFontHeight());
@@ -641,13 +641,13 @@ internal class AAModeMainMenu : AAMode
 
     private void _BuildSelectLevelMenu(int itemIndex, bool animateItems, bool animateSelectedItemBgObject)
     {
-        int num;
-        int num2;
-        int num3;
-        int num4;
-        string text = null;
-        int[] array = new int[2];
-        int[] array2 = new int[]
+        int selectedGroup;
+        int selectedLevel;
+        int firstGroup;
+        int lastGroup;
+        string title = null;
+        int[] colsAndRows = new int[2];
+        int[] choiceItems = new int[]
         {
             0,
             2,
@@ -659,27 +659,27 @@ internal class AAModeMainMenu : AAMode
         };
         if (AGR.get().m_eLastMainMenuItem == 2)
         {
-            num = AGR.get().m_pGameData.GetSelectedGroup(true);
-            num2 = AGR.get().m_pGameData.GetSelectedLevel(true);
-            num3 = num;
-            num4 = num;
+            selectedGroup = AGR.get().m_pGameData.GetSelectedGroup(true);
+            selectedLevel = AGR.get().m_pGameData.GetSelectedLevel(true);
+            firstGroup = selectedGroup;
+            lastGroup = selectedGroup;
         }
         else
         {
-            num = AGR.get().m_pGameData.GetSelectedGroup(false);
-            num2 = AGR.get().m_pGameData.GetSelectedLevel(false);
-            num3 = 1;
-            num4 = AGR.get().m_pLevelsFileReader.GetNumGroups(false);
+            selectedGroup = AGR.get().m_pGameData.GetSelectedGroup(false);
+            selectedLevel = AGR.get().m_pGameData.GetSelectedLevel(false);
+            firstGroup = 1;
+            lastGroup = AGR.get().m_pLevelsFileReader.GetNumGroups(false);
         }
-        if (AGR.get().m_pLevelsFileReader.IsBonusGroup(num))
+        if (AGR.get().m_pLevelsFileReader.IsBonusGroup(selectedGroup))
         {
-            text = AGR.get().m_pLevelsFileReader.GetGroupName(num);
+            title = AGR.get().m_pLevelsFileReader.GetGroupName(selectedGroup);
         }
         else
         {
-            text = AGR.get().m_pTxtMgr.Txt(0x22);
+            title = AGR.get().m_pTxtMgr.Txt(0x22);
         }
-        this.m_pActiveMenu = AGR.get().m_pListHelper.CreateList(AGR.get().m_sWindowRect, AGR.get().m_pBgManager, 2, text, 3, 0, 3, 2, 3, 33557504, true, null, -1, AGR.get().m_pTxtMgr.Txt(143));
+        this.m_pActiveMenu = AGR.get().m_pListHelper.CreateList(AGR.get().m_sWindowRect, AGR.get().m_pBgManager, 2, title, 3, 0, 3, 2, 3, 33557504, true, null, -1, AGR.get().m_pTxtMgr.Txt(143));
         AGR.get().m_pListHelper.AppendMultiItemBgObject(this.m_pActiveMenu, 2, 18, 3);
         this.m_pActiveMenu.SetMargins(32, 32, 16, 0, 32, 32, 0);
         this.m_pActiveMenu.SetVectorReserveSizes(22, 0, AGR.get().m_pLevelsFileReader.GetTotalNumLevels(false));
@@ -698,7 +698,7 @@ internal class AAModeMainMenu : AAMode
         AGR.get().m_pListHelper.AppendItemWithBasicTextField(this.m_pActiveMenu, 0xA001, 3, 256, AGR.get().m_pTxtMgr.Txt(60), null, -1, -1);
         AGR.get().m_pListHelper.AppendItemWithBasicTextField(this.m_pActiveMenu, 0xA101, 3, 0, AGR.get().m_pTxtMgr.Txt(36), null, -1, -1);
         this.m_pActiveMenu.AppendChoiceNumberField(33571328, 0, 35999, 0);
-        this.m_pActiveMenu.SetFieldLevel(num, num2);
+        this.m_pActiveMenu.SetFieldLevel(selectedGroup, selectedLevel);
         AGR.get().m_pListHelper.AppendItem(this.m_pActiveMenu, 0x8001, 3, null);
         this.m_pActiveMenu.AppendChoiceListField(256);
         AGR.get().m_pListHelper.AppendItemWithBasicTextField(this.m_pActiveMenu, 0xA001, 3, 256, AGR.get().m_bIsDemo ? AGR.get().m_pTxtMgr.Txt(0x46) : " ", null, -1, -1);
@@ -707,7 +707,7 @@ internal class AAModeMainMenu : AAMode
         this.m_pActiveMenu.AppendChoiceListField(512);
         AGR.get().m_pListHelper.AppendItemWithBasicTextField(this.m_pActiveMenu, 0xA101, 3, 0, AGR.get().m_pTxtMgr.Txt(0x25), null, -1, -1);
         this.m_pActiveMenu.AppendChoiceNumberField(33817088, 0, 999, 999);
-        this.m_pActiveMenu.SetFieldLevel(num, num2);
+        this.m_pActiveMenu.SetFieldLevel(selectedGroup, selectedLevel);
         AGR.get().m_pListHelper.AppendItemWithBasicTextField(this.m_pActiveMenu, 0x8001, 3, 256, AGR.get().m_pTxtMgr.Txt(0x9d), Dfn.PAPER_SELECTED_TEXT_COLORS, -1, -1);
         this.m_pActiveMenu.SetItemAndBgPulse(15, true);
         AGR.get().m_pListHelper.AppendItemWithBasicTextField(this.m_pActiveMenu, 0xA101, 3, 0, AGR.get().m_pTxtMgr.Txt(0x2e), null, -1, -1);
@@ -715,20 +715,20 @@ internal class AAModeMainMenu : AAMode
         AGR.get().m_pListHelper.AppendItemWithBasicTextField(this.m_pActiveMenu, 0xA001, 3, 256, AGR.get().m_pTxtMgr.Txt(137), null, -1, -1);
         AGR.get().m_pListHelper.AppendItemWithBasicTextField(this.m_pActiveMenu, 0xA101, 3, 0, AGR.get().m_pTxtMgr.Txt(0x26), null, -1, -1);
         this.m_pActiveMenu.AppendChoiceNumberField(33554944, 0, 999999, 999999);
-        this.m_pActiveMenu.SetFieldLevel(num, num2);
+        this.m_pActiveMenu.SetFieldLevel(selectedGroup, selectedLevel);
         this._AppendTotalScoreItem(33025, 0, 512);
         AGR.get().m_pListHelper.AppendItem(this.m_pActiveMenu, 0xA101, 3, null);
         this.m_pActiveMenu.AppendChoiceListField(256);
         AGR.get().m_pListHelper.AppendItemWithBasicTextField(this.m_pActiveMenu, 0xA101, 3, 256, AGR.get().m_pTxtMgr.Txt(158), Dfn.LIGHT_BROWN_SPLASH_SELECTED_TEXT_COLORS, AGR.get().m_graphics.m_pixelScreenWidth, AGR.get().m_pFonts.Get("SMALL").getFontHeight());
         this.m_pActiveMenu.SetItemAndBgPulse(21, true);
-        AGR.get().m_pLevelsFileReader.GetNumColsAndRows(-1, -1, array);
-        for (int i = num3; i <= num4; i++)
+        AGR.get().m_pLevelsFileReader.GetNumColsAndRows(-1, -1, colsAndRows);
+        for (int i = firstGroup; i <= lastGroup; i++)
         {
             for (int j = 1; j <= AGR.get().m_pLevelsFileReader.GetNumLevelsInGroup(i); j++)
             {
-                if (i == num3 && j == 1)
+                if (i == firstGroup && j == 1)
                 {
-                    this.m_sSelectedLevelBitmap.SetSize(array[0], array[1]);
+                    this.m_sSelectedLevelBitmap.SetSize(colsAndRows[0], colsAndRows[1]);
                     this._SetSelectedLevelMaxStrings();
                     this.m_pActiveMenu.AppendDataFieldChoice(0, 0x520, this.m_sSelectedLevelBitmap);
                     this.m_pActiveMenu.AppendTextFieldChoice(2, 256, this.m_pNameString, 0, -1, null, Dfn.LEVEL_NAME_TEXT_COLORS, -1, -1);
@@ -740,25 +740,25 @@ internal class AAModeMainMenu : AAMode
                 }
                 else
                 {
-                    for (int k = 0; k < array2.Length; k++)
+                    for (int k = 0; k < choiceItems.Length; k++)
                     {
-                        this.m_pActiveMenu.AppendSameFieldChoice(array2[k]);
+                        this.m_pActiveMenu.AppendSameFieldChoice(choiceItems[k]);
                     }
                 }
             }
         }
-        bool flag = this._SetSelectedLevelInfo(num, num2);
+        bool isLocked = this._SetSelectedLevelInfo(selectedGroup, selectedLevel);
         int item;
-        if (AGR.get().m_pLevelsFileReader.IsBonusGroup(num))
+        if (AGR.get().m_pLevelsFileReader.IsBonusGroup(selectedGroup))
         {
-            item = num2 - 1;
+            item = selectedLevel - 1;
         }
         else
         {
-            item = AGR.get().m_pLevelsFileReader.GetStorageIndexFromGroupLevel(num, num2);
+            item = AGR.get().m_pLevelsFileReader.GetStorageIndexFromGroupLevel(selectedGroup, selectedLevel);
         }
         this.m_pActiveMenu.SelectFieldChoice(0, item);
-        if (flag)
+        if (isLocked)
         {
             this.m_pActiveMenu.SetSelectedFieldChoiceProperties(0, 65536);
             this.m_pActiveMenu.ClearSelectedFieldChoiceProperties(0, 2097152);
@@ -768,14 +768,14 @@ internal class AAModeMainMenu : AAMode
             this.m_pActiveMenu.SetSelectedFieldChoiceProperties(0, 2097152);
             this.m_pActiveMenu.ClearSelectedFieldChoiceProperties(0, 65536);
         }
-        for (int j = 1; j < array2.Length; j++)
+        for (int j = 1; j < choiceItems.Length; j++)
         {
-            this.m_pActiveMenu.SelectFieldChoice(array2[j], item);
+            this.m_pActiveMenu.SelectFieldChoice(choiceItems[j], item);
         }
-        this.m_pActiveMenu.SelectFieldChoice(9, AGR.get().m_pGameData.GetBestTime(num, num2));
-        this.m_pActiveMenu.SelectFieldChoice(14, AGR.get().m_pGameData.GetMinMoves(num, num2));
-        this.m_pActiveMenu.SelectFieldChoice(18, AGR.get().m_pGameData.GetHiScore(num, num2));
-        this._SetVisibleSelectLevelMenuItems(num, num2);
+        this.m_pActiveMenu.SelectFieldChoice(9, AGR.get().m_pGameData.GetBestTime(selectedGroup, selectedLevel));
+        this.m_pActiveMenu.SelectFieldChoice(14, AGR.get().m_pGameData.GetMinMoves(selectedGroup, selectedLevel));
+        this.m_pActiveMenu.SelectFieldChoice(18, AGR.get().m_pGameData.GetHiScore(selectedGroup, selectedLevel));
+        this._SetVisibleSelectLevelMenuItems(selectedGroup, selectedLevel);
         this.m_pActiveMenu.SetBRects();
         if (itemIndex >= 0)
         {
@@ -838,12 +838,12 @@ internal class AAModeMainMenu : AAMode
         {
             this.m_pActiveMenu.SelectItem(itemIndex, animateSelectedItemBgObject);
         }
-        int[] array = new int[1];
-        AGR.get().m_pListHelper.SetItemMotion(this.m_pActiveMenu, 3, true, false, 0, -1, 38, 500, 0, 50, itemIndex, array);
+        int[] selectedItemDelay = new int[1];
+        AGR.get().m_pListHelper.SetItemMotion(this.m_pActiveMenu, 3, true, false, 0, -1, 38, 500, 0, 50, itemIndex, selectedItemDelay);
         AGR.get().m_pListHelper.SetItemMotion(this.m_pActiveMenu, 2, false, false, 0, -1, 38, 500, 0, 50, -1, null);
         if (this.MENU_SELECTOR_TYPE != 2)
         {
-            AGR.get().m_pListHelper.SetSelectorsOrFCArrowsMotion(this.m_pActiveMenu, true, 4, false, 18, 500, 400 + array[0], 0);
+            AGR.get().m_pListHelper.SetSelectorsOrFCArrowsMotion(this.m_pActiveMenu, true, 4, false, 18, 500, 400 + selectedItemDelay[0], 0);
         }
         if (setTitleMotion)
         {
@@ -1212,7 +1212,7 @@ internal class AAModeMainMenu : AAMode
                 AGR.get().SetOverlayButtonInfo(true, 0, 6, false, 0, 5);
                 this._StartAction();
             }
-            bool flag = this.m_pActiveMenu.Enabled();
+            bool wasEnabled = this.m_pActiveMenu.Enabled();
             switch (this._keymanager.GetKeyAction())
             {
                 case 4:
@@ -1237,7 +1237,7 @@ internal class AAModeMainMenu : AAMode
             {
                 this._CheckActivateFileSystemFullMenu();
             }
-            if (!this.m_pActiveMenu.m_objectsMovingIn && !this._IsAPopUpMenu(this.m_nActiveMenu) && flag && this.m_pActiveMenu.Enabled())
+            if (!this.m_pActiveMenu.m_objectsMovingIn && !this._IsAPopUpMenu(this.m_nActiveMenu) && wasEnabled && this.m_pActiveMenu.Enabled())
             {
                 if (this.m_selectKeyPressed)
                 {
@@ -1257,12 +1257,12 @@ internal class AAModeMainMenu : AAMode
         }
         int selectedGroup = AGR.get().m_pGameData.GetSelectedGroup(AGR.get().m_eLastMainMenuItem == 2);
         int selectedLevel = AGR.get().m_pGameData.GetSelectedLevel(AGR.get().m_eLastMainMenuItem == 2);
-        bool flag = this.m_nActiveMenu == 4 && (itemIndex == 0 || itemIndex == 1);
-        bool flag2 = this.m_nActiveMenu == 2 && !this.LevelIsUnlocked(selectedGroup, selectedLevel) && itemIndex != 21 && itemIndex != 15;
-        bool flag3 = this.m_nActiveMenu == 5 && (itemIndex == 0 || itemIndex == 1);
-        bool flag4 = this.m_nActiveMenu == 6 && itemIndex == 5;
-        bool flag5 = this.m_nActiveMenu == 3 && itemIndex != 3;
-        if (this.m_pActiveMenu.m_objectsMovingIn && !this._IsAPopUpMenu(this.m_nActiveMenu) && !flag && !flag2 && !flag3 && !flag4 && !flag5)
+        bool isOptionsChoice = this.m_nActiveMenu == 4 && (itemIndex == 0 || itemIndex == 1);
+        bool isLockedLevel = this.m_nActiveMenu == 2 && !this.LevelIsUnlocked(selectedGroup, selectedLevel) && itemIndex != 21 && itemIndex != 15;
+        bool isSocialStats = this.m_nActiveMenu == 5 && (itemIndex == 0 || itemIndex == 1);
+        bool isReportIssue = this.m_nActiveMenu == 6 && itemIndex == 5;
+        bool isPurchase = this.m_nActiveMenu == 3 && itemIndex != 3;
+        if (this.m_pActiveMenu.m_objectsMovingIn && !this._IsAPopUpMenu(this.m_nActiveMenu) && !isOptionsChoice && !isLockedLevel && !isSocialStats && !isReportIssue && !isPurchase)
         {
             this.m_selectKeyPressed = true;
             this.m_itemSelected = itemIndex;
@@ -1562,28 +1562,28 @@ internal class AAModeMainMenu : AAMode
 
     private void _HandleSelectLanguageMenuSelectEvent()
     {
-        int num = AGR.get().m_language;
+        int language = AGR.get().m_language;
         switch (this.m_pActiveMenu.GetSelectedItem())
         {
             case 0:
-                num = 0;
+                language = 0;
                 break;
             case 1:
-                num = 1;
+                language = 1;
                 break;
             case 2:
-                num = 2;
+                language = 2;
                 break;
             case 3:
-                num = 3;
+                language = 3;
                 break;
             case 4:
-                num = 4;
+                language = 4;
                 break;
         }
-        if (this.m_nActiveMenu == 9 || num != AGR.get().m_language)
+        if (this.m_nActiveMenu == 9 || language != AGR.get().m_language)
         {
-            this._SetLanguage(num);
+            this._SetLanguage(language);
             this.m_saveOnMenuChange = true;
         }
         if (this.m_nActiveMenu == 9)
@@ -1622,32 +1622,32 @@ internal class AAModeMainMenu : AAMode
 
     private void _HandleHelpMenuSelectEvent()
     {
-        int num;
-        string text = null;
-        string text2 = null;
-        string str = null;
-        num = this.m_pActiveMenu.GetSelectedItem();
-        AGR.get().m_eLastMainMenuItem = num;
-        switch (num)
+        int selectedItem;
+        string subject = null;
+        string body = null;
+        string url = null;
+        selectedItem = this.m_pActiveMenu.GetSelectedItem();
+        AGR.get().m_eLastMainMenuItem = selectedItem;
+        switch (selectedItem)
         {
             case 0:
             case 1:
             case 2:
             case 3:
             case 4:
-                this.m_mgr.switchMode(8, num, true);
+                this.m_mgr.switchMode(8, selectedItem, true);
                 return;
             case 5:
-                text = AGR.get().m_pTxtMgr.Txt(149);
-                text = WWW.EscapeURL(text).Replace("+", "%20").Replace("%5cn", "%0D%0A");
-                text2 = AGR.get().m_pTxtMgr.Txt(150);
-                text2 = text2.Replace("[AGR Ver]", AGR.get().m_versionString);
-                text2 = text2.Replace("[Device]", SystemInfo.deviceModel);
-                text2 = text2.Replace("[OS Ver]", SystemInfo.operatingSystem);
-                text2 = text2.Replace("[Lang]", TextMgr.GetTwoCharCodeFromLanguage(AGR.get().m_language));
-                text2 = WWW.EscapeURL(text2).Replace("+", "%20").Replace("%5cn", "%0D%0A");
-                str = "mailto:support@game-help.example?subject=" + text + "&body=" + text2;
-                Application.OpenURL(str);
+                subject = AGR.get().m_pTxtMgr.Txt(149);
+                subject = WWW.EscapeURL(subject).Replace("+", "%20").Replace("%5cn", "%0D%0A");
+                body = AGR.get().m_pTxtMgr.Txt(150);
+                body = body.Replace("[AGR Ver]", AGR.get().m_versionString);
+                body = body.Replace("[Device]", SystemInfo.deviceModel);
+                body = body.Replace("[OS Ver]", SystemInfo.operatingSystem);
+                body = body.Replace("[Lang]", TextMgr.GetTwoCharCodeFromLanguage(AGR.get().m_language));
+                body = WWW.EscapeURL(body).Replace("+", "%20").Replace("%5cn", "%0D%0A");
+                url = "mailto:support@game-help.example?subject=" + subject + "&body=" + body;
+                Application.OpenURL(url);
                 break;
             case 6:
                 this._ActivateMenu(0, 6, true, false, true);
@@ -1754,17 +1754,17 @@ internal class AAModeMainMenu : AAMode
             this._ClickCallback();
             return;
         }
-        int num = xDir;
+        int scroll = xDir;
         if (this.m_nActiveMenu == 1)
         {
             if (xDir == 0)
             {
-                num = yDir;
+                scroll = yDir;
             }
-            AGR.get().m_pGameData.ScrollSelectedGroup(num, true, true);
+            AGR.get().m_pGameData.ScrollSelectedGroup(scroll, true, true);
             int selectedGroup = AGR.get().m_pGameData.GetSelectedGroup(false);
-            bool flag = this._SetSelectedGroupInfo(selectedGroup);
-            if (flag)
+            bool isLocked = this._SetSelectedGroupInfo(selectedGroup);
+            if (isLocked)
             {
                 this.m_pActiveMenu.SetSelectedFieldChoiceProperties(0, 65536);
                 this.m_pActiveMenu.ClearSelectedFieldChoiceProperties(0, 2097152);
@@ -1774,25 +1774,25 @@ internal class AAModeMainMenu : AAMode
                 this.m_pActiveMenu.SetSelectedFieldChoiceProperties(0, 2097152);
                 this.m_pActiveMenu.ClearSelectedFieldChoiceProperties(0, 65536);
             }
-            this.m_pActiveMenu.ScrollFieldChoice(2, num);
-            this.m_pActiveMenu.ScrollFieldChoice(3, num);
-            this.m_pActiveMenu.ScrollFieldChoice(4, num);
-            this.m_pActiveMenu.ScrollFieldChoice(6, num);
-            this.m_pActiveMenu.ScrollFieldChoice(9, num);
-            this.m_pActiveMenu.ScrollFieldChoice(11, num);
+            this.m_pActiveMenu.ScrollFieldChoice(2, scroll);
+            this.m_pActiveMenu.ScrollFieldChoice(3, scroll);
+            this.m_pActiveMenu.ScrollFieldChoice(4, scroll);
+            this.m_pActiveMenu.ScrollFieldChoice(6, scroll);
+            this.m_pActiveMenu.ScrollFieldChoice(9, scroll);
+            this.m_pActiveMenu.ScrollFieldChoice(11, scroll);
             this._SetVisibleSelectGroupMenuItems(selectedGroup);
             this.m_saveOnModeChange = true;
         }
         else if (this.m_nActiveMenu == 2)
         {
-            bool flag2 = AGR.get().m_eLastMainMenuItem == 2;
-            int selectedGroup = AGR.get().m_pGameData.GetSelectedGroup(flag2);
-            int selectedLevel = AGR.get().m_pGameData.GetSelectedLevel(flag2);
+            bool isBonus = AGR.get().m_eLastMainMenuItem == 2;
+            int selectedGroup = AGR.get().m_pGameData.GetSelectedGroup(isBonus);
+            int selectedLevel = AGR.get().m_pGameData.GetSelectedLevel(isBonus);
             int storageIndexFromGroupLevel = AGR.get().m_pLevelsFileReader.GetStorageIndexFromGroupLevel(selectedGroup, selectedLevel);
-            if (flag2)
+            if (isBonus)
             {
-                num = xDir + yDir;
-                AGR.get().m_pGameData.ScrollSelectedBonusLevel(num, true);
+                scroll = xDir + yDir;
+                AGR.get().m_pGameData.ScrollSelectedBonusLevel(scroll, true);
             }
             else if (xDir == 0)
             {
@@ -1807,16 +1807,16 @@ internal class AAModeMainMenu : AAMode
             }
             else
             {
-                AGR.get().m_pGameData.ScrollSelectedLevel(num, true, true, true);
+                AGR.get().m_pGameData.ScrollSelectedLevel(scroll, true, true, true);
             }
-            selectedGroup = AGR.get().m_pGameData.GetSelectedGroup(flag2);
-            selectedLevel = AGR.get().m_pGameData.GetSelectedLevel(flag2);
-            if (!flag2 && xDir == 0)
+            selectedGroup = AGR.get().m_pGameData.GetSelectedGroup(isBonus);
+            selectedLevel = AGR.get().m_pGameData.GetSelectedLevel(isBonus);
+            if (!isBonus && xDir == 0)
             {
-                num = AGR.get().m_pLevelsFileReader.GetStorageIndexFromGroupLevel(selectedGroup, selectedLevel) - storageIndexFromGroupLevel;
+                scroll = AGR.get().m_pLevelsFileReader.GetStorageIndexFromGroupLevel(selectedGroup, selectedLevel) - storageIndexFromGroupLevel;
             }
-            bool flag = this._SetSelectedLevelInfo(selectedGroup, selectedLevel);
-            if (flag)
+            bool isLocked = this._SetSelectedLevelInfo(selectedGroup, selectedLevel);
+            if (isLocked)
             {
                 this.m_pActiveMenu.SetSelectedFieldChoiceProperties(0, 65536);
                 this.m_pActiveMenu.ClearSelectedFieldChoiceProperties(0, 2097152);
@@ -1826,22 +1826,22 @@ internal class AAModeMainMenu : AAMode
                 this.m_pActiveMenu.SetSelectedFieldChoiceProperties(0, 2097152);
                 this.m_pActiveMenu.ClearSelectedFieldChoiceProperties(0, 65536);
             }
-            this.m_pActiveMenu.ScrollFieldChoice(2, num);
-            this.m_pActiveMenu.ScrollFieldChoice(3, num);
-            this.m_pActiveMenu.ScrollFieldChoice(10, num);
+            this.m_pActiveMenu.ScrollFieldChoice(2, scroll);
+            this.m_pActiveMenu.ScrollFieldChoice(3, scroll);
+            this.m_pActiveMenu.ScrollFieldChoice(10, scroll);
             this.m_pActiveMenu.SetFieldLevel(9, selectedGroup, selectedLevel);
             this.m_pActiveMenu.ScrollFieldChoice(9, AGR.get().m_pGameData.GetBestTime(selectedGroup, selectedLevel) - this.m_pActiveMenu.GetSelectedFieldChoice(9, 1));
             this.m_pActiveMenu.SetFieldLevel(14, selectedGroup, selectedLevel);
             this.m_pActiveMenu.ScrollFieldChoice(14, AGR.get().m_pGameData.GetMinMoves(selectedGroup, selectedLevel) - this.m_pActiveMenu.GetSelectedFieldChoice(14, 1));
             this.m_pActiveMenu.SetFieldLevel(18, selectedGroup, selectedLevel);
             this.m_pActiveMenu.ScrollFieldChoice(18, AGR.get().m_pGameData.GetHiScore(selectedGroup, selectedLevel) - this.m_pActiveMenu.GetSelectedFieldChoice(18, 1));
-            this.m_pActiveMenu.ScrollFieldChoice(13, num);
-            this.m_pActiveMenu.ScrollFieldChoice(16, num);
-            this.m_pActiveMenu.ScrollFieldChoice(20, num);
+            this.m_pActiveMenu.ScrollFieldChoice(13, scroll);
+            this.m_pActiveMenu.ScrollFieldChoice(16, scroll);
+            this.m_pActiveMenu.ScrollFieldChoice(20, scroll);
             this._SetVisibleSelectLevelMenuItems(selectedGroup, selectedLevel);
             this.m_saveOnModeChange = true;
         }
-        this.m_pActiveMenu.ScrollFieldChoice(this.m_pActiveMenu.GetSelectedItem(), num);
+        this.m_pActiveMenu.ScrollFieldChoice(this.m_pActiveMenu.GetSelectedItem(), scroll);
         if (this.m_nActiveMenu == 4)
         {
             if (this.m_pActiveMenu.GetSelectedItem() == 0)
@@ -1880,7 +1880,7 @@ internal class AAModeMainMenu : AAMode
 
     public override void HandleEvent(int eCode, int wParam, int dwParam)
     {
-        bool flag = this.m_nActiveMenu == 1 || this.m_nActiveMenu == 2;
+        bool isGroupOrLevelMenu = this.m_nActiveMenu == 1 || this.m_nActiveMenu == 2;
         switch (eCode)
         {
             case 1:
@@ -1933,87 +1933,87 @@ internal class AAModeMainMenu : AAMode
                     this.m_pressedPointerEvent = 0;
                     return;
                 }
-                int[] array = new int[2];
-                int pointerEvent = this.m_pActiveMenu.GetPointerEvent(wParam, dwParam, true, flag, array);
+                int[] pressedValues = new int[2];
+                int pointerEvent = this.m_pActiveMenu.GetPointerEvent(wParam, dwParam, true, isGroupOrLevelMenu, pressedValues);
                 int selectedItem = this.m_pActiveMenu.GetSelectedItem();
-                this.CheckScaleDownMenuObjects(pointerEvent, array);
+                this.CheckScaleDownMenuObjects(pointerEvent, pressedValues);
                 switch (pointerEvent)
                 {
                     case 3:
-                        this.m_pActiveMenu.TriggerSelectorOrFCArrowScale(false, (array[0] >= 0) ? 1 : 0, true);
-                        if (flag)
+                        this.m_pActiveMenu.TriggerSelectorOrFCArrowScale(false, (pressedValues[0] >= 0) ? 1 : 0, true);
+                        if (isGroupOrLevelMenu)
                         {
-                            this._keymanager.ProcessKeyEvent(2, (array[0] >= 0) ? 4 : 3);
+                            this._keymanager.ProcessKeyEvent(2, (pressedValues[0] >= 0) ? 4 : 3);
                         }
                         break;
                     case 4:
                         if (this.m_nActiveMenu == 1)
                         {
-                            if (!AGR.get().PointerWasDragged() && ((array[0] == 0 && array[1] >= 0) || array[0] == 13 || array[0] == 10))
+                            if (!AGR.get().PointerWasDragged() && ((pressedValues[0] == 0 && pressedValues[1] >= 0) || pressedValues[0] == 13 || pressedValues[0] == 10))
                             {
-                                this.m_pActiveMenu.TriggerItemAndBgScale(array[0], true);
+                                this.m_pActiveMenu.TriggerItemAndBgScale(pressedValues[0], true);
                             }
                         }
                         else if (this.m_nActiveMenu == 2)
                         {
-                            if (!AGR.get().PointerWasDragged() && ((array[0] == 0 && array[1] >= 0) || array[0] == 21 || array[0] == 15))
+                            if (!AGR.get().PointerWasDragged() && ((pressedValues[0] == 0 && pressedValues[1] >= 0) || pressedValues[0] == 21 || pressedValues[0] == 15))
                             {
-                                this.m_pActiveMenu.TriggerItemAndBgScale(array[0], true);
+                                this.m_pActiveMenu.TriggerItemAndBgScale(pressedValues[0], true);
                             }
                         }
-                        else if (this.m_pActiveMenu.ItemIsSelectable(array[0]) && array[0] != selectedItem)
+                        else if (this.m_pActiveMenu.ItemIsSelectable(pressedValues[0]) && pressedValues[0] != selectedItem)
                         {
-                            this._HandleDirectionButton(0, array[0] - selectedItem, false);
+                            this._HandleDirectionButton(0, pressedValues[0] - selectedItem, false);
                             this.m_pActiveMenu.Animate();
                         }
                         break;
                 }
                 this.m_pressedActiveMenu = this.m_nActiveMenu;
                 this.m_pressedPointerEvent = pointerEvent;
-                this.m_pressedOutputValues[0] = array[0];
-                this.m_pressedOutputValues[1] = array[1];
+                this.m_pressedOutputValues[0] = pressedValues[0];
+                this.m_pressedOutputValues[1] = pressedValues[1];
                 return;
             case 8:
                 if (this.m_pActiveMenu.Enabled() && this.m_pressedActiveMenu == this.m_nActiveMenu)
                 {
                     this.CheckScaleDownMenuObjects(0, null);
-                    if (flag && AGR.get().PointerWasDragged())
+                    if (isGroupOrLevelMenu && AGR.get().PointerWasDragged())
                     {
                         if (!this._keymanager.IsActive())
                         {
-                            int[] array2 = new int[2];
-                            AGR.get().CalculatePointerDragDir(wParam, dwParam, array2);
-                            this._HandleDirectionButton(array2[0], array2[1], true);
+                            int[] dragDir = new int[2];
+                            AGR.get().CalculatePointerDragDir(wParam, dwParam, dragDir);
+                            this._HandleDirectionButton(dragDir[0], dragDir[1], true);
                         }
                     }
                     else
                     {
-                        int[] array3 = new int[2];
-                        int pointerEvent2 = this.m_pActiveMenu.GetPointerEvent(wParam, dwParam, true, flag, array3);
-                        switch (pointerEvent2)
+                        int[] releasedValues = new int[2];
+                        int releasedEvent = this.m_pActiveMenu.GetPointerEvent(wParam, dwParam, true, isGroupOrLevelMenu, releasedValues);
+                        switch (releasedEvent)
                         {
                             case 3:
-                                if (!flag)
+                                if (!isGroupOrLevelMenu)
                                 {
-                                    this._HandleDirectionButton(array3[0], 0, true);
+                                    this._HandleDirectionButton(releasedValues[0], 0, true);
                                 }
                                 break;
                             case 4:
-                                if (flag)
+                                if (isGroupOrLevelMenu)
                                 {
-                                    if (array3[0] != 0 || array3[1] >= 0)
+                                    if (releasedValues[0] != 0 || releasedValues[1] >= 0)
                                     {
-                                        this._HandleSelectEvent(array3[0]);
+                                        this._HandleSelectEvent(releasedValues[0]);
                                     }
                                 }
-                                else if (this.m_pActiveMenu.ItemIsSelectable(array3[0]))
+                                else if (this.m_pActiveMenu.ItemIsSelectable(releasedValues[0]))
                                 {
-                                    this._HandleSelectEvent(array3[0]);
+                                    this._HandleSelectEvent(releasedValues[0]);
                                 }
                                 break;
                         }
                     }
-                    if (flag)
+                    if (isGroupOrLevelMenu)
                     {
                         this._keymanager.ProcessKeyEvent(3, this._keymanager._key);
                     }
