@@ -338,11 +338,11 @@ public class JObject
 
 	public void SetAGGameObjectSortingOrder(int sortingOrder)
 	{
-		int num = (m_sBRect.y + m_sBRect.dy / 2) / 64;
-		m_gameObjectRenderer.sortingOrder = num * 19 + sortingOrder;
+		int row = (m_sBRect.y + m_sBRect.dy / 2) / 64;
+		m_gameObjectRenderer.sortingOrder = row * 19 + sortingOrder;
 		if (m_trailObjectRenderer != null)
 		{
-			m_trailObjectRenderer.sortingOrder = num * 19 + sortingOrder - 1;
+			m_trailObjectRenderer.sortingOrder = row * 19 + sortingOrder - 1;
 		}
 	}
 
@@ -352,14 +352,14 @@ public class JObject
 		{
 			return;
 		}
-		int num = m_gameObjectRenderer.sortingOrder % 19;
+		int order = m_gameObjectRenderer.sortingOrder % 19;
 		if (m_eObjectType == ObjType.WEDGE_OBJECT)
 		{
-			num = ((frame == 1) ? 16 : 4);
+			order = ((frame == 1) ? 16 : 4);
 		}
-		if (num != 18)
+		if (order != 18)
 		{
-			SetAGGameObjectSortingOrder(num);
+			SetAGGameObjectSortingOrder(order);
 		}
 	}
 
@@ -671,17 +671,17 @@ public class JObject
 		}
 		if ((isMask & 0x1000) != 0)
 		{
-			AARect aARect;
+			AARect clipRect;
 			if (m_pCI == null)
 			{
-				aARect = new AARect();
-				m_pCI = aARect;
+				clipRect = new AARect();
+				m_pCI = clipRect;
 			}
 			else
 			{
-				aARect = (AARect)m_pCI;
+				clipRect = (AARect)m_pCI;
 			}
-			aARect.RectSet(0, 0, 0, 0);
+			clipRect.RectSet(0, 0, 0, 0);
 		}
 	}
 
@@ -1297,52 +1297,52 @@ public class JObject
 
 	public int GetSpeedDirectionFrameSetOffset()
 	{
-		int num;
+		int offset;
 		if (m_pM1I.m_nXSpeed == 0)
 		{
 			if (m_pM1I.m_nYSpeed < 0)
 			{
-				num = 0;
+				offset = 0;
 			}
 			else
 			{
-				num = 1;
+				offset = 1;
 			}
 		}
 		else if (m_pM1I.m_nXSpeed < 0)
 		{
-			num = 2;
+			offset = 2;
 		}
 		else
 		{
-			num = 3;
+			offset = 3;
 		}
-		return num;
+		return offset;
 	}
 
 	public int GetTurnDirectionFrameSetOffset()
 	{
-		int num;
+		int offset;
 		if (m_pM1I.m_nYSpeed == 0)
 		{
 			if (m_pM2I.m_pTurns[0].dir < 0)
 			{
-				num = 0;
+				offset = 0;
 			}
 			else
 			{
-				num = 1;
+				offset = 1;
 			}
 		}
 		else if (m_pM2I.m_pTurns[0].dir < 0)
 		{
-			num = 2;
+			offset = 2;
 		}
 		else
 		{
-			num = 3;
+			offset = 3;
 		}
-		return num;
+		return offset;
 	}
 
 	public void SetFrameSet(int frameSetIndex)
@@ -1378,17 +1378,17 @@ public class JObject
 			}
 			else
 			{
-				int[] array = new int[m_pAI.m_nFrameCount];
+				int[] uniqueFrames = new int[m_pAI.m_nFrameCount];
 				m_pAI.m_imageFrameCount = 0;
 				for (int i = 0; i < m_pAI.m_nFrameCount; i++)
 				{
 					int j;
-					for (j = 0; j < m_pAI.m_imageFrameCount && array[j] != m_pAI.m_frameMap[i]; j++)
+					for (j = 0; j < m_pAI.m_imageFrameCount && uniqueFrames[j] != m_pAI.m_frameMap[i]; j++)
 					{
 					}
 					if (j == m_pAI.m_imageFrameCount)
 					{
-						array[j] = m_pAI.m_frameMap[i];
+						uniqueFrames[j] = m_pAI.m_frameMap[i];
 						m_pAI.m_imageFrameCount++;
 					}
 				}
@@ -1486,30 +1486,30 @@ public class JObject
 
 	public void SetFrameSetAuto(bool checkResetAnimation)
 	{
-		byte b = ((m_pAI != null) ? m_pAI.m_eAnimType : ((byte)4));
+		byte oldAnimType = ((m_pAI != null) ? m_pAI.m_eAnimType : ((byte)4));
 		switch (m_eObjectType)
 		{
 		case ObjType.PLAYER_OBJECT:
 		{
-			int num15 = GetSpeedDirectionFrameSetOffset();
+			int dirOffset = GetSpeedDirectionFrameSetOffset();
 			if (((HealthStateInfo)m_pCI).m_eHealthState == 1 && !IsM2FlagSet(256))
 			{
-				SetFrameSet(12 + num15, 46 + (IsM2FlagSet(2) ? 0 : 1), 150, 1, 2);
+				SetFrameSet(12 + dirOffset, 46 + (IsM2FlagSet(2) ? 0 : 1), 150, 1, 2);
 			}
 			else if (((HealthStateInfo)m_pCI).m_eHealthState == 0)
 			{
-				SetFrameSet(8 + num15, 37 + Math.Min(num15, 2) * 3, 200, 3, 2);
+				SetFrameSet(8 + dirOffset, 37 + Math.Min(dirOffset, 2) * 3, 200, 3, 2);
 			}
 			else if (IsM2FlagSet(8) || (m_pM2I.m_nSpeedFactor == 0 && (m_pMgr.m_pTimer.Time() == 0 || !PlayerIsRollingOrInRollTransition() || m_pMgr.m_pTimer.Elapsed(m_pM2I.m_nSpeedFactorTime, 50) || m_pMgr.IsStagnantStickyPlatformAt(m_sBRect))))
 			{
-				SetFrameSet(4 + num15, 25 + Math.Min(num15, 2) * 4, 220, 4, 0);
+				SetFrameSet(4 + dirOffset, 25 + Math.Min(dirOffset, 2) * 4, 220, 4, 0);
 			}
 			else
 			{
-				int num16 = 3;
-				bool flag = PlayerIsRollingOrInRollTransition();
-				SetFrameSet(0 + num15, num16 + Math.Min(num15, 2) * 10, 75, 4 - num16, 2);
-				if (flag)
+				int skippedFrames = 3;
+				bool isRolling = PlayerIsRollingOrInRollTransition();
+				SetFrameSet(0 + dirOffset, skippedFrames + Math.Min(dirOffset, 2) * 10, 75, 4 - skippedFrames, 2);
+				if (isRolling)
 				{
 					SetPlayerRollingAnimationInfo();
 				}
@@ -1519,15 +1519,15 @@ public class JObject
 		case ObjType.MONSTER_1_OBJECT:
 		case ObjType.MONSTER_2_OBJECT:
 		{
-			int num13 = GetSpeedDirectionFrameSetOffset();
+			int dirOffset = GetSpeedDirectionFrameSetOffset();
 			if (m_pM2I.m_nSpeedFactor > 0 || m_pMgr.m_bGotLastCoin)
 			{
 				int interval = 220 + m_pMgr.m_pRandom.GetInt(61);
-				SetFrameSet(0 + num13, 0 + num13 * 4, interval, 4, 0);
+				SetFrameSet(0 + dirOffset, 0 + dirOffset * 4, interval, 4, 0);
 			}
 			else
 			{
-				SetFrameSet(4 + num13, 12 + num13 * 3, 150, 3, 0);
+				SetFrameSet(4 + dirOffset, 12 + dirOffset * 3, 150, 3, 0);
 			}
 			break;
 		}
@@ -1542,8 +1542,8 @@ public class JObject
 			}
 			else
 			{
-				int num14 = GetSpeedDirectionFrameSetOffset();
-				SetFrameSet(1 + num14, 1 + num14 / 2 * 3, GetRollingDistanceFrameInterval(64, 12), 3, 0, num14 % 2 == 0, 0, updateOnDistance: true);
+				int dirOffset = GetSpeedDirectionFrameSetOffset();
+				SetFrameSet(1 + dirOffset, 1 + dirOffset / 2 * 3, GetRollingDistanceFrameInterval(64, 12), 3, 0, dirOffset % 2 == 0, 0, updateOnDistance: true);
 			}
 			break;
 		case ObjType.BOMB_OBJECT:
@@ -1559,10 +1559,10 @@ public class JObject
 			{
 				if (m_nFrameSetIndex == 0)
 				{
-					b = 4;
+					oldAnimType = 4;
 				}
-				int num = GetSpeedDirectionFrameSetOffset();
-				SetFrameSet(1 + num, 1 + num / 2 * 6, GetRollingDistanceFrameInterval(64, 6), 6, 0, num % 2 == 0, 0, updateOnDistance: true);
+				int dirOffset = GetSpeedDirectionFrameSetOffset();
+				SetFrameSet(1 + dirOffset, 1 + dirOffset / 2 * 6, GetRollingDistanceFrameInterval(64, 6), 6, 0, dirOffset % 2 == 0, 0, updateOnDistance: true);
 			}
 			break;
 		case ObjType.MOVABLE_BLOCK_OBJECT:
@@ -1591,15 +1591,15 @@ public class JObject
 		case ObjType.GOAL_INDICATOR_OBJECT:
 			if (m_pCI != null)
 			{
-				int num9 = ((JObject)m_pCI).m_sBRect.RectGetCX();
-				int num10 = ((JObject)m_pCI).m_sBRect.RectGetCY();
-				if (num9 < m_pMgr.m_cView.m_sWindowBRectWC.x)
+				int goalX = ((JObject)m_pCI).m_sBRect.RectGetCX();
+				int goalY = ((JObject)m_pCI).m_sBRect.RectGetCY();
+				if (goalX < m_pMgr.m_cView.m_sWindowBRectWC.x)
 				{
-					if (num10 < m_pMgr.m_cView.m_sWindowBRectWC.y)
+					if (goalY < m_pMgr.m_cView.m_sWindowBRectWC.y)
 					{
 						SetFrameSet(5);
 					}
-					else if (num10 < m_pMgr.m_cView.m_sWindowBRectWC.y + m_pMgr.m_cView.m_sWindowBRectWC.dy)
+					else if (goalY < m_pMgr.m_cView.m_sWindowBRectWC.y + m_pMgr.m_cView.m_sWindowBRectWC.dy)
 					{
 						SetFrameSet(2);
 					}
@@ -1608,9 +1608,9 @@ public class JObject
 						SetFrameSet(6);
 					}
 				}
-				else if (num9 < m_pMgr.m_cView.m_sWindowBRectWC.x + m_pMgr.m_cView.m_sWindowBRectWC.dx)
+				else if (goalX < m_pMgr.m_cView.m_sWindowBRectWC.x + m_pMgr.m_cView.m_sWindowBRectWC.dx)
 				{
-					if (num10 < m_pMgr.m_cView.m_sWindowBRectWC.y)
+					if (goalY < m_pMgr.m_cView.m_sWindowBRectWC.y)
 					{
 						SetFrameSet(0);
 					}
@@ -1619,11 +1619,11 @@ public class JObject
 						SetFrameSet(1);
 					}
 				}
-				else if (num10 < m_pMgr.m_cView.m_sWindowBRectWC.y)
+				else if (goalY < m_pMgr.m_cView.m_sWindowBRectWC.y)
 				{
 					SetFrameSet(4);
 				}
-				else if (num10 < m_pMgr.m_cView.m_sWindowBRectWC.y + m_pMgr.m_cView.m_sWindowBRectWC.dy)
+				else if (goalY < m_pMgr.m_cView.m_sWindowBRectWC.y + m_pMgr.m_cView.m_sWindowBRectWC.dy)
 				{
 					SetFrameSet(3);
 				}
@@ -1637,7 +1637,7 @@ public class JObject
 			SetFrameSet(-1);
 			break;
 		}
-		if (m_pAI != null && checkResetAnimation && (m_pAI.m_eAnimType != b || m_pAI.m_nCurrentFrame >= m_pAI.m_nFrameCount))
+		if (m_pAI != null && checkResetAnimation && (m_pAI.m_eAnimType != oldAnimType || m_pAI.m_nCurrentFrame >= m_pAI.m_nFrameCount))
 		{
 			ResetAnimation();
 		}
@@ -1719,24 +1719,24 @@ public class JObject
 					}
 					else
 					{
-						float num;
+						float trailWidth;
 						switch (m_pAI.m_nCurrentFrame)
 						{
 						case 1:
-							num = 42.3f;
+							trailWidth = 42.3f;
 							break;
 						case 2:
-							num = 27.5f;
+							trailWidth = 27.5f;
 							break;
 						case 3:
-							num = 8.8f;
+							trailWidth = 8.8f;
 							break;
 						default:
-							num = 50f;
+							trailWidth = 50f;
 							break;
 						}
 						m_trailObjectRenderer.endWidth = m_trailObjectRenderer.startWidth;
-						m_trailObjectRenderer.startWidth = num;
+						m_trailObjectRenderer.startWidth = trailWidth;
 					}
 				}
 			}
@@ -1760,19 +1760,19 @@ public class JObject
 	{
 		flipHorz = false;
 		flipVert = false;
-		int num;
+		int frame;
 		if (m_rotateDuration > 0)
 		{
-			num = GetRotateFrame(GetRawRotateAngle());
+			frame = GetRotateFrame(GetRawRotateAngle());
 		}
 		else if (m_pAI != null)
 		{
-			int num2 = ((m_pAI.m_frameMap != null) ? m_pAI.m_frameMap[m_pAI.m_nCurrentFrame] : m_pAI.m_nCurrentFrame);
-			num = m_pAI.m_nFirstFrameOffset + num2;
+			int mappedFrame = ((m_pAI.m_frameMap != null) ? m_pAI.m_frameMap[m_pAI.m_nCurrentFrame] : m_pAI.m_nCurrentFrame);
+			frame = m_pAI.m_nFirstFrameOffset + mappedFrame;
 		}
 		else
 		{
-			num = m_nFrameSetIndex;
+			frame = m_nFrameSetIndex;
 		}
 		switch (m_eObjectType)
 		{
@@ -1786,7 +1786,7 @@ public class JObject
 		case ObjType.MONSTER_2_OBJECT:
 			if (GetSpeedDirectionFrameSetOffset() == 3)
 			{
-				num -= m_pAI.m_imageFrameCount;
+				frame -= m_pAI.m_imageFrameCount;
 				flipHorz = true;
 			}
 			break;
@@ -1798,14 +1798,14 @@ public class JObject
 		case ObjType.DIRT_ARROW_OBJECT:
 			if (m_nFrameSetIndex == 3)
 			{
-				num -= ((m_pAI != null) ? m_pAI.m_imageFrameCount : 1);
+				frame -= ((m_pAI != null) ? m_pAI.m_imageFrameCount : 1);
 				flipHorz = true;
 			}
 			break;
 		case ObjType.FAN_OBJECT:
-			if (num / 3 % 4 == 3)
+			if (frame / 3 % 4 == 3)
 			{
-				num -= 3;
+				frame -= 3;
 				flipHorz = true;
 			}
 			break;
@@ -1813,9 +1813,9 @@ public class JObject
 		case ObjType.ONE_WAY_DOOR_BLUE_OBJECT:
 		case ObjType.ONE_WAY_DOOR_RED_OBJECT:
 		case ObjType.ONE_WAY_DOOR_GREEN_OBJECT:
-			if (num / 2 % 4 == 3)
+			if (frame / 2 % 4 == 3)
 			{
-				num -= 2;
+				frame -= 2;
 				flipHorz = true;
 			}
 			break;
@@ -1823,25 +1823,25 @@ public class JObject
 		case ObjType.GATE_BLACK_OBJECT:
 			if (m_nFrameSetIndex == 1)
 			{
-				num -= m_pAI.m_imageFrameCount;
+				frame -= m_pAI.m_imageFrameCount;
 				flipHorz = true;
 			}
 			break;
 		case ObjType.SHOOTER_OBJECT:
-			if (num / 2 % 4 == 3)
+			if (frame / 2 % 4 == 3)
 			{
-				num -= 2;
+				frame -= 2;
 				flipHorz = true;
 			}
 			if (((ShooterInfo)m_pCI).m_eProjectileType == 1)
 			{
-				num -= 2;
+				frame -= 2;
 			}
 			break;
 		case ObjType.SHOOTER_FLOOR_OBJECT:
-			if (num == 3)
+			if (frame == 3)
 			{
-				num--;
+				frame--;
 				flipHorz = true;
 			}
 			break;
@@ -1853,54 +1853,54 @@ public class JObject
 			}
 			break;
 		case ObjType.WEDGE_OBJECT:
-			flipHorz = num % 2 == 1;
-			num /= 2;
+			flipHorz = frame % 2 == 1;
+			frame /= 2;
 			break;
 		case ObjType.HORZ_BULLET_OBJECT:
 		case ObjType.HORZ_ROCKET_OBJECT:
-			if (num == 1)
+			if (frame == 1)
 			{
-				num--;
+				frame--;
 				flipHorz = true;
 			}
 			break;
 		}
-		return num;
+		return frame;
 	}
 
 	public float GetAIRotateAngle()
 	{
-		float num = 0f;
-		float num2 = 0f;
+		float frameAngle = 0f;
+		float imageFrameAngle = 0f;
 		if (Math.Abs(m_pAI.m_rotation) == 360 && (m_pAI.m_eAnimType == 0 || m_pAI.m_eAnimType == 4))
 		{
-			num = (float)m_pAI.m_rotation / (float)(int)m_pAI.m_nFrameCount;
-			num2 = (float)m_pAI.m_rotation / (float)(int)m_pAI.m_imageFrameCount;
+			frameAngle = (float)m_pAI.m_rotation / (float)(int)m_pAI.m_nFrameCount;
+			imageFrameAngle = (float)m_pAI.m_rotation / (float)(int)m_pAI.m_imageFrameCount;
 		}
 		else
 		{
-			num = (float)m_pAI.m_rotation / (float)(m_pAI.m_nFrameCount - 1);
-			num2 = (float)m_pAI.m_rotation / (float)(m_pAI.m_imageFrameCount - 1);
+			frameAngle = (float)m_pAI.m_rotation / (float)(m_pAI.m_nFrameCount - 1);
+			imageFrameAngle = (float)m_pAI.m_rotation / (float)(m_pAI.m_imageFrameCount - 1);
 		}
-		float num3 = (float)(int)m_pAI.m_nCurrentFrame * num;
+		float angle = (float)(int)m_pAI.m_nCurrentFrame * frameAngle;
 		if (m_pAI.m_frameMap != null)
 		{
-			int num4 = 0;
-			int num5 = 0;
+			int frameChanges = 0;
+			int prevFrame = 0;
 			for (int i = 0; i <= m_pAI.m_nCurrentFrame; i++)
 			{
-				if (i == 0 || m_pAI.m_frameMap[i] != num5)
+				if (i == 0 || m_pAI.m_frameMap[i] != prevFrame)
 				{
 					if (i > 0)
 					{
-						num4++;
+						frameChanges++;
 					}
-					num5 = m_pAI.m_frameMap[i];
+					prevFrame = m_pAI.m_frameMap[i];
 				}
 			}
-			num3 -= (float)num4 * num2;
+			angle -= (float)frameChanges * imageFrameAngle;
 		}
-		return num3;
+		return angle;
 	}
 
 	public void SetAngles(bool flipHorz, bool flipVert)
@@ -1929,17 +1929,17 @@ public class JObject
 
 	public float GetScale()
 	{
-		float num;
+		float scale;
 		if (m_scaleDuration == 0)
 		{
-			num = m_scaleEndValue;
+			scale = m_scaleEndValue;
 		}
 		else
 		{
-			int num2 = Math.Min(m_pMgr.m_pTimer.Time() - m_scaleStartTime, m_scaleDuration);
-			num = m_scaleStartValue + (float)num2 * (m_scaleEndValue - m_scaleStartValue) / (float)m_scaleDuration;
+			int elapsed = Math.Min(m_pMgr.m_pTimer.Time() - m_scaleStartTime, m_scaleDuration);
+			scale = m_scaleStartValue + (float)elapsed * (m_scaleEndValue - m_scaleStartValue) / (float)m_scaleDuration;
 		}
-		return num;
+		return scale;
 	}
 
 	public void SetScale(bool flipHorz, bool flipVert)
@@ -1954,8 +1954,8 @@ public class JObject
 		if (IsLFlagSet(1) && m_pM1I != null && m_gameObject != null)
 		{
 			float f = (float)(m_pMgr.m_pTimer.Time() - m_pLI.m_nBirthTime) / (float)(int)m_pLI.m_nLifeTime;
-			float num = 0.5f;
-			result = 1f / (num - 1f) * f + 1f / (1f - num);
+			float fadeStart = 0.5f;
+			result = 1f / (fadeStart - 1f) * f + 1f / (1f - fadeStart);
 			if (result > 1f)
 			{
 				result = 1f;
@@ -2061,7 +2061,7 @@ public class JObject
 
 	public AARect GetDrawRect(AAImage image = null, int frame = -1, float scale = -1f, int wCToSCX = 0, int wCToSCY = 0, bool getDrawRectAtNextTurn = false)
 	{
-		AARect aARect = new AARect();
+		AARect drawRect = new AARect();
 		if (image == null)
 		{
 			image = m_pMgr.m_pGameImageMgr.GetObjectImage(m_eObjectType);
@@ -2078,33 +2078,33 @@ public class JObject
 		{
 			scale = 1f;
 		}
-		int num = (int)((float)(int)image.GetFrameWidth(frame) * scale);
-		int num2 = (int)((float)(int)image.GetFrameHeight(frame) * scale);
+		int width = (int)((float)(int)image.GetFrameWidth(frame) * scale);
+		int height = (int)((float)(int)image.GetFrameHeight(frame) * scale);
 		if (m_eObjectType == ObjType.PLAYER_OBJECT && (PlayerIsRolling() || IsM2FlagSet(256)))
 		{
-			num2 = num;
+			height = width;
 		}
-		aARect.RectSetDimensions(num, num2);
+		drawRect.RectSetDimensions(width, height);
 		GetAlignmentInfo(out var hAlign, out var vAlign, out var hMargin, out var vMargin);
 		if (getDrawRectAtNextTurn && m_pM2I != null && m_pM2I.m_nSpeedFactor > 0 && m_pM2I.m_nNumTurns > 0)
 		{
-			AARect aARect2 = new AARect(m_sBRect);
+			AARect turnRect = new AARect(m_sBRect);
 			if (m_pM1I.m_nXSpeed != 0)
 			{
-				aARect2.x = m_pM2I.m_pTurns[0].loc;
+				turnRect.x = m_pM2I.m_pTurns[0].loc;
 			}
 			else
 			{
-				aARect2.y = m_pM2I.m_pTurns[0].loc;
+				turnRect.y = m_pM2I.m_pTurns[0].loc;
 			}
-			aARect.RectAlignRect1InRect2(aARect2, hAlign, vAlign, hMargin, vMargin);
+			drawRect.RectAlignRect1InRect2(turnRect, hAlign, vAlign, hMargin, vMargin);
 		}
 		else
 		{
-			aARect.RectAlignRect1InRect2(m_sBRect, hAlign, vAlign, hMargin, vMargin);
+			drawRect.RectAlignRect1InRect2(m_sBRect, hAlign, vAlign, hMargin, vMargin);
 		}
-		aARect.RectMove(wCToSCX, wCToSCY);
-		return aARect;
+		drawRect.RectMove(wCToSCX, wCToSCY);
+		return drawRect;
 	}
 
 	public AARect GetShadowRect(int wCToSCX, int wCToSCY)
@@ -2114,37 +2114,37 @@ public class JObject
 		{
 			AAImage objectImage = m_pMgr.m_pGameImageMgr.GetObjectImage(ObjType.SHADOW_OBJECT);
 			AARect other = new AARect(m_sBRect);
-			int num = 28;
+			int vMargin = 28;
 			result.RectSet(0, 0, (int)objectImage.GetFrameWidth(0), (int)objectImage.GetFrameHeight(0));
 			if (m_eObjectType == ObjType.MONSTER_1_OBJECT && m_pM1I.m_nYSpeed != 0)
 			{
-				num = 60;
+				vMargin = 60;
 			}
 			else if (m_eObjectType == ObjType.MONSTER_2_OBJECT && m_pM1I.m_nYSpeed != 0)
 			{
-				num = 28;
+				vMargin = 28;
 			}
 			other.RectMove(wCToSCX, wCToSCY);
-			result.RectAlignRect1InRect2(other, 1, 4, 0, num);
+			result.RectAlignRect1InRect2(other, 1, 4, 0, vMargin);
 		}
 		return result;
 	}
 
 	public AARect GetProjectileSpriteClipRect(AARect bRectSC, int wCToSCX, int wCToSCY)
 	{
-		AARect aARect = new AARect((AARect)m_pCI);
-		aARect.RectMove(wCToSCX, wCToSCY);
+		AARect clipRect = new AARect((AARect)m_pCI);
+		clipRect.RectMove(wCToSCX, wCToSCY);
 		if (m_pM1I.m_nXSpeed != 0)
 		{
-			aARect.y = bRectSC.y;
-			aARect.dy = bRectSC.dy;
+			clipRect.y = bRectSC.y;
+			clipRect.dy = bRectSC.dy;
 		}
 		else
 		{
-			aARect.x = bRectSC.x;
-			aARect.dx = bRectSC.dx;
+			clipRect.x = bRectSC.x;
+			clipRect.dx = bRectSC.dx;
 		}
-		return aARect;
+		return clipRect;
 	}
 
 	public void SetShadowPositionAndScale(AARect objectRect, AARect shadowRect, int wCToSCX, int wCToSCY)
@@ -2165,8 +2165,8 @@ public class JObject
 		}
 		if ((m_nFlags & 0x10) != 0)
 		{
-			AARect aARect = null;
-			AARect aARect2 = null;
+			AARect drawRect = null;
+			AARect shadowRect = null;
 			if (m_eObjectType == ObjType.PLAYER_OBJECT && !IsM2FlagSet(8) && m_pM2I.m_nSpeedFactor > 0 && m_pAI.m_eAnimType == 2 && IsAnimationComplete())
 			{
 				SetPlayerRollingAnimationInfo();
@@ -2175,13 +2175,13 @@ public class JObject
 			SetAngles(flipHorz: false, flipVert: false);
 			SetScale(flipHorz, flipVert);
 			SetColor();
-			aARect = GetDrawRect(objectImage, frame, Mathf.Abs(m_gameObject.transform.localScale.x), wCToSCX, wCToSCY);
-			aARect2 = GetShadowRect(wCToSCX, wCToSCY);
+			drawRect = GetDrawRect(objectImage, frame, Mathf.Abs(m_gameObject.transform.localScale.x), wCToSCX, wCToSCY);
+			shadowRect = GetShadowRect(wCToSCX, wCToSCY);
 			if ((m_nCollisionMask & 0x8000000) != 0)
 			{
-				AARect other = GetProjectileSpriteClipRect(aARect, wCToSCX, wCToSCY);
+				AARect spriteClipRect = GetProjectileSpriteClipRect(drawRect, wCToSCX, wCToSCY);
 				AARect bRect = new AARect();
-				aARect.RectSetRectToIntersect(other, bRect);
+				drawRect.RectSetRectToIntersect(spriteClipRect, bRect);
 				if (!bRect.RectIsEmpty())
 				{
 					CheckSetGameObjectActive(active: true);
@@ -2189,15 +2189,15 @@ public class JObject
 					{
 						m_customSprite = new BasicSprite(objectImage._sprites[frame]);
 					}
-					UnityUtils.UpdateClippedBasicSprite(m_gameObjectRenderer, m_gameObjectFilter, objectImage._sprites[frame], m_customSprite, aARect, other, flipHorz, flipVert);
-					SetGameObjectPosition(bRect, aARect2, wCToSCX, wCToSCY);
+					UnityUtils.UpdateClippedBasicSprite(m_gameObjectRenderer, m_gameObjectFilter, objectImage._sprites[frame], m_customSprite, drawRect, spriteClipRect, flipHorz, flipVert);
+					SetGameObjectPosition(bRect, shadowRect, wCToSCX, wCToSCY);
 				}
 			}
 			else
 			{
 				CheckSetGameObjectActive(active: true);
 				UnityUtils.UpdateBasicSprite(m_gameObjectRenderer, m_gameObjectFilter, objectImage._sprites[frame]);
-				SetGameObjectPosition(aARect, aARect2, wCToSCX, wCToSCY);
+				SetGameObjectPosition(drawRect, shadowRect, wCToSCX, wCToSCY);
 			}
 			CheckUpdateGameObjectSortingOrder(frame);
 		}
@@ -2210,12 +2210,12 @@ public class JObject
 
 	public void GetEaseDeltaDistanceAndTime(int time, int dir, int[] dAndTDelta)
 	{
-		int num = time - m_pM1I.m_easeStartTime;
-		int num2 = Util.Ease(m_pM1I.m_easeFunction, num, m_pM1I.m_easeDuration, m_pM1I.m_easeDistance);
-		dAndTDelta[0] = dir * (num2 - m_pM1I.m_easeDistTraveled);
-		dAndTDelta[1] = num - m_pM1I.m_easeTimeTraveled;
-		m_pM1I.m_easeDistTraveled = num2;
-		m_pM1I.m_easeTimeTraveled = num;
+		int elapsed = time - m_pM1I.m_easeStartTime;
+		int dist = Util.Ease(m_pM1I.m_easeFunction, elapsed, m_pM1I.m_easeDuration, m_pM1I.m_easeDistance);
+		dAndTDelta[0] = dir * (dist - m_pM1I.m_easeDistTraveled);
+		dAndTDelta[1] = elapsed - m_pM1I.m_easeTimeTraveled;
+		m_pM1I.m_easeDistTraveled = dist;
+		m_pM1I.m_easeTimeTraveled = elapsed;
 	}
 
 	public void GetDeltaDistanceAndTime(int time, int[] xDAndTDelta, int[] yDAndTDelta)
@@ -2459,11 +2459,11 @@ public class JObject
 	{
 		if (m_pM2I.m_nNumTurns > 0 && m_pM1I.m_nXSpeed != 0 && Math.Abs(m_pM2I.m_pTurns[0].loc - m_sBRect.x) < Math.Abs(-xAndYDelta[0]))
 		{
-			int num = xAndYDelta[0];
+			int oldXDelta = xAndYDelta[0];
 			xAndYDelta[0] = m_pM2I.m_pTurns[0].loc - m_sBRect.x;
 			if (Math.Abs(m_pM2I.m_pTurns[0].dir) == 1 && xAndYDelta[0] == 0)
 			{
-				xAndYDelta[1] = (Math.Abs(-num) - Math.Abs(xAndYDelta[0])) * m_pM2I.m_pTurns[0].dir;
+				xAndYDelta[1] = (Math.Abs(-oldXDelta) - Math.Abs(xAndYDelta[0])) * m_pM2I.m_pTurns[0].dir;
 			}
 			else
 			{
@@ -2496,11 +2496,11 @@ public class JObject
 			{
 				return;
 			}
-			int num2 = xAndYDelta[1];
+			int oldYDelta = xAndYDelta[1];
 			xAndYDelta[1] = m_pM2I.m_pTurns[0].loc - m_sBRect.y;
 			if (Math.Abs(m_pM2I.m_pTurns[0].dir) == 1 && xAndYDelta[1] == 0)
 			{
-				xAndYDelta[0] = (Math.Abs(-num2) - Math.Abs(xAndYDelta[1])) * m_pM2I.m_pTurns[0].dir;
+				xAndYDelta[0] = (Math.Abs(-oldYDelta) - Math.Abs(xAndYDelta[1])) * m_pM2I.m_pTurns[0].dir;
 			}
 			else
 			{
@@ -2612,16 +2612,16 @@ public class JObject
 
 	public void MoveBackwardToBeInsideRect(AARect collideRect)
 	{
-		int[] array = new int[2];
-		GetBackupDeltaDistanceToBeInsideRect(collideRect, array);
-		MoveBackward(array[0], array[1]);
+		int[] xAndYDelta = new int[2];
+		GetBackupDeltaDistanceToBeInsideRect(collideRect, xAndYDelta);
+		MoveBackward(xAndYDelta[0], xAndYDelta[1]);
 	}
 
 	public void MoveBackwardToBeNextToRect(AARect collideRect)
 	{
-		int[] array = new int[2];
-		GetBackupDeltaDistanceToBeNextToRect(collideRect, array);
-		MoveBackward(array[0], array[1]);
+		int[] xAndYDelta = new int[2];
+		GetBackupDeltaDistanceToBeNextToRect(collideRect, xAndYDelta);
+		MoveBackward(xAndYDelta[0], xAndYDelta[1]);
 	}
 
 	public bool Moved()
@@ -2677,14 +2677,14 @@ public class JObject
 			return;
 		}
 		bool flag = IsFlagSet(128);
-		int num = (flag ? (numFramesPerSet - 1) : 0);
-		int num2 = oldFrameSetIndex * numFramesPerSet + num;
+		int frameOffset = (flag ? (numFramesPerSet - 1) : 0);
+		int startFrame = oldFrameSetIndex * numFramesPerSet + frameOffset;
 		m_rotation = rotation;
 		if (duration > 0 && m_rotateDuration > 0)
 		{
-			int num3 = Math.Min(m_pMgr.m_pTimer.Time() - m_rotateStartTime, m_rotateDuration);
-			int num4 = m_rotateDuration - num3;
-			m_rotateStartTime = m_pMgr.m_pTimer.Time() - num4;
+			int elapsed = Math.Min(m_pMgr.m_pTimer.Time() - m_rotateStartTime, m_rotateDuration);
+			int remaining = m_rotateDuration - elapsed;
+			m_rotateStartTime = m_pMgr.m_pTimer.Time() - remaining;
 		}
 		else
 		{
@@ -2694,22 +2694,22 @@ public class JObject
 		m_numRotateFrames = 0;
 		if (Math.Abs(rotation) == 90)
 		{
-			m_rotateFrames[m_numRotateFrames++] = num2;
-			m_rotateFrames[m_numRotateFrames++] = num2 + (newFrameSetIndex - oldFrameSetIndex) * numFramesPerSet;
+			m_rotateFrames[m_numRotateFrames++] = startFrame;
+			m_rotateFrames[m_numRotateFrames++] = startFrame + (newFrameSetIndex - oldFrameSetIndex) * numFramesPerSet;
 		}
 		else if (Math.Abs(rotation) == 180)
 		{
-			m_rotateFrames[m_numRotateFrames++] = num2;
+			m_rotateFrames[m_numRotateFrames++] = startFrame;
 			if (useMiddleFrame)
 			{
-				int num5 = oldFrameSetIndex / 4 * 4;
+				int middleFrameSet = oldFrameSetIndex / 4 * 4;
 				if (oldFrameSetIndex % 4 < 2)
 				{
-					num5 += 3;
+					middleFrameSet += 3;
 				}
-				m_rotateFrames[m_numRotateFrames++] = num2 + (num5 - oldFrameSetIndex) * numFramesPerSet;
+				m_rotateFrames[m_numRotateFrames++] = startFrame + (middleFrameSet - oldFrameSetIndex) * numFramesPerSet;
 			}
-			m_rotateFrames[m_numRotateFrames++] = num2 + (newFrameSetIndex - oldFrameSetIndex) * numFramesPerSet;
+			m_rotateFrames[m_numRotateFrames++] = startFrame + (newFrameSetIndex - oldFrameSetIndex) * numFramesPerSet;
 		}
 		if (m_rotation != 0)
 		{
@@ -2721,8 +2721,8 @@ public class JObject
 	{
 		if (m_rotateDuration > 0)
 		{
-			int num = m_pMgr.m_pTimer.Time() - m_rotateStartTime;
-			if (num > m_rotateDuration)
+			int elapsed = m_pMgr.m_pTimer.Time() - m_rotateStartTime;
+			if (elapsed > m_rotateDuration)
 			{
 				m_rotateDuration = 0;
 			}
@@ -2735,26 +2735,26 @@ public class JObject
 		{
 			return 0f;
 		}
-		int num = Math.Min(m_pMgr.m_pTimer.Time() - m_rotateStartTime, m_rotateDuration);
-		return (float)(num * m_rotation) / (float)m_rotateDuration;
+		int elapsed = Math.Min(m_pMgr.m_pTimer.Time() - m_rotateStartTime, m_rotateDuration);
+		return (float)(elapsed * m_rotation) / (float)m_rotateDuration;
 	}
 
 	public int GetRotateFrameIndex(float rawAngle)
 	{
-		float num = rawAngle / (float)m_rotation;
+		float fraction = rawAngle / (float)m_rotation;
 		if (m_numRotateFrames == 2)
 		{
-			if (num < 0.5f)
+			if (fraction < 0.5f)
 			{
 				return 0;
 			}
 			return 1;
 		}
-		if (num < 0.222f)
+		if (fraction < 0.222f)
 		{
 			return 0;
 		}
-		if (num < 0.777f)
+		if (fraction < 0.777f)
 		{
 			return 1;
 		}
@@ -2769,9 +2769,9 @@ public class JObject
 	public float GetAdjustedRotateAngle()
 	{
 		float rawRotateAngle = GetRawRotateAngle();
-		float num = (float)m_rotation / (float)(m_numRotateFrames - 1);
+		float frameAngle = (float)m_rotation / (float)(m_numRotateFrames - 1);
 		int rotateFrameIndex = GetRotateFrameIndex(rawRotateAngle);
-		return rawRotateAngle - (float)rotateFrameIndex * num;
+		return rawRotateAngle - (float)rotateFrameIndex * frameAngle;
 	}
 
 	public void TriggerScale(float endValue, int duration = 375)
@@ -2807,9 +2807,9 @@ public class JObject
 		m_darken = darken;
 		if (duration > 0 && m_darkenDuration > 0)
 		{
-			int num = Math.Min(m_pMgr.m_pTimer.Time() - m_darkenStartTime, m_darkenDuration);
-			int num2 = m_darkenDuration - num;
-			m_darkenStartTime = m_pMgr.m_pTimer.Time() - num2;
+			int elapsed = Math.Min(m_pMgr.m_pTimer.Time() - m_darkenStartTime, m_darkenDuration);
+			int remaining = m_darkenDuration - elapsed;
+			m_darkenStartTime = m_pMgr.m_pTimer.Time() - remaining;
 		}
 		else
 		{
@@ -2822,8 +2822,8 @@ public class JObject
 	{
 		if (m_darkenDuration > 0)
 		{
-			int num = m_pMgr.m_pTimer.Time() - m_darkenStartTime;
-			if (num > m_darkenDuration)
+			int elapsed = m_pMgr.m_pTimer.Time() - m_darkenStartTime;
+			if (elapsed > m_darkenDuration)
 			{
 				m_darkenDuration = 0;
 			}
@@ -2836,12 +2836,12 @@ public class JObject
 		{
 			return m_darken ? 0.5f : 1f;
 		}
-		int num = Math.Min(m_pMgr.m_pTimer.Time() - m_darkenStartTime, m_darkenDuration);
+		int elapsed = Math.Min(m_pMgr.m_pTimer.Time() - m_darkenStartTime, m_darkenDuration);
 		if (!m_darken)
 		{
-			num = m_darkenDuration - num;
+			elapsed = m_darkenDuration - elapsed;
 		}
-		return 1f - (float)num * 0.5f / (float)m_darkenDuration;
+		return 1f - (float)elapsed * 0.5f / (float)m_darkenDuration;
 	}
 
 	public void UpdateData()
@@ -2912,26 +2912,26 @@ public class JObject
 
 	public int GetNextGridCrossingLocation(int loc, int speed)
 	{
-		int num = loc / 64 * 64;
+		int gridLoc = loc / 64 * 64;
 		if (loc >= 0)
 		{
 			if (speed > 0 && loc % 64 != 0)
 			{
-				num += 64;
+				gridLoc += 64;
 			}
 		}
 		else if (speed < 0 && loc % 64 != 0)
 		{
-			num -= 64;
+			gridLoc -= 64;
 		}
-		return num;
+		return gridLoc;
 	}
 
 	public void InsertTurnAt(int index, Turn turn)
 	{
-		for (int num = m_pM2I.m_nNumTurns; num > index; num--)
+		for (int i = m_pM2I.m_nNumTurns; i > index; i--)
 		{
-			m_pM2I.m_pTurns[num] = m_pM2I.m_pTurns[num - 1];
+			m_pM2I.m_pTurns[i] = m_pM2I.m_pTurns[i - 1];
 		}
 		m_pM2I.m_pTurns[index] = turn;
 		m_pM2I.m_nNumTurns++;
@@ -3186,27 +3186,27 @@ public class JObject
 
 	public int GetSmoothTransitionEaseDistance(int function, int duration, int speed)
 	{
-		int num = 128;
+		int distance = 128;
 		switch (function)
 		{
 		case 10:
 		case 11:
-			num = (int)((float)duration * (float)speed / 1000f);
+			distance = (int)((float)duration * (float)speed / 1000f);
 			break;
 		case 18:
 		case 19:
-			num = (int)((float)duration * (float)speed / 1500f);
+			distance = (int)((float)duration * (float)speed / 1500f);
 			break;
 		case 22:
 		case 23:
-			num = (int)((float)duration * (float)speed / 2000f);
+			distance = (int)((float)duration * (float)speed / 2000f);
 			break;
 		case 26:
 		case 27:
-			num = (int)((float)duration * (float)speed / 2500f);
+			distance = (int)((float)duration * (float)speed / 2500f);
 			break;
 		}
-		return num;
+		return distance;
 	}
 
 	public int GetMoveSound()
@@ -3406,51 +3406,51 @@ public class JObject
 
 	public int GetCADirs(int[][] dirs)
 	{
-		int num = Dfn.DIR(m_pM1I.m_nXSpeed);
-		int num2 = Dfn.DIR(m_pM1I.m_nYSpeed);
-		int[] array = new int[3];
+		int xDir = Dfn.DIR(m_pM1I.m_nXSpeed);
+		int yDir = Dfn.DIR(m_pM1I.m_nYSpeed);
+		int[] dirIndeces = new int[3];
 		if (m_pM3I != null)
 		{
-			array[0] = GET_RV_DIR_INDEX(m_pM3I.m_nCollisionDirOrder);
-			array[1] = GET_LF_DIR_INDEX(m_pM3I.m_nCollisionDirOrder);
-			array[2] = GET_RT_DIR_INDEX(m_pM3I.m_nCollisionDirOrder);
+			dirIndeces[0] = GET_RV_DIR_INDEX(m_pM3I.m_nCollisionDirOrder);
+			dirIndeces[1] = GET_LF_DIR_INDEX(m_pM3I.m_nCollisionDirOrder);
+			dirIndeces[2] = GET_RT_DIR_INDEX(m_pM3I.m_nCollisionDirOrder);
 		}
-		if (array[0] == array[1] && array[0] != 15)
+		if (dirIndeces[0] == dirIndeces[1] && dirIndeces[0] != 15)
 		{
-			if (array[0] == array[2])
+			if (dirIndeces[0] == dirIndeces[2])
 			{
-				Handle3SameCADirIndeces(array);
+				Handle3SameCADirIndeces(dirIndeces);
 			}
 			else
 			{
-				Handle2SameCADirIndeces(array, 0, 1, 2);
+				Handle2SameCADirIndeces(dirIndeces, 0, 1, 2);
 			}
 		}
-		else if (array[0] == array[2] && array[0] != 15)
+		else if (dirIndeces[0] == dirIndeces[2] && dirIndeces[0] != 15)
 		{
-			Handle2SameCADirIndeces(array, 0, 2, 1);
+			Handle2SameCADirIndeces(dirIndeces, 0, 2, 1);
 		}
-		else if (array[1] == array[2] && array[1] != 15)
+		else if (dirIndeces[1] == dirIndeces[2] && dirIndeces[1] != 15)
 		{
-			Handle2SameCADirIndeces(array, 1, 2, 0);
+			Handle2SameCADirIndeces(dirIndeces, 1, 2, 0);
 		}
-		int num3 = 0;
+		int numDirs = 0;
 		for (int i = 0; i < 3; i++)
 		{
-			if (i == array[0])
+			if (i == dirIndeces[0])
 			{
-				num3 = CheckAddCADir(dirs, num3, -num, -num2);
+				numDirs = CheckAddCADir(dirs, numDirs, -xDir, -yDir);
 			}
-			else if (i == array[1])
+			else if (i == dirIndeces[1])
 			{
-				num3 = CheckAddCADir(dirs, num3, num2, -num);
+				numDirs = CheckAddCADir(dirs, numDirs, yDir, -xDir);
 			}
-			else if (i == array[2])
+			else if (i == dirIndeces[2])
 			{
-				num3 = CheckAddCADir(dirs, num3, -num2, num);
+				numDirs = CheckAddCADir(dirs, numDirs, -yDir, xDir);
 			}
 		}
-		return num3;
+		return numDirs;
 	}
 
 	public void SetLFlag(int flag)
@@ -3654,9 +3654,9 @@ public class JObject
 		}
 		if (m_pM2I != null)
 		{
-			int num = mf.readShort();
+			int numTurns = mf.readShort();
 			ClearTurns();
-			for (int i = 0; i < num; i++)
+			for (int i = 0; i < numTurns; i++)
 			{
 				Turn turn = new Turn(0, 0);
 				turn.loc = mf.readShort();

@@ -32,8 +32,8 @@ public partial class JObjectManager
 
 	private void CleanUp(bool windowBRectMoved, bool tipDeactivated)
 	{
-		int i = 0;
-		int j = 0;
+		int wCToSCX = 0;
+		int wCToSCY = 0;
 		bool erase = true;
 		for (int indicatorIndex = 0; indicatorIndex < m_pIndicatorObjectList.Count; indicatorIndex = CheckCull(m_pIndicatorObjectList, indicatorIndex), indicatorIndex++)
 		{
@@ -49,9 +49,9 @@ public partial class JObjectManager
 				indicatorObject.SetFrameSetAuto();
 				if (indicatorObject.m_nFrameSetIndex != oldFrameSetIndex && indicatorObject.m_nFrameSetIndex > 3)
 				{
-					for (int i2 = 0; i2 < m_pIndicatorObjectList.Count; i2++)
+					for (int otherIndex = 0; otherIndex < m_pIndicatorObjectList.Count; otherIndex++)
 					{
-						if (indicatorIndex != i2 && m_pIndicatorObjectList.ObjectAt(i2).m_nFrameSetIndex == indicatorObject.m_nFrameSetIndex)
+						if (indicatorIndex != otherIndex && m_pIndicatorObjectList.ObjectAt(otherIndex).m_nFrameSetIndex == indicatorObject.m_nFrameSetIndex)
 						{
 							((JObject)indicatorObject.m_pCI).ClearFlag(8);
 							indicatorObject.SetFlag(32);
@@ -69,18 +69,18 @@ public partial class JObjectManager
 		for (int tunnelIndex = 0; tunnelIndex < m_pBelowGroundSpecialObjectList.Count; tunnelIndex = CheckCull(m_pBelowGroundSpecialObjectList, tunnelIndex), tunnelIndex++)
 		{
 		}
-		for (int tunnelIndex2 = 0; tunnelIndex2 < m_pMidLevelSpecialObjectList.Count; tunnelIndex2 = CheckCull(m_pMidLevelSpecialObjectList, tunnelIndex2), tunnelIndex2++)
+		for (int midLevelIndex = 0; midLevelIndex < m_pMidLevelSpecialObjectList.Count; midLevelIndex = CheckCull(m_pMidLevelSpecialObjectList, midLevelIndex), midLevelIndex++)
 		{
 		}
-		CleanUp(m_pBelowGroundMovingObjectList, erase, i, j);
-		CleanUp(m_pMovingGoalObjectList, erase, i, j);
-		CleanUp(m_pProjectileObjectList, erase, i, j);
-		CleanUp(m_pMonsterObjectList, erase, i, j);
-		CleanUp(m_pAboveGroundMovingObjectList, erase, i, j);
-		CleanUp(m_pPowerUpObjectList, erase, i, j);
-		CleanUp(m_pAboveGroundSpecialObjectList, erase, i, j);
-		CleanUpStagnantObjects(m_pShooterObjectList, erase, false, i, j);
-		CleanUpStagnantObjects(m_pStagnantGoalObjectList, erase, true, i, j);
+		CleanUp(m_pBelowGroundMovingObjectList, erase, wCToSCX, wCToSCY);
+		CleanUp(m_pMovingGoalObjectList, erase, wCToSCX, wCToSCY);
+		CleanUp(m_pProjectileObjectList, erase, wCToSCX, wCToSCY);
+		CleanUp(m_pMonsterObjectList, erase, wCToSCX, wCToSCY);
+		CleanUp(m_pAboveGroundMovingObjectList, erase, wCToSCX, wCToSCY);
+		CleanUp(m_pPowerUpObjectList, erase, wCToSCX, wCToSCY);
+		CleanUp(m_pAboveGroundSpecialObjectList, erase, wCToSCX, wCToSCY);
+		CleanUpStagnantObjects(m_pShooterObjectList, erase, false, wCToSCX, wCToSCY);
+		CleanUpStagnantObjects(m_pStagnantGoalObjectList, erase, true, wCToSCX, wCToSCY);
 		for (int animObjIndex = 0; animObjIndex < m_pAnimStagnantObjectList.Count; animObjIndex++)
 		{
 			m_pAnimStagnantObjectList.ObjectAt(animObjIndex).UpdateAnimationData();
@@ -89,8 +89,8 @@ public partial class JObjectManager
 				m_pAnimStagnantObjectList.RemoveAt(animObjIndex--);
 			}
 		}
-		CleanUpStagnantObjects(m_pBelowGroundStagnantObjectList, erase, false, i, j);
-		CleanUpStagnantObjects(m_pAboveGroundStagnantObjectList, erase, false, i, j);
+		CleanUpStagnantObjects(m_pBelowGroundStagnantObjectList, erase, false, wCToSCX, wCToSCY);
+		CleanUpStagnantObjects(m_pAboveGroundStagnantObjectList, erase, false, wCToSCX, wCToSCY);
 		for (int pSysIndex = 0; pSysIndex < m_particleSystemGameObjects.Count; pSysIndex++)
 		{
 			ParticleSystem pSys = m_particleSystems[pSysIndex];
@@ -177,8 +177,8 @@ public partial class JObjectManager
 		Draw(m_pPowerUpObjectList, clipRect, wCToSCX, wCToSCY, true, false, false, false);
 		for (int midLevelIndex = 0; midLevelIndex < m_pMidLevelSpecialObjectList.Count; midLevelIndex++)
 		{
-			JObject obj2 = m_pMidLevelSpecialObjectList.ObjectAt(midLevelIndex);
-			Draw(obj2, clipRect, wCToSCX, wCToSCY, true, false, false, obj2.IsFlagSet(8192) && !redrawAll);
+			JObject midLevelObj = m_pMidLevelSpecialObjectList.ObjectAt(midLevelIndex);
+			Draw(midLevelObj, clipRect, wCToSCX, wCToSCY, true, false, false, midLevelObj.IsFlagSet(8192) && !redrawAll);
 		}
 		Draw(m_pProjectileObjectList, clipRect, wCToSCX, wCToSCY, true, false, false, !redrawAll);
 		Draw(m_pAboveGroundStagnantObjectList, clipRect, wCToSCX, wCToSCY, redrawAll, false, false, false);

@@ -25,13 +25,13 @@ public partial class JObjectManager
 
 	private void PushSpareObject(ObjectList spareList, ObjectList list, int index)
 	{
-		JObject jObject = list.ObjectAt(index);
-		jObject.CheckSetGameObjectActive(false, false);
-		jObject.DetachTrailObjectAndAutodestruct();
-		m_pSoundMgr.StopSound(jObject);
+		JObject obj = list.ObjectAt(index);
+		obj.CheckSetGameObjectActive(false, false);
+		obj.DetachTrailObjectAndAutodestruct();
+		m_pSoundMgr.StopSound(obj);
 		list.RemoveAt(index);
-		jObject.ClearFlag(32);
-		spareList.Add(jObject);
+		obj.ClearFlag(32);
+		spareList.Add(obj);
 	}
 
 	private void PushSpareObject(ObjectList list, int index)
@@ -83,43 +83,43 @@ public partial class JObjectManager
 		JObject[] pCOList = new JObject[30];
 		for (int i = 0; i < m_pFanObjectList.Count; i++)
 		{
-			JObject jObject = m_pFanObjectList.ObjectAt(i);
-			FanInfo fanInfo = (FanInfo)jObject.m_pCI;
-			int[] array = new int[2];
-			jObject.ClearFlag(INVISIBLE_PU_OBSTACLE_OBJECT_CM);
-			SetObjectPathRect(jObject, fanInfo.m_sPathRect);
-			GetFanDir(jObject, array);
-			int num = Collide(null, fanInfo.m_sPathRect, null, array[0], array[1], pCOList, null, 0, 30, 33687552);
-			for (int j = 0; j < num; j++)
+			JObject fan = m_pFanObjectList.ObjectAt(i);
+			FanInfo fanInfo = (FanInfo)fan.m_pCI;
+			int[] fanDir = new int[2];
+			fan.ClearFlag(INVISIBLE_PU_OBSTACLE_OBJECT_CM);
+			SetObjectPathRect(fan, fanInfo.m_sPathRect);
+			GetFanDir(fan, fanDir);
+			int numCollisions = Collide(null, fanInfo.m_sPathRect, null, fanDir[0], fanDir[1], pCOList, null, 0, 30, 33687552);
+			for (int j = 0; j < numCollisions; j++)
 			{
 				if (pCOList[j].m_eObjectType == ObjType.STAGNANT_GOAL_OBJECT)
-					jObject.SetFlag(INVISIBLE_PU_OBSTACLE_OBJECT_CM);
+					fan.SetFlag(INVISIBLE_PU_OBSTACLE_OBJECT_CM);
 				else if (pCOList[j].m_eObjectType != ObjType.BALL_OBJECT && pCOList[j].m_eObjectType != ObjType.BOMB_OBJECT && fanInfo.m_sPathRect.RectIntersect(pCOList[j].m_sBRect))
 				{
-					switch (jObject.m_nFrameSetIndex % 4)
+					switch (fan.m_nFrameSetIndex % 4)
 					{
 					case 0:
 						{
 							fanInfo.m_sPathRect.y = pCOList[j].m_sBRect.y + pCOList[j].m_sBRect.dy;
-							int num2 = fanInfo.m_sPathRect.y % 32;
-							if (num2 != 0)
+							int remainder = fanInfo.m_sPathRect.y % 32;
+							if (remainder != 0)
 							{
-								fanInfo.m_sPathRect.y += 32 - num2;
+								fanInfo.m_sPathRect.y += 32 - remainder;
 							}
 							if (!LocIsGridAligned(pCOList[j].m_sBRect.x))
 							{
 								fanInfo.m_sPathRect.y -= 32;
 							}
-							fanInfo.m_sPathRect.dy = jObject.m_sBRect.y - fanInfo.m_sPathRect.y;
+							fanInfo.m_sPathRect.dy = fan.m_sBRect.y - fanInfo.m_sPathRect.y;
 							break;
 						}
 					case 1:
 						{
 							fanInfo.m_sPathRect.dy = pCOList[j].m_sBRect.y - fanInfo.m_sPathRect.y;
-							int num2 = fanInfo.m_sPathRect.dy % 32;
-							if (num2 != 0)
+							int remainder = fanInfo.m_sPathRect.dy % 32;
+							if (remainder != 0)
 							{
-								fanInfo.m_sPathRect.dy -= num2;
+								fanInfo.m_sPathRect.dy -= remainder;
 							}
 							if (!LocIsGridAligned(pCOList[j].m_sBRect.x))
 							{
@@ -130,25 +130,25 @@ public partial class JObjectManager
 					case 2:
 						{
 							fanInfo.m_sPathRect.x = pCOList[j].m_sBRect.x + pCOList[j].m_sBRect.dx;
-							int num2 = fanInfo.m_sPathRect.x % 32;
-							if (num2 != 0)
+							int remainder = fanInfo.m_sPathRect.x % 32;
+							if (remainder != 0)
 							{
-								fanInfo.m_sPathRect.x += 32 - num2;
+								fanInfo.m_sPathRect.x += 32 - remainder;
 							}
 							if (!LocIsGridAligned(pCOList[j].m_sBRect.y))
 							{
 								fanInfo.m_sPathRect.x -= 32;
 							}
-							fanInfo.m_sPathRect.dx = jObject.m_sBRect.x - fanInfo.m_sPathRect.x;
+							fanInfo.m_sPathRect.dx = fan.m_sBRect.x - fanInfo.m_sPathRect.x;
 							break;
 						}
 					case 3:
 						{
 							fanInfo.m_sPathRect.dx = pCOList[j].m_sBRect.x - fanInfo.m_sPathRect.x;
-							int num2 = fanInfo.m_sPathRect.dx % 32;
-							if (num2 != 0)
+							int remainder = fanInfo.m_sPathRect.dx % 32;
+							if (remainder != 0)
 							{
-								fanInfo.m_sPathRect.dx -= num2;
+								fanInfo.m_sPathRect.dx -= remainder;
 							}
 							if (!LocIsGridAligned(pCOList[j].m_sBRect.y))
 							{
@@ -157,10 +157,10 @@ public partial class JObjectManager
 							break;
 						}
 					}
-					if (pCOList[j].m_eObjectType == ObjType.WEDGE_OBJECT && !WedgeStopsObject(pCOList[j], array[0], array[1], !jObject.IsFlagSet(BELOW_GROUND_TUNNEL_OBJECT_CM)))
+					if (pCOList[j].m_eObjectType == ObjType.WEDGE_OBJECT && !WedgeStopsObject(pCOList[j], fanDir[0], fanDir[1], !fan.IsFlagSet(BELOW_GROUND_TUNNEL_OBJECT_CM)))
 					{
 						fanInfo.m_sPathRect.RectSetRectToInclude(pCOList[j].m_sBRect, fanInfo.m_sPathRect);
-						jObject.SetFlag(INVISIBLE_PU_OBSTACLE_OBJECT_CM);
+						fan.SetFlag(INVISIBLE_PU_OBSTACLE_OBJECT_CM);
 					}
 				}
 			}
@@ -186,22 +186,22 @@ public partial class JObjectManager
 
 	private void CheckCreateIndicatorObject(JObject obj)
 	{
-		AARect aARect = new AARect();
-		aARect.dx = m_pGameImageMgr.GetObjectImageWidth(ObjType.GOAL_INDICATOR_OBJECT);
-		aARect.dy = m_pGameImageMgr.GetObjectImageHeight(ObjType.GOAL_INDICATOR_OBJECT);
-		SetIndicatorBRectLocation(obj.m_sBRect, aARect);
-		int num = 0;
-		while (num < m_pIndicatorObjectList.Count)
+		AARect indicatorRect = new AARect();
+		indicatorRect.dx = m_pGameImageMgr.GetObjectImageWidth(ObjType.GOAL_INDICATOR_OBJECT);
+		indicatorRect.dy = m_pGameImageMgr.GetObjectImageHeight(ObjType.GOAL_INDICATOR_OBJECT);
+		SetIndicatorBRectLocation(obj.m_sBRect, indicatorRect);
+		int index = 0;
+		while (index < m_pIndicatorObjectList.Count)
 		{
-			if (m_pIndicatorObjectList.ObjectAt(num).m_sBRect.RectsAreEqual(aARect))
+			if (m_pIndicatorObjectList.ObjectAt(index).m_sBRect.RectsAreEqual(indicatorRect))
 			{
 				break;
 			}
-			num++;
+			index++;
 		}
-		if (num == m_pIndicatorObjectList.Count)
+		if (index == m_pIndicatorObjectList.Count)
 		{
-			ReuseOrCreateObject(false, m_pSpareIndicatorObjectList, m_pIndicatorObjectList, ObjType.GOAL_INDICATOR_OBJECT, 0, aARect.x, aARect.y, 0, 0);
+			ReuseOrCreateObject(false, m_pSpareIndicatorObjectList, m_pIndicatorObjectList, ObjType.GOAL_INDICATOR_OBJECT, 0, indicatorRect.x, indicatorRect.y, 0, 0);
 			m_pIndicatorObjectList.LastObject().m_pCI = obj;
 			m_pIndicatorObjectList.LastObject().SetFrameSetAuto();
 			obj.SetFlag(8);
@@ -236,7 +236,7 @@ public partial class JObjectManager
 	{
 		if (m_nNumPlayerArrows == 0)
 		{
-			int[][] array = new int[4][]
+			int[][] dirs = new int[4][]
 			{
 				new int[2] { 0, -1 },
 				new int[2] { 0, 1 },
@@ -246,12 +246,12 @@ public partial class JObjectManager
 			int time = m_pAuxTimer.Time();
 			for (int i = 0; i < 4; i++)
 			{
-				if (PlayerDirIsValid(array[i][0], array[i][1]))
+				if (PlayerDirIsValid(dirs[i][0], dirs[i][1]))
 				{
 					int xLoc;
 					int yLoc;
-					GetNextTileLoc(m_pPlayerObject, array[i][0], array[i][1], 32, out xLoc, out yLoc);
-					if (array[i][1] < 0 && m_pPlayerObject.PlayerIsStanding())
+					GetNextTileLoc(m_pPlayerObject, dirs[i][0], dirs[i][1], 32, out xLoc, out yLoc);
+					if (dirs[i][1] < 0 && m_pPlayerObject.PlayerIsStanding())
 					{
 						yLoc -= 32;
 					}
@@ -356,8 +356,8 @@ public partial class JObjectManager
 	private void UpdateGraphicalObjectTextAndMotion(JGraphicalObject obj, bool moveIn, string newText, bool scale)
 	{
 		SetGraphicalObjectMotion(obj, moveIn, m_pTimer.Time());
-		string text = (string)((TextInfo)obj.m_nData).m_pText;
-		if (newText.CompareTo(text) != 0)
+		string oldText = (string)((TextInfo)obj.m_nData).m_pText;
+		if (newText.CompareTo(oldText) != 0)
 		{
 			((TextInfo)obj.m_nData).m_pText = newText;
 			obj.SetBRect(0, 0, m_cView.m_sUIWindowBRectSC, 1, 5, 0, 0);
@@ -383,12 +383,12 @@ public partial class JObjectManager
 	{
 		floaty.TriggerScale(m_pTimer.Time(), 0.5f, 0);
 		floaty.SetFlags(ALIGNER_OBJECT_CM);
-		float num = 0.8f + 0.1f * (float)(m_combo - 1);
-		if (num > 1.5f)
+		float magnitude = 0.8f + 0.1f * (float)(m_combo - 1);
+		if (magnitude > 1.5f)
 		{
-			num = 1.5f;
+			magnitude = 1.5f;
 		}
-		floaty.TriggerScale(m_pTimer.Time(), num, 250);
+		floaty.TriggerScale(m_pTimer.Time(), magnitude, 250);
 		floaty.SetFadeOut(true, 0.5f, 1f);
 		if (m_combo >= 6)
 		{
@@ -430,19 +430,19 @@ public partial class JObjectManager
 		}
 		m_floatyPool.Clear();
 		m_subFloatyPool.Clear();
-		int num3 = Math.Max(10 - num, 0);
-		for (int l = 0; l < num3; l++)
+		int numFloaties = Math.Max(10 - num, 0);
+		for (int l = 0; l < numFloaties; l++)
 		{
-			JGraphicalObject jGraphicalObject = ReuseOrCreateFloaty(1234567890, Dfn.COIN_FLOATY_TEXT_COLORS);
-			jGraphicalObject.m_pSMI = new SimpleMotionInfo();
-			m_floaties.Add(jGraphicalObject);
+			JGraphicalObject floaty = ReuseOrCreateFloaty(1234567890, Dfn.COIN_FLOATY_TEXT_COLORS);
+			floaty.m_pSMI = new SimpleMotionInfo();
+			m_floaties.Add(floaty);
 		}
-		int num4 = Math.Max(10 - num2, 0);
-		for (int m = 0; m < num4; m++)
+		int numSubFloaties = Math.Max(10 - num2, 0);
+		for (int m = 0; m < numSubFloaties; m++)
 		{
-			JGraphicalObject jGraphicalObject2 = ReuseOrCreateSubFloaty(1234567890, Dfn.COIN_FLOATY_TEXT_COLORS);
-			jGraphicalObject2.m_pSMI = new SimpleMotionInfo();
-			m_floaties.Add(jGraphicalObject2);
+			JGraphicalObject subFloaty = ReuseOrCreateSubFloaty(1234567890, Dfn.COIN_FLOATY_TEXT_COLORS);
+			subFloaty.m_pSMI = new SimpleMotionInfo();
+			m_floaties.Add(subFloaty);
 		}
 		int n = num + num2;
 		while (n < m_floaties.Count)
@@ -464,13 +464,13 @@ public partial class JObjectManager
 
 	private void CreateFloatyObject(JObject oldObject, int points, AATextColors colors, int travelDistance = 300, int motionDuration = 2000)
 	{
-		JGraphicalObject jGraphicalObject = null;
-		JGraphicalObject jGraphicalObject2 = null;
+		JGraphicalObject floaty = null;
+		JGraphicalObject subFloaty = null;
 		int xDir = 0;
-		int num = ((oldObject.m_sBRect.y < BELOW_GROUND_TUNNEL_OBJECT_CM) ? 1 : (-1));
+		int yDir = ((oldObject.m_sBRect.y < BELOW_GROUND_TUNNEL_OBJECT_CM) ? 1 : (-1));
 		int screenWcircumference = m_cView.m_sWindowBRectWC.RectGetCX();
 		int screenHcircumference = m_cView.m_sWindowBRectWC.RectGetCY();
-		bool flag = oldObject.m_eObjectType == ObjType.STAGNANT_GOAL_OBJECT || oldObject.m_eObjectType == ObjType.MOVING_GOAL_OBJECT;
+		bool isCoin = oldObject.m_eObjectType == ObjType.STAGNANT_GOAL_OBJECT || oldObject.m_eObjectType == ObjType.MOVING_GOAL_OBJECT;
 		m_combo++;
 		if (m_combo % 5 == 0)
 		{
@@ -480,7 +480,7 @@ public partial class JObjectManager
 		{
 			AGR.get().m_pGameData.ReplaceMaxCombo(m_pScoreMgr.Group(), m_combo);
 		}
-		if (flag)
+		if (isCoin)
 		{
 			points = GetCoinScore(m_combo);
 		}
@@ -490,87 +490,87 @@ public partial class JObjectManager
 		}
 		m_rollScore += points;
 		m_pScoreMgr.AddToScore(points);
-		jGraphicalObject = ReuseOrCreateFloaty(points, colors);
-		jGraphicalObject.m_nDataParm1 = m_combo;
-		jGraphicalObject.m_nDataParm2 = screenWcircumference;
-		jGraphicalObject.m_nDataParm3 = screenHcircumference;
-		int num2 = jGraphicalObject.m_sBRect.dx;
-		int num3 = jGraphicalObject.m_sBRect.dy;
+		floaty = ReuseOrCreateFloaty(points, colors);
+		floaty.m_nDataParm1 = m_combo;
+		floaty.m_nDataParm2 = screenWcircumference;
+		floaty.m_nDataParm3 = screenHcircumference;
+		int width = floaty.m_sBRect.dx;
+		int height = floaty.m_sBRect.dy;
 		if (m_combo >= 2)
 		{
-			jGraphicalObject2 = ReuseOrCreateSubFloaty(m_combo, colors);
-			jGraphicalObject2.m_nDataParm1 = m_combo;
-			jGraphicalObject2.m_nDataParm2 = screenWcircumference;
-			jGraphicalObject2.m_nDataParm3 = screenHcircumference;
-			num2 = Math.Max(num2, jGraphicalObject2.m_sBRect.dx);
-			num3 += jGraphicalObject2.m_sBRect.dy + -16;
+			subFloaty = ReuseOrCreateSubFloaty(m_combo, colors);
+			subFloaty.m_nDataParm1 = m_combo;
+			subFloaty.m_nDataParm2 = screenWcircumference;
+			subFloaty.m_nDataParm3 = screenHcircumference;
+			width = Math.Max(width, subFloaty.m_sBRect.dx);
+			height += subFloaty.m_sBRect.dy + -16;
 		}
 		AARect drawRect = oldObject.GetDrawRect(null, -1);
-		AARect aARect = new AARect(0, 0, num2, num3);
-		AARect aARect2 = new AARect(0, 0, 1, 1);
+		AARect floatyRect = new AARect(0, 0, width, height);
+		AARect anchorRect = new AARect(0, 0, 1, 1);
 		Vector3 v = new Vector3(drawRect.RectGetCX(), drawRect.RectGetCY());
 		v = UnityUtils.ConvertGameCamCanvasToUICamCanvas(v);
-		aARect2.RectSetLocation((int)v.x, (int)v.y);
-		aARect.RectAlignRect1InRect2(aARect2, 1, 1);
-		aARect.RectEnsureRect1IsInRect2(m_cView.m_sUIWindowBRectSC);
+		anchorRect.RectSetLocation((int)v.x, (int)v.y);
+		floatyRect.RectAlignRect1InRect2(anchorRect, 1, 1);
+		floatyRect.RectEnsureRect1IsInRect2(m_cView.m_sUIWindowBRectSC);
 		int zindex = 0;
 		for (int i = 0; i < m_floaties.Count; i++)
 		{
-			float num4 = (float)(m_pTimer.Time() - m_floaties[i].m_pSMI.m_nLastXMoveTime) / (float)m_floaties[i].m_pSMI.m_duration;
-			if (num4 < m_floaties[i].m_beginFadeAge)
+			float age = (float)(m_pTimer.Time() - m_floaties[i].m_pSMI.m_nLastXMoveTime) / (float)m_floaties[i].m_pSMI.m_duration;
+			if (age < m_floaties[i].m_beginFadeAge)
 			{
-				m_floaties[i].m_beginFadeAge = num4;
-				m_floaties[i].m_endFadeAge = num4 + 0.3f;
+				m_floaties[i].m_beginFadeAge = age;
+				m_floaties[i].m_endFadeAge = age + 0.3f;
 			}
 			if (m_floaties[i].m_dfControl.zindex > zindex)
 			{
 				zindex = m_floaties[i].m_dfControl.zindex;
 			}
 		}
-		SetGhostObjectLocationAndMotion(jGraphicalObject, aARect.x + (num2 - jGraphicalObject.m_sBRect.dx) / 2, aARect.y, xDir, num, travelDistance, motionDuration);
-		if (m_floaties.Count > 0 && jGraphicalObject.m_dfControl.zindex <= zindex)
+		SetGhostObjectLocationAndMotion(floaty, floatyRect.x + (width - floaty.m_sBRect.dx) / 2, floatyRect.y, xDir, yDir, travelDistance, motionDuration);
+		if (m_floaties.Count > 0 && floaty.m_dfControl.zindex <= zindex)
 		{
-			jGraphicalObject.m_dfControl.zindex = zindex + 1;
+			floaty.m_dfControl.zindex = zindex + 1;
 		}
-		m_floaties.Add(jGraphicalObject);
-		if (jGraphicalObject2 != null)
+		m_floaties.Add(floaty);
+		if (subFloaty != null)
 		{
-			SetGhostObjectLocationAndMotion(jGraphicalObject2, aARect.x + (num2 - jGraphicalObject2.m_sBRect.dx) / 2, aARect.y + jGraphicalObject.m_sBRect.dy + -16, xDir, num, travelDistance, motionDuration);
-			if (m_floaties.Count > 1 && jGraphicalObject2.m_dfControl.zindex <= zindex)
+			SetGhostObjectLocationAndMotion(subFloaty, floatyRect.x + (width - subFloaty.m_sBRect.dx) / 2, floatyRect.y + floaty.m_sBRect.dy + -16, xDir, yDir, travelDistance, motionDuration);
+			if (m_floaties.Count > 1 && subFloaty.m_dfControl.zindex <= zindex)
 			{
-				jGraphicalObject2.m_dfControl.zindex = zindex + 1;
+				subFloaty.m_dfControl.zindex = zindex + 1;
 			}
-			m_floaties.Add(jGraphicalObject2);
+			m_floaties.Add(subFloaty);
 		}
 	}
 
 	private void CreateExplodingObjects(JObject obj, int frameSetIndex)
 	{
-		AARect aARect = new AARect();
+		AARect pieceRect = new AARect();
 		int objectImageWidth = m_pGameImageMgr.GetObjectImageWidth(ObjType.EXPLODING_OBJECT);
 		int objectImageHeight = m_pGameImageMgr.GetObjectImageHeight(ObjType.EXPLODING_OBJECT);
-		aARect.RectSetDimensions(objectImageWidth, objectImageHeight);
-		aARect.RectAlignRect1InRect2(obj.m_sBRect, 0, 0);
-		CreateAboveGroundSpecialObjectXY(ObjType.EXPLODING_OBJECT, frameSetIndex, aARect.x, aARect.y, -41 * 4, -41 * 4);
-		aARect.RectAlignRect1InRect2(obj.m_sBRect, 2, 0);
-		CreateAboveGroundSpecialObjectXY(ObjType.EXPLODING_OBJECT, frameSetIndex, aARect.x, aARect.y, 41 * 4, -41 * 4);
-		aARect.RectAlignRect1InRect2(obj.m_sBRect, 0, 2);
-		CreateAboveGroundSpecialObjectXY(ObjType.EXPLODING_OBJECT, frameSetIndex, aARect.x, aARect.y, -41 * 4, 41 * 4);
-		aARect.RectAlignRect1InRect2(obj.m_sBRect, 2, 2);
-		CreateAboveGroundSpecialObjectXY(ObjType.EXPLODING_OBJECT, frameSetIndex, aARect.x, aARect.y, 41 * 4, 41 * 4);
-		if (obj.m_sBRect.dx > 2 * aARect.dx)
+		pieceRect.RectSetDimensions(objectImageWidth, objectImageHeight);
+		pieceRect.RectAlignRect1InRect2(obj.m_sBRect, 0, 0);
+		CreateAboveGroundSpecialObjectXY(ObjType.EXPLODING_OBJECT, frameSetIndex, pieceRect.x, pieceRect.y, -41 * 4, -41 * 4);
+		pieceRect.RectAlignRect1InRect2(obj.m_sBRect, 2, 0);
+		CreateAboveGroundSpecialObjectXY(ObjType.EXPLODING_OBJECT, frameSetIndex, pieceRect.x, pieceRect.y, 41 * 4, -41 * 4);
+		pieceRect.RectAlignRect1InRect2(obj.m_sBRect, 0, 2);
+		CreateAboveGroundSpecialObjectXY(ObjType.EXPLODING_OBJECT, frameSetIndex, pieceRect.x, pieceRect.y, -41 * 4, 41 * 4);
+		pieceRect.RectAlignRect1InRect2(obj.m_sBRect, 2, 2);
+		CreateAboveGroundSpecialObjectXY(ObjType.EXPLODING_OBJECT, frameSetIndex, pieceRect.x, pieceRect.y, 41 * 4, 41 * 4);
+		if (obj.m_sBRect.dx > 2 * pieceRect.dx)
 		{
-			aARect.RectAlignRect1InRect2(obj.m_sBRect, 1, 0);
-			CreateAboveGroundSpecialObjectXY(ObjType.EXPLODING_OBJECT, frameSetIndex, aARect.x, aARect.y, 0, -41 * 4);
-			aARect.RectAlignRect1InRect2(obj.m_sBRect, 1, 2);
-			CreateAboveGroundSpecialObjectXY(ObjType.EXPLODING_OBJECT, frameSetIndex, aARect.x, aARect.y, 0, 41 * 4);
+			pieceRect.RectAlignRect1InRect2(obj.m_sBRect, 1, 0);
+			CreateAboveGroundSpecialObjectXY(ObjType.EXPLODING_OBJECT, frameSetIndex, pieceRect.x, pieceRect.y, 0, -41 * 4);
+			pieceRect.RectAlignRect1InRect2(obj.m_sBRect, 1, 2);
+			CreateAboveGroundSpecialObjectXY(ObjType.EXPLODING_OBJECT, frameSetIndex, pieceRect.x, pieceRect.y, 0, 41 * 4);
 		}
-		if (obj.m_sBRect.dy > 2 * aARect.dy)
+		if (obj.m_sBRect.dy > 2 * pieceRect.dy)
 		{
-			aARect.RectAlignRect1InRect2(obj.m_sBRect, 0, 1);
-			CreateAboveGroundSpecialObjectXY(ObjType.EXPLODING_OBJECT, frameSetIndex, aARect.x, aARect.y, -41 * 4, 0);
-			aARect.RectAlignRect1InRect2(obj.m_sBRect, 2, 1);
-			CreateAboveGroundSpecialObjectXY(ObjType.EXPLODING_OBJECT, frameSetIndex, aARect.x, aARect.y, 41 * 4, 0);
+			pieceRect.RectAlignRect1InRect2(obj.m_sBRect, 0, 1);
+			CreateAboveGroundSpecialObjectXY(ObjType.EXPLODING_OBJECT, frameSetIndex, pieceRect.x, pieceRect.y, -41 * 4, 0);
+			pieceRect.RectAlignRect1InRect2(obj.m_sBRect, 2, 1);
+			CreateAboveGroundSpecialObjectXY(ObjType.EXPLODING_OBJECT, frameSetIndex, pieceRect.x, pieceRect.y, 41 * 4, 0);
 		}
 	}
 
@@ -583,14 +583,14 @@ public partial class JObjectManager
 
 	private void GetReplacementObjectLocation(AARect oldObjectBRect, int width, int height, int[] xAndYLoc, bool keepInBounds)
 	{
-		AARect aARect = new AARect(0, 0, width, height);
-		aARect.RectAlignRect1InRect2(oldObjectBRect, 1, 1);
+		AARect newRect = new AARect(0, 0, width, height);
+		newRect.RectAlignRect1InRect2(oldObjectBRect, 1, 1);
 		if (keepInBounds)
 		{
-			aARect.RectEnsureRect1IsInRect2(m_cView.m_sWorldBRectWC);
+			newRect.RectEnsureRect1IsInRect2(m_cView.m_sWorldBRectWC);
 		}
-		xAndYLoc[0] = aARect.x;
-		xAndYLoc[1] = aARect.y;
+		xAndYLoc[0] = newRect.x;
+		xAndYLoc[1] = newRect.y;
 	}
 
 	private void CreateReplacementObject(JObject oldObject, ObjType newObjectType, int xSpeed, int ySpeed, bool keepInBounds)
@@ -626,15 +626,15 @@ public partial class JObjectManager
 
 	private int GetDistFromObject1ToObject2(AARect object1Rect, int object1XDir, int object1YDir, AARect object2Rect)
 	{
-		int[] array = new int[2];
-		object1Rect.RectDistancesFromRect1ToRect2(object2Rect, array);
-		if (object1XDir != 0 && array[1] == 0 && (array[0] == 0 || object1XDir == Dfn.DIR(array[0])))
+		int[] diffs = new int[2];
+		object1Rect.RectDistancesFromRect1ToRect2(object2Rect, diffs);
+		if (object1XDir != 0 && diffs[1] == 0 && (diffs[0] == 0 || object1XDir == Dfn.DIR(diffs[0])))
 		{
-			return Math.Abs(array[0]);
+			return Math.Abs(diffs[0]);
 		}
-		if (object1YDir != 0 && array[0] == 0 && (array[1] == 0 || object1YDir == Dfn.DIR(array[1])))
+		if (object1YDir != 0 && diffs[0] == 0 && (diffs[1] == 0 || object1YDir == Dfn.DIR(diffs[1])))
 		{
-			return Math.Abs(array[1]);
+			return Math.Abs(diffs[1]);
 		}
 		return -1;
 	}

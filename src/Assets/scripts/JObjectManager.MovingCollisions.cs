@@ -108,19 +108,19 @@ public partial class JObjectManager
 
 		{
 
-			bool flag = mspObject.m_sBRect.x == collideObject.m_sBRect.x || mspObject.m_sBRect.y == collideObject.m_sBRect.y;
+			bool aligned = mspObject.m_sBRect.x == collideObject.m_sBRect.x || mspObject.m_sBRect.y == collideObject.m_sBRect.y;
 
-			bool flag2 = !flag && collideObject.NextGridCrossingLocSameAsObject(mspObject);
+			bool sameCrossing = !aligned && collideObject.NextGridCrossingLocSameAsObject(mspObject);
 
-			bool flag3 = !flag && !flag2 && !collideObject.m_pM1I.m_sOldBRect.RectIntersect(mspObject.m_sBRect, 0, 0);
+			bool reverseMSP = !aligned && !sameCrossing && !collideObject.m_pM1I.m_sOldBRect.RectIntersect(mspObject.m_sBRect, 0, 0);
 
-			if (flag || flag2 || flag3)
+			if (aligned || sameCrossing || reverseMSP)
 
 			{
 
 				bool doBackup = mspObject.m_pM2I.m_nSpeedFactor == 0 || collideObject.m_pM2I.m_nSpeedFactor == 0 || (collideObject.m_pM1I.m_nXSpeed != mspObject.m_pM1I.m_nXSpeed && collideObject.m_pM1I.m_nYSpeed != mspObject.m_pM1I.m_nYSpeed);
 
-				this.HandleObjectEnteredMSP(collideObject, mspObject, flag3, doBackup);
+				this.HandleObjectEnteredMSP(collideObject, mspObject, reverseMSP, doBackup);
 
 				if (mspObject.m_sBRect.x == collideObject.m_sBRect.x && mspObject.m_sBRect.y == collideObject.m_sBRect.y && !this.ObjectIsCollapsedPlayer(collideObject))
 
@@ -142,21 +142,21 @@ public partial class JObjectManager
 
 	{
 
-		JObject[] array = new JObject[10];
+		JObject[] hitObjects = new JObject[10];
 
-		AARect[] array2 = new AARect[10];
+		AARect[] hitRects = new AARect[10];
 
-		int[] array3 = new int[]{ 3 };
+		int[] collisionType = new int[]{ 3 };
 
 		for (int i = 0; i < numCollisions; i++)
 
 		{
 
-			int num = -1;
+			int numHits = -1;
 
 			if (collideObjects [i] != null) {
 
-				if (!this.Object1HitObject2(movingObject, collideObjects[i], movingObject != this.m_pPlayerObject && (movingObject.m_pM3I != null || collideObjects[i].m_pM3I == null), array3)) {
+				if (!this.Object1HitObject2(movingObject, collideObjects[i], movingObject != this.m_pPlayerObject && (movingObject.m_pM3I != null || collideObjects[i].m_pM3I == null), collisionType)) {
 
 					continue;
 
@@ -164,17 +164,17 @@ public partial class JObjectManager
 
 			}
 
-            AARect sBRect = new AARect(movingObject.m_sBRect);
+            AARect oldMovingRect = new AARect(movingObject.m_sBRect);
 
-			AARect sBRect2 = new AARect(collideRects[i]);
+			AARect oldCollideRect = new AARect(collideRects[i]);
 
-			int num2 = iteration;
+			int hitIteration = iteration;
 
 			if (iteration == 1 && collideObjects[i] != null && collideObjects[i].IsM2FlagSet( 0x00000004 ))
 
 			{
 
-				num2 ++;
+				hitIteration ++;
 
 			}
 
@@ -186,7 +186,7 @@ public partial class JObjectManager
 
 				movingObject.ClearM2Flag( 0x0000000080 );
 
-				if (collideObjects[i] != null && array3[0] == 1)
+				if (collideObjects[i] != null && collisionType[0] == 1)
 
 				{
 
@@ -204,9 +204,9 @@ public partial class JObjectManager
 
 			}
 
-			this.HandleMovingObjectHitObject(movingObject, collideObjects[i], collideRects[i], array3[0], num2, rootMovingObjectIndex);
+			this.HandleMovingObjectHitObject(movingObject, collideObjects[i], collideRects[i], collisionType[0], hitIteration, rootMovingObjectIndex);
 
-			if (movingObject != null && !movingObject.m_sBRect.RectsAreEqual(sBRect))
+			if (movingObject != null && !movingObject.m_sBRect.RectsAreEqual(oldMovingRect))
 
 			{
 
@@ -214,21 +214,21 @@ public partial class JObjectManager
 
 				{
 
-					num = this.Collide(movingObject, array, array2, 10, movingObject.m_pM2I.m_nBackupCM & 0x0003400000);
+					numHits = this.Collide(movingObject, hitObjects, hitRects, 10, movingObject.m_pM2I.m_nBackupCM & 0x0003400000);
 
-					if (num > 0)
+					if (numHits > 0)
 
 					{
 
-						AARect[] array4 = new AARect[]{ movingObject.m_sBRect };
+						AARect[] movingRects = new AARect[]{ movingObject.m_sBRect };
 
-						JObject[] array5 = new JObject[]{ movingObject };
+						JObject[] movingObjects = new JObject[]{ movingObject };
 
-						for (int j = 0; j < num; j++)
+						for (int j = 0; j < numHits; j++)
 
 						{
 
-							this.HandleMovingObjectCollision(array[j], array5, array4, 1, num2 + 1, rootMovingObjectIndex, true );
+							this.HandleMovingObjectCollision(hitObjects[j], movingObjects, movingRects, 1, hitIteration + 1, rootMovingObjectIndex, true );
 
 						}
 
@@ -246,25 +246,25 @@ public partial class JObjectManager
 
 			}
 
-			if (recurse && collideObjects[i] != null && !collideRects[i].RectsAreEqual(sBRect2))
+			if (recurse && collideObjects[i] != null && !collideRects[i].RectsAreEqual(oldCollideRect))
 
 			{
 
-				num = this.Collide(collideObjects[i], array, array2, 10, collideObjects[i].m_pM2I.m_nBackupCM & 0x0003400000);
+				numHits = this.Collide(collideObjects[i], hitObjects, hitRects, 10, collideObjects[i].m_pM2I.m_nBackupCM & 0x0003400000);
 
-				if (num > 0)
+				if (numHits > 0)
 
 				{
 
-					AARect[] array6 = new AARect[]{ collideRects[i] };
+					AARect[] collideRectList = new AARect[]{ collideRects[i] };
 
-					JObject[] array7 = new JObject[]{ collideObjects[i] };
+					JObject[] collideObjectList = new JObject[]{ collideObjects[i] };
 
-					for (int j = 0; j < num; j++)
+					for (int j = 0; j < numHits; j++)
 
 					{
 
-						this.HandleMovingObjectCollision(array[j], array7, array6, 1, num2 + 1, rootMovingObjectIndex, true );
+						this.HandleMovingObjectCollision(hitObjects[j], collideObjectList, collideRectList, 1, hitIteration + 1, rootMovingObjectIndex, true );
 
 					}
 
@@ -284,7 +284,7 @@ public partial class JObjectManager
 
 	{
 
-		int num = 0;
+		int numHoleHits = 0;
 
 		int j;
 
@@ -292,9 +292,9 @@ public partial class JObjectManager
 
 		{
 
-			JObject jObject = collideObjects[i];
+			JObject collideObject = collideObjects[i];
 
-			if ((jObject.m_nCollisionMask & 0x00000007f8) != 0)
+			if ((collideObject.m_nCollisionMask & 0x00000007f8) != 0)
 
 			{
 
@@ -302,7 +302,7 @@ public partial class JObjectManager
 
 				{
 
-					if (collideObjects[j].m_eObjectType == ObjType.MOVING_STICKY_PLATFORM_OBJECT && jObject.m_sBRect.RectIntersect(collideObjects[j].m_sBRect, 0, 0))
+					if (collideObjects[j].m_eObjectType == ObjType.MOVING_STICKY_PLATFORM_OBJECT && collideObject.m_sBRect.RectIntersect(collideObjects[j].m_sBRect, 0, 0))
 
 					{
 
@@ -338,7 +338,7 @@ public partial class JObjectManager
 
 			}
 
-			if ((jObject.m_nCollisionMask & 0x41000100) != 0 && (movingObject.m_pM2I.m_nNoBackupCM & 0x00000002) != 0)
+			if ((collideObject.m_nCollisionMask & 0x41000100) != 0 && (movingObject.m_pM2I.m_nNoBackupCM & 0x00000002) != 0)
 
 			{
 
@@ -346,7 +346,7 @@ public partial class JObjectManager
 
 				{
 
-					if (collideObjects[j].m_eObjectType == ObjType.FAN_OBJECT && jObject.m_sBRect.RectIntersect(((FanInfo)collideObjects[j].m_pCI).m_sPathRect, 0, 0))
+					if (collideObjects[j].m_eObjectType == ObjType.FAN_OBJECT && collideObject.m_sBRect.RectIntersect(((FanInfo)collideObjects[j].m_pCI).m_sPathRect, 0, 0))
 
 					{
 
@@ -366,7 +366,7 @@ public partial class JObjectManager
 
 			}
 
-			else if (jObject.m_eObjectType == ObjType.FAN_OBJECT && (movingObject.m_pM2I.m_nTurnCM & (~0x41000100)) != 0)
+			else if (collideObject.m_eObjectType == ObjType.FAN_OBJECT && (movingObject.m_pM2I.m_nTurnCM & (~0x41000100)) != 0)
 
 			{
 
@@ -374,7 +374,7 @@ public partial class JObjectManager
 
 			}
 
-			if (((movingObject.m_pM2I.m_nTurnCM & 0x0020000000) != 0 && (jObject.m_nCollisionMask & 0x41000382) != 0) || ((movingObject.m_pM2I.m_nTurnCM & 0x0040000000) != 0 && (jObject.m_nCollisionMask & 0x000c0380) != 0))
+			if (((movingObject.m_pM2I.m_nTurnCM & 0x0020000000) != 0 && (collideObject.m_nCollisionMask & 0x41000382) != 0) || ((movingObject.m_pM2I.m_nTurnCM & 0x0040000000) != 0 && (collideObject.m_nCollisionMask & 0x000c0380) != 0))
 
 			{
 
@@ -382,7 +382,7 @@ public partial class JObjectManager
 
 			}
 
-			switch (jObject.m_eObjectType)
+			switch (collideObject.m_eObjectType)
 
 			{
 
@@ -396,7 +396,7 @@ public partial class JObjectManager
 
 					{
 
-						this.HandleObjectHitWedge(movingObject, jObject);
+						this.HandleObjectHitWedge(movingObject, collideObject);
 
 						this.m_pSoundMgr.PlaySound(23, 2, true, null, null);
 
@@ -422,7 +422,7 @@ public partial class JObjectManager
 
 				{
 
-					this.HandleObjectEnteredTunnel(movingObject, jObject);
+					this.HandleObjectEnteredTunnel(movingObject, collideObject);
 
 					this.m_pSoundMgr.PlaySound(24, 2, true, null, null);
 
@@ -446,7 +446,7 @@ public partial class JObjectManager
 
 					this.SetObjectFirstTurn(movingObject, 0, 0x0000000100, false  );
 
-					jObject.TriggerShake(333, 10f, -1f, false);
+					collideObject.TriggerShake(333, 10f, -1f, false);
 
 					this.m_pSoundMgr.PlaySound(2, 2, true, null, null);
 
@@ -456,7 +456,7 @@ public partial class JObjectManager
 
 			case ObjType.INVISIBLE_SYNC_TILE_OBJECT:
 
-				this.HandleObjectEnteredSyncTile(jObject);
+				this.HandleObjectEnteredSyncTile(collideObject);
 
 				break;
 
@@ -466,7 +466,7 @@ public partial class JObjectManager
 
 				{
 
-					this.HandleObjectHitAligner(movingObject, jObject);
+					this.HandleObjectHitAligner(movingObject, collideObject);
 
 					this.m_pSoundMgr.PlaySound(6, 2, true, null, null);
 
@@ -488,9 +488,9 @@ public partial class JObjectManager
 
 			case ObjType.LARGE_HOLE_OBJECT:
 
-				num ++;
+				numHoleHits ++;
 
-				if (movingObject == this.m_pPlayerObject && this.m_pPlayerObject.m_pM2I.m_nSpeedFactor == 0 && !this.ObjectIsGridAligned(this.m_pPlayerObject, true  ) && num < 2)
+				if (movingObject == this.m_pPlayerObject && this.m_pPlayerObject.m_pM2I.m_nSpeedFactor == 0 && !this.ObjectIsGridAligned(this.m_pPlayerObject, true  ) && numHoleHits < 2)
 
 				{
 
@@ -498,13 +498,13 @@ public partial class JObjectManager
 
 				}
 
-				this.HandleObjectEnteredHoleOrWaterOrLava(movingObject, jObject);
+				this.HandleObjectEnteredHoleOrWaterOrLava(movingObject, collideObject);
 
 				break;
 
 			case ObjType.FAN_OBJECT:
 
-				if (!this.m_bGotLastCoin && !jObject.IsFlagSet( 0x0000000040 ))
+				if (!this.m_bGotLastCoin && !collideObject.IsFlagSet( 0x0000000040 ))
 
 				{
 
@@ -512,7 +512,7 @@ public partial class JObjectManager
 
 					{
 
-						this.HandleObjectInFanPath(movingObject, jObject);
+						this.HandleObjectInFanPath(movingObject, collideObject);
 
 						if (movingObject == this.m_pPlayerObject)
 
@@ -534,7 +534,7 @@ public partial class JObjectManager
 
 				{
 
-					this.HandleMSPCollision(jObject, movingObject);
+					this.HandleMSPCollision(collideObject, movingObject);
 
 				}
 
@@ -548,7 +548,7 @@ public partial class JObjectManager
 
 				{
 
-					if (movingObject.m_sBRect.RectIntersect(jObject.m_sBRect, 12, 12))
+					if (movingObject.m_sBRect.RectIntersect(collideObject.m_sBRect, 12, 12))
 
 					{
 
@@ -578,7 +578,7 @@ public partial class JObjectManager
 
 						}
 
-						this.Replace((jObject.m_eObjectType == ObjType.STAGNANT_GOAL_OBJECT) ? this.m_pAboveGroundStagnantObjectList : this.m_pMovingGoalObjectList, jObject, -1);
+						this.Replace((collideObject.m_eObjectType == ObjType.STAGNANT_GOAL_OBJECT) ? this.m_pAboveGroundStagnantObjectList : this.m_pMovingGoalObjectList, collideObject, -1);
 
 						this.ActivateTip(JTipManager.GET_OTHERS_TIP);
 
@@ -602,7 +602,7 @@ public partial class JObjectManager
 
 			case ObjType.SWITCH_YELLOW_OBJECT:
 
-				this.HandleSwitchCollision(jObject, movingObject);
+				this.HandleSwitchCollision(collideObject, movingObject);
 
 				break;
 
@@ -624,7 +624,7 @@ public partial class JObjectManager
 
 					}
 
-					this.Replace(this.m_pMonsterObjectList, jObject, 0);
+					this.Replace(this.m_pMonsterObjectList, collideObject, 0);
 
 				}
 
@@ -682,11 +682,11 @@ public partial class JObjectManager
 
 			}
 
-			JObject[] array = new JObject[10];
+			JObject[] collideObjects = new JObject[10];
 
-			int num = this.Collide(movingObject, array, null, 10, nNoBackupCM);
+			int numCollisions = this.Collide(movingObject, collideObjects, null, 10, nNoBackupCM);
 
-			this.HandleNoBackupCollision(movingObject, movingObjectIndex, array, num);
+			this.HandleNoBackupCollision(movingObject, movingObjectIndex, collideObjects, numCollisions);
 
 		}
 
@@ -786,15 +786,15 @@ public partial class JObjectManager
 
 		{
 
-			JObject[] array = new JObject[10];
+			JObject[] collideObjects = new JObject[10];
 
-			bool flag = door.IsAFlagSet( 0x00000002 );
+			bool isOpen = door.IsAFlagSet( 0x00000002 );
 
-			bool flag2 = false;
+			bool shouldOpen = false;
 
-			int num = this.Collide(door, array, null, 2, 190840832);
+			int numCollisions = this.Collide(door, collideObjects, null, 2, 190840832);
 
-			if (num > 0)
+			if (numCollisions > 0)
 
 			{
 
@@ -802,7 +802,7 @@ public partial class JObjectManager
 
 				{
 
-					flag2 = this.OpenOneWayDoorForObject(door, array[0]);
+					shouldOpen = this.OpenOneWayDoorForObject(door, collideObjects[0]);
 
 				}
 
@@ -810,13 +810,13 @@ public partial class JObjectManager
 
 				{
 
-					flag2 = this.OpenTwoWayDoorForObject(door, array[0]);
+					shouldOpen = this.OpenTwoWayDoorForObject(door, collideObjects[0]);
 
 				}
 
 			}
 
-			if (!flag && flag2)
+			if (!isOpen && shouldOpen)
 
 			{
 
@@ -824,7 +824,7 @@ public partial class JObjectManager
 
 			}
 
-			else if (flag && !flag2)
+			else if (isOpen && !shouldOpen)
 
 			{
 
@@ -882,9 +882,9 @@ public partial class JObjectManager
 
 		{
 
-			JObject jObject = this.m_pAboveGroundMovingObjectList[i];
+			JObject obj = this.m_pAboveGroundMovingObjectList[i];
 
-			if (jObject.m_pM3I == null && jObject.m_pM2I.m_nSpeedFactor > 0 && !jObject.IsM2FlagSet( 0x00000008 ))
+			if (obj.m_pM3I == null && obj.m_pM2I.m_nSpeedFactor > 0 && !obj.IsM2FlagSet( 0x00000008 ))
 
 			{
 
@@ -898,9 +898,9 @@ public partial class JObjectManager
 
 		{
 
-			JObject jObject2 = this.m_pBelowGroundSpecialObjectList[j];
+			JObject obj = this.m_pBelowGroundSpecialObjectList[j];
 
-			if (jObject2.IsM2FlagSet( 0x00000001 ))
+			if (obj.IsM2FlagSet( 0x00000001 ))
 
 			{
 

@@ -129,11 +129,11 @@ public class MemFile
     // ------------------------------------------------
     public void checkFOURCC(string fourcc)
     {
-        string text = Util.NewString(data_, pos_, 4);
+        string actual = Util.NewString(data_, pos_, 4);
 
-        if (!text.Equals(fourcc))
+        if (!actual.Equals(fourcc))
         {
-            throw (new System.ArgumentException(fourcc + " not equal " + text));
+            throw (new System.ArgumentException(fourcc + " not equal " + actual));
         }
 
         pos_ += 4;
