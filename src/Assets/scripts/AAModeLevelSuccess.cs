@@ -133,8 +133,8 @@ internal class AAModeLevelSuccess : AAMode
         m_pList.AppendChoiceListField(MEDAL_FIELD_HVA);
         Util.StrCpy(m_pRecordStrings[stat], "999999");
         Util.AppendStarsToString(m_pRecordStrings[stat], 4);
-        m_pList.AppendTextFieldChoice(VALUE_FIELD_HVA, (object)m_pRecordStrings[stat], 0, -1, null, null, -1, -1);
-        m_pList.AppendTextFieldChoice(MEDAL_FIELD_HVA, (object)AGR.get().m_pTxtMgr.Txt(134)/*NEW_RECORD*/, 0, -1, AGR.get().m_pFonts.Get("SMALLER_1"), Dfn.LEVEL_SUCCESS_NEW_RECORD_TEXT_COLORS, -1, -1);
+        m_pList.AppendTextFieldChoice(VALUE_FIELD_HVA, m_pRecordStrings[stat], 0, -1, null, null, -1, -1);
+        m_pList.AppendTextFieldChoice(MEDAL_FIELD_HVA, AGR.get().m_pTxtMgr.Txt(134)/*NEW_RECORD*/, 0, -1, AGR.get().m_pFonts.Get("SMALLER_1"), Dfn.LEVEL_SUCCESS_NEW_RECORD_TEXT_COLORS, -1, -1);
     }
 
     // If new record for stat, write it.
@@ -206,7 +206,7 @@ internal class AAModeLevelSuccess : AAMode
 
         // Item Visible:  Level is complete.
         m_pList.AppendItem(0);
-        m_pList.AppendBasicTextField(FIELD_TITLE_HVA, (object)AGR.get().m_pTxtMgr.Txt(0/*COMPLETE*/), 0, -1, AGR.get().m_pFonts.Get("LARGE"), Dfn.WOOD_SPLASH_TEXT_COLORS, -1, -1);
+        m_pList.AppendBasicTextField(FIELD_TITLE_HVA, AGR.get().m_pTxtMgr.Txt(0/*COMPLETE*/), 0, -1, AGR.get().m_pFonts.Get("LARGE"), Dfn.WOOD_SPLASH_TEXT_COLORS, -1, -1);
 
         // Item Visible:  Separator.
         m_pList.AppendItem(0);
@@ -215,8 +215,8 @@ internal class AAModeLevelSuccess : AAMode
         // Item Visible:  Column Titles:  [Name][Best][You]
         m_pList.AppendItem(0);
         m_pList.AppendBasicField(0);
-        m_pList.AppendBasicTextField(FIELD_TITLE_HVA, (object)AGR.get().m_pTxtMgr.Txt(75/*NAME*/), 0, -1, null, Dfn.PAPER_TITLE_TEXT_COLORS, -1, -1);
-        m_pList.AppendBasicTextField(FIELD_TITLE_HVA, (object)AGR.get().m_pTxtMgr.Txt(73/*BEST*/), 0, -1, null, Dfn.PAPER_TITLE_TEXT_COLORS, -1, -1);
+        m_pList.AppendBasicTextField(FIELD_TITLE_HVA, AGR.get().m_pTxtMgr.Txt(75/*NAME*/), 0, -1, null, Dfn.PAPER_TITLE_TEXT_COLORS, -1, -1);
+        m_pList.AppendBasicTextField(FIELD_TITLE_HVA, AGR.get().m_pTxtMgr.Txt(73/*BEST*/), 0, -1, null, Dfn.PAPER_TITLE_TEXT_COLORS, -1, -1);
 
         // Item Invisible:  Roller Time.
         p = m_pNumRollers[TIME_ROLLER];
@@ -228,7 +228,7 @@ internal class AAModeLevelSuccess : AAMode
             p.delta = -1;
         }
         m_pList.AppendItem(4096);
-        m_pList.AppendBasicTextField(NAME_FIELD_HVA, (object)AGR.get().m_pTxtMgr.Txt(77/*TIME*/), 0, -1, null, null, -1, -1);
+        m_pList.AppendBasicTextField(NAME_FIELD_HVA, AGR.get().m_pTxtMgr.Txt(77/*TIME*/), 0, -1, null, null, -1, -1);
         AppendBestStatField(group, level, 0);
         UpdateBestStatField(group, level, 0, p.curValue, p.endValue, true, TIME_LEVEL_SUCCESS_ITEM);
         m_pList.AppendChoiceNumberField(33572352, p.endValue, p.curValue, p.curValue);
@@ -244,7 +244,7 @@ internal class AAModeLevelSuccess : AAMode
             p.delta = -1;
         }
         m_pList.AppendItem(4096);
-        m_pList.AppendBasicTextField(NAME_FIELD_HVA, (object)AGR.get().m_pTxtMgr.Txt(78/*MOVES*/), 0, -1, null, null, -1, -1);
+        m_pList.AppendBasicTextField(NAME_FIELD_HVA, AGR.get().m_pTxtMgr.Txt(78/*MOVES*/), 0, -1, null, null, -1, -1);
         AppendBestStatField(group, level, 1);
         UpdateBestStatField(group, level, 1, p.curValue, p.endValue, true, MOVES_LEVEL_SUCCESS_ITEM);
         m_pList.AppendChoiceNumberField(33818112, p.endValue, p.curValue, p.curValue);
@@ -260,7 +260,7 @@ internal class AAModeLevelSuccess : AAMode
             p.delta = 1;
         }
         m_pList.AppendItem(4096);
-        m_pList.AppendBasicTextField(NAME_FIELD_HVA, (object)AGR.get().m_pTxtMgr.Txt(79/*SCORE*/), 0, -1, null, null, -1, -1);
+        m_pList.AppendBasicTextField(NAME_FIELD_HVA, AGR.get().m_pTxtMgr.Txt(79/*SCORE*/), 0, -1, null, null, -1, -1);
         AppendBestStatField(group, level, 2);
         UpdateBestStatField(group, level, 2, p.curValue, p.endValue, true, SCORE_LEVEL_SUCCESS_ITEM);
         m_pList.AppendChoiceNumberField(33555968, p.curValue, p.endValue, p.curValue);
@@ -282,7 +282,7 @@ internal class AAModeLevelSuccess : AAMode
         m_pList.AppendChoiceListField(MEDAL_FIELD_HVA);
 
         Util.StrCpy(m_lastLineString, " "); // Don't show this string now...wait for animation.
-        m_pList.AppendTextFieldChoice(MEDAL_FIELD_HVA, (object)m_lastLineString, 0, -1, null, Dfn.WOOD_SPLASH_TEXT_COLORS, AGR.get().m_graphics.m_pixelScreenWidth, AGR.get().m_pFonts.Get("SMALL").getFontHeight());
+        m_pList.AppendTextFieldChoice(MEDAL_FIELD_HVA, m_lastLineString, 0, -1, null, Dfn.WOOD_SPLASH_TEXT_COLORS, AGR.get().m_graphics.m_pixelScreenWidth, AGR.get().m_pFonts.Get("SMALL").getFontHeight());
         m_pList.SetBRects();
 
         // Update all 3 records.

@@ -53,7 +53,7 @@ internal class AAModeMainMenu : AAMode
         Util.StrCpy(this.m_pValueStrings[0], AGR.get().m_pLevelsFileReader.GetGroupDifficultyName(selectedGroup));
         Util.StrCpy(this.m_pValueStrings[1], pGameData.GetNumLevelsPlayed(selectedGroup) + "/" + numLevelsInGroup);
         Util.StrCpy(this.m_pValueStrings[2], pGameData.GetNumLevelsBeaten(selectedGroup) + "/" + numLevelsInGroup);
-        Util.StrCpy(this.m_pValueStrings[5], string.Concat((object)pGameData.GetNumStarsEarnedOnGroup(selectedGroup), (object)"/", (object)(numLevelsInGroup * 3 * 3)));
+        Util.StrCpy(this.m_pValueStrings[5], string.Concat(pGameData.GetNumStarsEarnedOnGroup(selectedGroup), "/", (numLevelsInGroup * 3 * 3)));
         string lockedMsg = " ";
         if (numLevelsToUnlock == 1)
         {

@@ -95,10 +95,10 @@ internal class AAModeStats : AAMode {
         }
         Util.StrCpy(m_pTitleString, GetGroupTitleString(m_nSelectedGroup));
         _CreateStatsList(m_pTitleString, maxLevels, 4, listOptions);
-        AGR.get().m_pListHelper.AppendTextFieldTitle(m_pList, 2304, (object)AGR.get().m_pTxtMgr.Txt(7));
-        AGR.get().m_pListHelper.AppendTextFieldTitle(m_pList, DEMO_MSG_HA, (object)AGR.get().m_pTxtMgr.Txt(39));
-        AGR.get().m_pListHelper.AppendTextFieldTitle(m_pList, DEMO_MSG_HA, (object)AGR.get().m_pTxtMgr.Txt(40));
-        AGR.get().m_pListHelper.AppendTextFieldTitle(m_pList, DEMO_MSG_HA, (object)AGR.get().m_pTxtMgr.Txt(41));
+        AGR.get().m_pListHelper.AppendTextFieldTitle(m_pList, 2304, AGR.get().m_pTxtMgr.Txt(7));
+        AGR.get().m_pListHelper.AppendTextFieldTitle(m_pList, DEMO_MSG_HA, AGR.get().m_pTxtMgr.Txt(39));
+        AGR.get().m_pListHelper.AppendTextFieldTitle(m_pList, DEMO_MSG_HA, AGR.get().m_pTxtMgr.Txt(40));
+        AGR.get().m_pListHelper.AppendTextFieldTitle(m_pList, DEMO_MSG_HA, AGR.get().m_pTxtMgr.Txt(41));
         _AllocStringArrays(4, maxLevels);
         index = 1;
         for (; index <= numLevels; index++) {
@@ -131,11 +131,11 @@ internal class AAModeStats : AAMode {
         }
         Util.StrCpy(m_pTitleString, GetGroupTitleString(m_nSelectedGroup));
         _CreateStatsList(m_pTitleString, maxLevels, 5, listOptions);
-        AGR.get().m_pListHelper.AppendTextFieldTitle(m_pList, 2304, (object)AGR.get().m_pTxtMgr.Txt(7));
-        AGR.get().m_pListHelper.AppendTextFieldTitle(m_pList, 2304, (object)AGR.get().m_pTxtMgr.Txt(42));
-        AGR.get().m_pListHelper.AppendTextFieldTitle(m_pList, 2304, (object)AGR.get().m_pTxtMgr.Txt(44));
-        AGR.get().m_pListHelper.AppendTextFieldTitle(m_pList, 2304, (object)AGR.get().m_pTxtMgr.Txt(122));
-        AGR.get().m_pListHelper.AppendTextFieldTitle(m_pList, DEMO_MSG_HA, (object)AGR.get().m_pTxtMgr.Txt(45));
+        AGR.get().m_pListHelper.AppendTextFieldTitle(m_pList, 2304, AGR.get().m_pTxtMgr.Txt(7));
+        AGR.get().m_pListHelper.AppendTextFieldTitle(m_pList, 2304, AGR.get().m_pTxtMgr.Txt(42));
+        AGR.get().m_pListHelper.AppendTextFieldTitle(m_pList, 2304, AGR.get().m_pTxtMgr.Txt(44));
+        AGR.get().m_pListHelper.AppendTextFieldTitle(m_pList, 2304, AGR.get().m_pTxtMgr.Txt(122));
+        AGR.get().m_pListHelper.AppendTextFieldTitle(m_pList, DEMO_MSG_HA, AGR.get().m_pTxtMgr.Txt(45));
         _AllocStringArrays(5, maxLevels);
         index = 1;
         for (; index <= numLevels; index++) {
@@ -153,11 +153,11 @@ internal class AAModeStats : AAMode {
         int groupIndex;
         int numGroups = AGR.get().m_pLevelsFileReader.GetNumGroups(true);
         _CreateStatsList(AGR.get().m_pTxtMgr.Txt(31), numGroups, 5, 0);
-        AGR.get().m_pListHelper.AppendTextFieldTitle(m_pList, 2304, (object)AGR.get().m_pTxtMgr.Txt(47));
-        AGR.get().m_pListHelper.AppendTextFieldTitle(m_pList, DEMO_MSG_HA, (object)AGR.get().m_pTxtMgr.Txt(48));
-        AGR.get().m_pListHelper.AppendTextFieldTitle(m_pList, 2304, (object)AGR.get().m_pTxtMgr.Txt(42));
-        AGR.get().m_pListHelper.AppendTextFieldTitle(m_pList, 2304, (object)AGR.get().m_pTxtMgr.Txt(44));
-        AGR.get().m_pListHelper.AppendTextFieldTitle(m_pList, 2304, (object)AGR.get().m_pTxtMgr.Txt(122));
+        AGR.get().m_pListHelper.AppendTextFieldTitle(m_pList, 2304, AGR.get().m_pTxtMgr.Txt(47));
+        AGR.get().m_pListHelper.AppendTextFieldTitle(m_pList, DEMO_MSG_HA, AGR.get().m_pTxtMgr.Txt(48));
+        AGR.get().m_pListHelper.AppendTextFieldTitle(m_pList, 2304, AGR.get().m_pTxtMgr.Txt(42));
+        AGR.get().m_pListHelper.AppendTextFieldTitle(m_pList, 2304, AGR.get().m_pTxtMgr.Txt(44));
+        AGR.get().m_pListHelper.AppendTextFieldTitle(m_pList, 2304, AGR.get().m_pTxtMgr.Txt(122));
         _AllocStringArrays(5, numGroups);
         for (groupIndex = 0; groupIndex < numGroups; groupIndex++) {
             m_pList.AppendItem(0);

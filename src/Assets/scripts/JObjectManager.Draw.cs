@@ -294,7 +294,7 @@ public partial class JObjectManager
 				CancelObjectTurns(monsterObject);
 				CollisionAvoidance(monsterObject, monsterObject.m_pM2I.m_nBackupCM);
 			}
-			((JIntelligentObject)(object)monsterObject).UpdateData(m_pPlayerObject);
+			((JIntelligentObject)monsterObject).UpdateData(m_pPlayerObject);
 		}
 	}
 
