@@ -66,7 +66,7 @@ public partial class JObjectManager
 				}
 			}
 		}
-		for (int tunnelIndex = 0; tunnelIndex < m_pBelowGroundSpecialObjectList.Count; tunnelIndex = CheckCull(m_pBelowGroundSpecialObjectList, tunnelIndex), tunnelIndex++)
+		for (int belowGroundIndex = 0; belowGroundIndex < m_pBelowGroundSpecialObjectList.Count; belowGroundIndex = CheckCull(m_pBelowGroundSpecialObjectList, belowGroundIndex), belowGroundIndex++)
 		{
 		}
 		for (int midLevelIndex = 0; midLevelIndex < m_pMidLevelSpecialObjectList.Count; midLevelIndex = CheckCull(m_pMidLevelSpecialObjectList, midLevelIndex), midLevelIndex++)

@@ -495,27 +495,27 @@ public partial class JObjectManager
 
     public void SetOrClearStagnantObjectMap(JObject obj, bool set)
     {
-        int i, j, manCol, objCol, objRow, row;
+        int i, j, firstCol, numCols, firstRow, numRows;
         int zPlane = ((obj.m_nCollisionMask & BELOW_GROUND_STAGNANT_OBJECT_CM) != 0 ? 0 : 1);
-        manCol = obj.m_sBRect.x / Dfn.SQUARE_SIZE;
-        objRow = obj.m_sBRect.y / Dfn.SQUARE_SIZE;
-        objCol = obj.m_sBRect.dx / Dfn.SQUARE_SIZE;
-        row = obj.m_sBRect.dy / Dfn.SQUARE_SIZE;
-        for (i = 0; i < row; i++)
+        firstCol = obj.m_sBRect.x / Dfn.SQUARE_SIZE;
+        firstRow = obj.m_sBRect.y / Dfn.SQUARE_SIZE;
+        numCols = obj.m_sBRect.dx / Dfn.SQUARE_SIZE;
+        numRows = obj.m_sBRect.dy / Dfn.SQUARE_SIZE;
+        for (i = 0; i < numRows; i++)
         {
-            for (j = 0; j < objCol; j++)
+            for (j = 0; j < numCols; j++)
             {
                 if (set)
                 {
-                    if (m_pStagnantObjectMap[objRow + i][manCol + j][zPlane] == null ||
-                        m_pStagnantObjectMap[objRow + i][manCol + j][zPlane].m_eObjectType != ObjType.BRIDGE_OBJECT)
+                    if (m_pStagnantObjectMap[firstRow + i][firstCol + j][zPlane] == null ||
+                        m_pStagnantObjectMap[firstRow + i][firstCol + j][zPlane].m_eObjectType != ObjType.BRIDGE_OBJECT)
                     {
-                        m_pStagnantObjectMap[objRow + i][manCol + j][zPlane] = obj;
+                        m_pStagnantObjectMap[firstRow + i][firstCol + j][zPlane] = obj;
                     }
                 }
                 else
                 {
-                    m_pStagnantObjectMap[objRow + i][manCol + j][zPlane] = null;
+                    m_pStagnantObjectMap[firstRow + i][firstCol + j][zPlane] = null;
                 }
             }
         }
