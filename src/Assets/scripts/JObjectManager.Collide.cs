@@ -383,7 +383,7 @@ public partial class JObjectManager
                                 }
                             }
 
-                            pObject.ClearFlag(BELOW_GROUND_STAGNANT_NON_OBSTACLE_OBJECT_CM);
+                            pObject.ClearFlag(JObject.VISIBLE_OF);
                             pObject.CheckSetGameObjectActive(false, false);
                             pObject.DetachAndRecreateTrail();
                             break;

@@ -239,7 +239,7 @@ public partial class JObjectManager
             {
                 JObject pObject = m_pBelowGroundMovingObjectList.ObjectAt( i );
                 CheckClearStoppedAfterCollisionFlag( pObject ) ;
-                if( pObject.IsM2FlagSet(BELOW_GROUND_TUNNEL_OBJECT_CM) )
+                if( pObject.IsM2FlagSet(JObject.DO_COLLISION_AVOIDANCE_OF) )
                 {
                     JObject pObject2 = GetFirstObjectOnMSP( pObject.Id() );
                     
@@ -264,7 +264,7 @@ public partial class JObjectManager
             {
                 JObject pObject = m_pAboveGroundMovingObjectList.ObjectAt( i ) ;
                 CheckClearStoppedAfterCollisionFlag( pObject ) ;
-                if( pObject.IsM2FlagSet(BELOW_GROUND_TUNNEL_OBJECT_CM) )
+                if( pObject.IsM2FlagSet(JObject.DO_COLLISION_AVOIDANCE_OF) )
                 {
                     CollisionAvoidance( pObject, pObject.m_pM2I.m_nBackupCM ) ;
                     pObject.ClearM2Flag( BELOW_GROUND_TUNNEL_OBJECT_CM ) ;

@@ -8,9 +8,9 @@ public partial class JObjectManager
 	if (!switchObject.IsSWFlagSet(1))
 	{
 	    if (collideObject.m_pM3I != null || IsMonsterObject(collideObject.m_eObjectType))
-		switchObject.SetFlag(ABOVE_GROUND_STAGNANT_NON_OBSTACLE_OBJECT_CM);
+		switchObject.SetFlag(JObject.SOUND_EVENT_LOCAL_OF);
 	    else
-		switchObject.ClearFlag(ABOVE_GROUND_STAGNANT_NON_OBSTACLE_OBJECT_CM);
+		switchObject.ClearFlag(JObject.SOUND_EVENT_LOCAL_OF);
 
 	    HandleTurnSwitchOn(switchObject, collideObject);
 	}
@@ -187,9 +187,9 @@ public partial class JObjectManager
 
     void CheckClearStopMotionFlag(JObject obj)
     {
-	if (obj.IsFlagSet(INVISIBLE_MONSTER_OBSTACLE_OBJECT_CM))
+	if (obj.IsFlagSet(JObject.STOP_MOTION_OF))
 	{
-	    obj.ClearFlag(INVISIBLE_MONSTER_OBSTACLE_OBJECT_CM);
+	    obj.ClearFlag(JObject.STOP_MOTION_OF);
 	    if (obj.m_pM3I != null)
 		obj.m_pCI = null;
 	}
@@ -197,26 +197,26 @@ public partial class JObjectManager
 
     void CheckClearStoppedAfterCollisionFlag(JObject obj)
     {
-	if (obj.m_pM3I != null && obj.IsFlagSet(INVISIBLE_MOVING_OBJECT_OBSTACLE_OBJECT_CM) && obj.Moved())
-	    obj.ClearFlag(INVISIBLE_MOVING_OBJECT_OBSTACLE_OBJECT_CM);
+	if (obj.m_pM3I != null && obj.IsFlagSet(JObject.STOPPED_AFTER_COLLISION_OF) && obj.Moved())
+	    obj.ClearFlag(JObject.STOPPED_AFTER_COLLISION_OF);
     }
 
     void SetStopMotionFlag(JObject obj, JObject collideObject)
     {
-	obj.SetFlag(INVISIBLE_MONSTER_OBSTACLE_OBJECT_CM);
+	obj.SetFlag(JObject.STOP_MOTION_OF);
 	if (collideObject != null)
 	    obj.m_pCI = collideObject;
     }
 
     void CheckStopObjectMotion(JObject obj)
     {
-	if (obj.IsFlagSet(INVISIBLE_MONSTER_OBSTACLE_OBJECT_CM))
+	if (obj.IsFlagSet(JObject.STOP_MOTION_OF))
 	{
 	    if (obj.m_pM3I != null) // resume Motion3Info updates
 		HandleObjectOnSyncTile(obj, (JObject)obj.m_pCI);
 	    else
 		obj.SetSpeedFactor(0);
-	    obj.ClearFlag(INVISIBLE_MONSTER_OBSTACLE_OBJECT_CM);
+	    obj.ClearFlag(JObject.STOP_MOTION_OF);
 	    if (obj.m_pM3I != null)
 		obj.m_pCI = null;
 	}
@@ -246,7 +246,7 @@ public partial class JObjectManager
 	    obj.SetSpeed(xSpeed, ySpeed, true, true, true);
 	}
 	CheckClearStopMotionFlag(obj);
-	obj.ClearM2Flag(BELOW_GROUND_TUNNEL_OBJECT_CM);
+	obj.ClearM2Flag(JObject.DO_COLLISION_AVOIDANCE_OF);
 	CancelObjectTurns(obj);
 	obj.SetM2Flag(BELOW_GROUND_STAGNANT_NON_OBSTACLE_OBJECT_CM);
 	// stops moving sticky platform
@@ -332,7 +332,7 @@ public partial class JObjectManager
     {
 	ReverseObjectSpeed(obj);
 	obj.SetSpeedFactor(50);
-	if (obj.m_eObjectType == ObjType.MOVING_STICKY_PLATFORM_OBJECT && obj.IsM2FlagSet(HOLE_AND_WATER_OBJECT_CM))
+	if (obj.m_eObjectType == ObjType.MOVING_STICKY_PLATFORM_OBJECT && obj.IsM2FlagSet(JObject.WAITING_TO_SYNC_WITH_OBJECT_OF))
 	    SetObjectFirstTurn(obj, 2, PUSH_OBJECT_CM);
 	else
 	    SetObjectFirstTurn(obj, -2, PUSH_OBJECT_CM);
@@ -585,7 +585,7 @@ public partial class JObjectManager
 	else if (collisionType[0] == 3)
 	{
 	    SetObjectSpeedDirMag(ball, Dfn.DIR((int)rocket.m_pM1I.m_nXSpeed), Dfn.DIR((int)rocket.m_pM1I.m_nYSpeed));
-	    ball.SetFlag(ABOVE_GROUND_STAGNANT_NON_OBSTACLE_OBJECT_CM);
+	    ball.SetFlag(JObject.SOUND_EVENT_LOCAL_OF);
 	}
 	else if (collisionType[0] == 0 && (ball.m_pM2I.m_nTurnCM & -1090519939) == 0)
 	{
@@ -657,7 +657,7 @@ public partial class JObjectManager
 	    }
 	    else
 	    {
-		m_pPlayerObject.SetM2Flag(STICKY_PLATFORM_OBJECT_CM);
+		m_pPlayerObject.SetM2Flag(JObject.IS_IN_HOLE_OF);
 		m_pPlayerObject.TriggerScale(0.25f, 375);
 	    }
 	    m_pPlayerObject.m_nCollisionMask = BELOW_GROUND_STAGNANT_NON_OBSTACLE_OBJECT_CM;

@@ -382,7 +382,7 @@ public partial class JObjectManager
 	private void SetGhostObjectLocationAndMotion(JGraphicalObject floaty, int x, int y, int xDir, int yDir, int travelDistance, int motionDuration)
 	{
 		floaty.TriggerScale(m_pTimer.Time(), 0.5f, 0);
-		floaty.SetFlags(ALIGNER_OBJECT_CM);
+		floaty.SetFlags(JGraphicalObject.KEEP_IN_WINDOW_GOF);
 		float magnitude = 0.8f + 0.1f * (float)(m_combo - 1);
 		if (magnitude > 1.5f)
 		{

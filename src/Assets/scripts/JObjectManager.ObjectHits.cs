@@ -83,10 +83,10 @@ public partial class JObjectManager
 
                 if (AvoidCollision(movingObject, collideObject, collisionType))
                 {
-                    movingObject.SetM2Flag(BELOW_GROUND_TUNNEL_OBJECT_CM);
+                    movingObject.SetM2Flag(JObject.DO_COLLISION_AVOIDANCE_OF);
                     if (collisionType == HEAD_ON_CT)
                     {
-                        collideObject.SetM2Flag(BELOW_GROUND_TUNNEL_OBJECT_CM);
+                        collideObject.SetM2Flag(JObject.DO_COLLISION_AVOIDANCE_OF);
                     }
                 }                                
                 else if (collideObject != null && collideObject.m_eObjectType == ObjType.INVISIBLE_SYNC_TILE_OBJECT)
@@ -106,10 +106,10 @@ public partial class JObjectManager
 
                 if (AvoidCollision(movingObject, collideObject, collisionType))
                 {
-                    movingObject.SetM2Flag(BELOW_GROUND_TUNNEL_OBJECT_CM);
+                    movingObject.SetM2Flag(JObject.DO_COLLISION_AVOIDANCE_OF);
                     if (collisionType == HEAD_ON_CT)
                     {
-                        collideObject.SetM2Flag(BELOW_GROUND_TUNNEL_OBJECT_CM);
+                        collideObject.SetM2Flag(JObject.DO_COLLISION_AVOIDANCE_OF);
                     }
                 }                
                 else if (collideObject != null && collideObject.m_eObjectType == ObjType.INVISIBLE_SYNC_TILE_OBJECT)
@@ -152,10 +152,10 @@ public partial class JObjectManager
 
                 if (AvoidCollision(movingObject, collideObject, collisionType))
                 {
-                    movingObject.SetM2Flag(BELOW_GROUND_TUNNEL_OBJECT_CM);
+                    movingObject.SetM2Flag(JObject.DO_COLLISION_AVOIDANCE_OF);
                     if (collisionType == HEAD_ON_CT)
                     {
-                        collideObject.SetM2Flag(BELOW_GROUND_TUNNEL_OBJECT_CM);
+                        collideObject.SetM2Flag(JObject.DO_COLLISION_AVOIDANCE_OF);
                     }
                 }                
                 else if (collideObject != null && collideObject.m_eObjectType == ObjType.INVISIBLE_SYNC_TILE_OBJECT)
@@ -311,10 +311,10 @@ public partial class JObjectManager
                         movingObject.SetSpeedFactor(0);
                     }
 
-                    if (movingObject.IsFlagSet(ABOVE_GROUND_STAGNANT_NON_OBSTACLE_OBJECT_CM))
+                    if (movingObject.IsFlagSet(JObject.SOUND_EVENT_LOCAL_OF))
                     {
                         SoundEventLocal(21, movingObject.m_sBRect, 2);
-                        movingObject.ClearFlag(ABOVE_GROUND_STAGNANT_NON_OBSTACLE_OBJECT_CM);
+                        movingObject.ClearFlag(JObject.SOUND_EVENT_LOCAL_OF);
                     }
                     else
                     {
@@ -680,7 +680,7 @@ public partial class JObjectManager
                     m_pOnSyncTileObjectList.ObjectAt(i).m_pM2I.m_nOnSyncTileId = 255;
 
                     if (m_pOnSyncTileObjectList.ObjectAt(i).m_eObjectType != ObjType.MOVING_STICKY_PLATFORM_OBJECT ||
-                        !m_pOnSyncTileObjectList.ObjectAt(i).IsM2FlagSet(HOLE_AND_WATER_OBJECT_CM))
+                        !m_pOnSyncTileObjectList.ObjectAt(i).IsM2FlagSet(JObject.WAITING_TO_SYNC_WITH_OBJECT_OF))
                     {
                         m_pOnSyncTileObjectList.ObjectAt(i).SetSpeedFactor(100);
 
@@ -824,7 +824,7 @@ public partial class JObjectManager
 
         if (obj.m_eObjectType == ObjType.MOVING_STICKY_PLATFORM_OBJECT)
         {
-            obj.SetM2Flag(HOLE_AND_WATER_OBJECT_CM);
+            obj.SetM2Flag(JObject.WAITING_TO_SYNC_WITH_OBJECT_OF);
         }
     }
 
@@ -851,7 +851,7 @@ public partial class JObjectManager
 
         if (obj.m_eObjectType == ObjType.MOVING_STICKY_PLATFORM_OBJECT)
         {
-            obj.ClearM2Flag(HOLE_AND_WATER_OBJECT_CM);
+            obj.ClearM2Flag(JObject.WAITING_TO_SYNC_WITH_OBJECT_OF);
         }
     }
 
@@ -879,7 +879,7 @@ public partial class JObjectManager
         else if (obj.m_pM2I.m_nOnPlatformId != msp.Id())
         {
             JObject previousMSP = GetMSP(obj.m_pM2I.m_nOnPlatformId);
-            if (previousMSP.IsM2FlagSet(HOLE_AND_WATER_OBJECT_CM))
+            if (previousMSP.IsM2FlagSet(JObject.WAITING_TO_SYNC_WITH_OBJECT_OF))
             {
                 ResumeMotion3Object(previousMSP);
             }
@@ -917,7 +917,7 @@ public partial class JObjectManager
                 break;
             }
         }
-        if (i == m_pOnPlatformObjectList.Count && msp.IsM2FlagSet(HOLE_AND_WATER_OBJECT_CM))
+        if (i == m_pOnPlatformObjectList.Count && msp.IsM2FlagSet(JObject.WAITING_TO_SYNC_WITH_OBJECT_OF))
         {
             ResumeMotion3Object(msp);
         }

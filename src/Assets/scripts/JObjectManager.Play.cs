@@ -542,7 +542,7 @@ public partial class JObjectManager
 				// if the 'aligner' flag is set, that means that we can
 				// kill this floaty if it would otherwise move outside of
 				// m_cView.m_sUIWindowBRectSC.
-				if(floaty.IsFlagSet(ALIGNER_OBJECT_CM))
+				if(floaty.IsFlagSet(JGraphicalObject.KEEP_IN_WINDOW_GOF))
 				{
 					if(deltaX == 0)
 					{
@@ -559,7 +559,7 @@ public partial class JObjectManager
 					else
 					{
 						// since the floaty is moving, we want to get rid of this flag.
-						floaty.ClearFlags(ALIGNER_OBJECT_CM);
+						floaty.ClearFlags(JGraphicalObject.KEEP_IN_WINDOW_GOF);
 					}
 				}
 				deltaY = (int)oldCenterFWindowVector.y - (int)oldCenterWindowVector.y;

@@ -238,10 +238,10 @@ public partial class JObjectManager
 			}
 		}
 
-		if (stopDuration != 0 && !obj.IsFlagSet(JObjectManager.INVISIBLE_MOVING_OBJECT_OBSTACLE_OBJECT_CM))
+		if (stopDuration != 0 && !obj.IsFlagSet(JObject.STOPPED_AFTER_COLLISION_OF))
 		{
 			obj.SetSpeedFactor(0, stopDuration);
-			obj.SetFlag(JObjectManager.INVISIBLE_MOVING_OBJECT_OBSTACLE_OBJECT_CM);
+			obj.SetFlag(JObject.STOPPED_AFTER_COLLISION_OF);
 		}
 	}
 
@@ -831,7 +831,7 @@ public partial class JObjectManager
 				break;
 		}
 		
-		if (switchObject.IsFlagSet(JObjectManager.ABOVE_GROUND_STAGNANT_NON_OBSTACLE_OBJECT_CM))
+		if (switchObject.IsFlagSet(JObject.SOUND_EVENT_LOCAL_OF))
 			SoundEventLocal(soundFileIndex, switchObject.m_sBRect, 2);
 		else
 			m_pSoundMgr.PlaySound(soundFileIndex, 1, true, null, null);

@@ -176,7 +176,7 @@ public partial class JObjectManager
 		m_rollScore = 0;
 		m_combo = 0;
 		m_freeMoves = 0;        
-        m_pWorldBgMgr = new JBgManager(null, null, PUSH_OBJECT_CM, 0, "World Bg Manager Layer");
+        m_pWorldBgMgr = new JBgManager(null, null, JGraphicalObject.PROP_WORLD_COORDS, 0, "World Bg Manager Layer");
  
         PreallocateFloatyPool();
     }
