@@ -207,8 +207,8 @@ internal class AAModeAbout : AAMode
   
   int maxLineWidthPixels;
   string titleString;
-  int titleX = 0;
-  int titleY = 0;
+  int titleBgStyle = 0;
+  int scrollBarBgStyle = 0;
   int listFlags = 721152;
   
   titleString = AGR.get().m_pTxtMgr.Txt(titleId);
@@ -218,7 +218,7 @@ internal class AAModeAbout : AAMode
    listFlags |= 16777216;
   }
   
-  m_pList = AGR.get().m_pListHelper.CreateList(AGR.get().m_sWindowRect, AGR.get().m_pBgManager, 2, titleString, 3, titleX, titleY, 3, 3, listFlags, true, AGR.get().m_pFonts.Get("SMALLER_1"), -1, null);
+  m_pList = AGR.get().m_pListHelper.CreateList(AGR.get().m_sWindowRect, AGR.get().m_pBgManager, 2, titleString, 3, titleBgStyle, scrollBarBgStyle, 3, 3, listFlags, true, AGR.get().m_pFonts.Get("SMALLER_1"), -1, null);
   
   m_pList.SetMargins(16, 16, 16, 16, 32, 32, 16, 0, 16, 16, 0, 16);
   m_pList.m_cLayout.m_cNormalFieldTextColors1 = (AGR.get().m_ePreviousModeID == 7) ? Dfn.WOOD_NORMAL_TEXT_COLORS : Dfn.DARK_BROWN_SPLASH_TEXT_COLORS;

@@ -93,9 +93,9 @@ class AAModePlay : AAMode, IDrawable
 
     protected void _InternalsAllocInit(){
         //constructor variables
-        int showTitle = 1;
-        int hideTitle = 0;
-        int popupScreen = 8;
+        int listStyle = 1;
+        int titleBgStyle = 0;
+        int titleOnBorder = 8;
 
         if (!AGR.get().m_bResizingScreen && AGR.get().m_ePreviousModeID == MODE_ID_PAUSE_MENU) {
             // clear window
@@ -109,9 +109,9 @@ class AAModePlay : AAMode, IDrawable
         // build pause menu
         m_pauseMenuTitleString = AGR.get().m_pLevelsFileReader.GetGroupLevelNumberString(AGR.get().m_pScoreManager.Group(), AGR.get().m_pScoreManager.Level()) + " " + AGR.get().m_pTxtMgr.Txt(TextMgr.SZ_PAUSED);
         m_pPauseMenu = AGR.get().m_pListHelper.CreateList(AGR.get().m_sWindowRect, this, JListLayout.NO_SELECTOR, m_pauseMenuTitleString, 
-         showTitle, hideTitle, JListHelper.NO_LS, 
+         listStyle, titleBgStyle, JListHelper.NO_LS, 
          JListHelper.NO_LS, JListHelper.NO_LS, 
-         PAUSE_MENU_RIGHT_FIELD_HA | popupScreen, true, null, -1, 
+         PAUSE_MENU_RIGHT_FIELD_HA | titleOnBorder, true, null, -1, 
          null);
         
         

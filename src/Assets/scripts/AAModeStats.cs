@@ -44,11 +44,11 @@ internal class AAModeStats : AAMode {
         m_nStringArraySize = 0;
     }
     private void _CreateStatsList(object szTitle, int itemVecReserveSize, int fieldVecReserveSize, int extraOptions) {
-        int listParamA = 1;
-        int listParamB = 0;
-        int listParamC = 0;
+        int listStyle = 1;
+        int titleBgStyle = 0;
+        int scrollBarBgStyle = 0;
         extraOptions |= 40;
-        m_pList = AGR.get().m_pListHelper.CreateList(AGR.get().m_sWindowRect, AGR.get().m_pBgManager, 2, szTitle, listParamA, listParamB, listParamC, 3, 3, 672000 | extraOptions, true, AGR.get().m_pFonts.Get("SMALLER_1"), -1, null);
+        m_pList = AGR.get().m_pListHelper.CreateList(AGR.get().m_sWindowRect, AGR.get().m_pBgManager, 2, szTitle, listStyle, titleBgStyle, scrollBarBgStyle, 3, 3, 672000 | extraOptions, true, AGR.get().m_pFonts.Get("SMALLER_1"), -1, null);
         m_pList.SetMargins(16, 16, 16, 16);
         m_pList.SetVectorReserveSizes(itemVecReserveSize, fieldVecReserveSize, 0);
     }

@@ -252,14 +252,14 @@ public class AGR
 
     public JList BuildPopupDialog(string title, string msg, string item1Str, string item2Str, int selectedItem)
     {
-        int listAlign = 3;
-        int titleGap = 0;
+        int titleBgStyle = 3;
+        int listOptions = 0;
         if (title != null)
         {
-            listAlign = 0;
-            titleGap = 8;
+            titleBgStyle = 0;
+            listOptions = 8;
         }
-        JList list = get().m_pListHelper.CreateList(get().m_sWindowRect, get().m_pBgManager, 1, title, 1, listAlign, 3, 3, 3, titleGap, true, null, -1, null);
+        JList list = get().m_pListHelper.CreateList(get().m_sWindowRect, get().m_pBgManager, 1, title, 1, titleBgStyle, 3, 3, 3, listOptions, true, null, -1, null);
         list.SetSeparations(16, 20, 24);
         if (msg != null)
         {
@@ -1812,22 +1812,22 @@ public class AGR
         cnt++;
         int[] array = new int[cnt];
         int temp;
-        int pre = 0;
-        int figuren = 0;
+        int start = 0;
+        int commaIndex = 0;
         for (j = 0; j < cnt; j++)
         {
-            figuren = str.IndexOf(",", pre);
-            if (figuren >= 0)
+            commaIndex = str.IndexOf(",", start);
+            if (commaIndex >= 0)
             {
-                figure = str.Substring(pre, figuren - pre);
+                figure = str.Substring(start, commaIndex - start);
             }
             else
             {
-                figure = str.Substring(pre);
+                figure = str.Substring(start);
             }
             temp = int.Parse(figure);
             array[j] = temp;
-            pre = figuren + 1;
+            start = commaIndex + 1;
 
         }
         return array;

@@ -1349,7 +1349,7 @@ public class PeldaVioData
     }
 	public void ReplaceStat(int group, int level, int stat, int val)
 	{
-		int prevGroup1Stars = GetNumStarsEarnedOnStat(group, level, stat); // for Perfectionist achievement
+		int prevStatStars = GetNumStarsEarnedOnStat(group, level, stat); // for Perfectionist achievement
 
 		if (stat == 0)
 		{
@@ -1374,13 +1374,13 @@ public class PeldaVioData
 
 		int newStars = GetNumStarsEarnedOnStat(group, level, stat);
 
-		if (!m_pLevelsFileReader.IsBonusGroup(group) && newStars > prevGroup1Stars) // Skip statistics for bonus levels
+		if (!m_pLevelsFileReader.IsBonusGroup(group) && newStars > prevStatStars) // Skip statistics for bonus levels
 		{
 			// Check for niner(x)
-			int newGroup1Stars = GetNumStarsEarnedOnAllGroups(false);
+			int newAllGroupsStars = GetNumStarsEarnedOnAllGroups(false);
 			int newLevelStars = GetNumStarsEarnedOnLevel(group, level);
-			int prevAllGroupsStars = newGroup1Stars - newStars + prevGroup1Stars;
-			int prevLevelStars = newLevelStars - newStars + prevGroup1Stars;
+			int prevAllGroupsStars = newAllGroupsStars - newStars + prevStatStars;
+			int prevLevelStars = newLevelStars - newStars + prevStatStars;
 
 			if (!AtLeastOnePerfectLevelInGroup(group, level))
 			{
@@ -1388,7 +1388,7 @@ public class PeldaVioData
             }
 
 			// Check for star chaser
-			CheckReportStarProgress(newGroup1Stars, prevAllGroupsStars, true);
+			CheckReportStarProgress(newAllGroupsStars, prevAllGroupsStars, true);
 		}
     }
 

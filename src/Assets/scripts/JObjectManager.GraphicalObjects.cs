@@ -468,8 +468,8 @@ public partial class JObjectManager
 		JGraphicalObject subFloaty = null;
 		int xDir = 0;
 		int yDir = ((oldObject.m_sBRect.y < BELOW_GROUND_TUNNEL_OBJECT_CM) ? 1 : (-1));
-		int screenWcircumference = m_cView.m_sWindowBRectWC.RectGetCX();
-		int screenHcircumference = m_cView.m_sWindowBRectWC.RectGetCY();
+		int windowCenterX = m_cView.m_sWindowBRectWC.RectGetCX();
+		int windowCenterY = m_cView.m_sWindowBRectWC.RectGetCY();
 		bool isCoin = oldObject.m_eObjectType == ObjType.STAGNANT_GOAL_OBJECT || oldObject.m_eObjectType == ObjType.MOVING_GOAL_OBJECT;
 		m_combo++;
 		if (m_combo % 5 == 0)
@@ -492,16 +492,16 @@ public partial class JObjectManager
 		m_pScoreMgr.AddToScore(points);
 		floaty = ReuseOrCreateFloaty(points, colors);
 		floaty.m_nDataParm1 = m_combo;
-		floaty.m_nDataParm2 = screenWcircumference;
-		floaty.m_nDataParm3 = screenHcircumference;
+		floaty.m_nDataParm2 = windowCenterX;
+		floaty.m_nDataParm3 = windowCenterY;
 		int width = floaty.m_sBRect.dx;
 		int height = floaty.m_sBRect.dy;
 		if (m_combo >= 2)
 		{
 			subFloaty = ReuseOrCreateSubFloaty(m_combo, colors);
 			subFloaty.m_nDataParm1 = m_combo;
-			subFloaty.m_nDataParm2 = screenWcircumference;
-			subFloaty.m_nDataParm3 = screenHcircumference;
+			subFloaty.m_nDataParm2 = windowCenterX;
+			subFloaty.m_nDataParm3 = windowCenterY;
 			width = Math.Max(width, subFloaty.m_sBRect.dx);
 			height += subFloaty.m_sBRect.dy + -16;
 		}

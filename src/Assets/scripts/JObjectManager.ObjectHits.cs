@@ -27,8 +27,8 @@ public partial class JObjectManager
                 return;
             }
 
-            int nHalfGridLen = Dfn.SQUARE_SIZE - Util.GetMagnitudeSum(movingObject.m_sBRect.x - collideRect.x, movingObject.m_sBRect.y - collideRect.y);
-            movingObject.MoveBackward(-Dfn.DIR((int)movingObject.m_pM1I.m_nXSpeed) * nHalfGridLen, -Dfn.DIR((int)movingObject.m_pM1I.m_nYSpeed) * nHalfGridLen);
+            int overlap = Dfn.SQUARE_SIZE - Util.GetMagnitudeSum(movingObject.m_sBRect.x - collideRect.x, movingObject.m_sBRect.y - collideRect.y);
+            movingObject.MoveBackward(-Dfn.DIR((int)movingObject.m_pM1I.m_nXSpeed) * overlap, -Dfn.DIR((int)movingObject.m_pM1I.m_nYSpeed) * overlap);
 
         }
         else
