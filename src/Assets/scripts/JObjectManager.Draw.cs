@@ -153,9 +153,9 @@ public partial class JObjectManager
 		{
 			m_pWorldBgMgr.Draw(clipRect, wCToSCX, wCToSCY, true);
 		}
-		for (int background = 0; background < m_pBelowGroundStagnantObjectList.Count; background++)
+		for (int belowGroundIndex = 0; belowGroundIndex < m_pBelowGroundStagnantObjectList.Count; belowGroundIndex++)
 		{
-			JObject obj = m_pBelowGroundStagnantObjectList.ObjectAt(background);
+			JObject obj = m_pBelowGroundStagnantObjectList.ObjectAt(belowGroundIndex);
 			if (obj.m_pAI != null && IsWaterOrLavaObject(obj.m_eObjectType))
 			{
 				obj.UpdateAnimationData();
