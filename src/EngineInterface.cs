@@ -147,10 +147,10 @@ public class AABitmap
     {
         m_minCols = minCols;
         m_minRows = minRows;
+        m_pixelSize = (Int16)pixelSize;
         SetSize(numCols, numRows);
         m_borderSize = (Int16)borderSize;
         m_margin = (Int16)margin;
-        m_pixelSize = (Int16)pixelSize;
         SetBitmapBorderInfo(borderData, borderProperties);
         SetBitmapBgInfo(bgData, bgProperties);
         m_tileMap = null;
